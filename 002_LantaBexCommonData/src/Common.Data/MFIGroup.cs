@@ -1,0 +1,10 @@
+namespace LantaBex.Common.Data
+{
+    public class MFIGroup
+    {
+        public MFIGroup()
+        {
+            
+        }
+    }
+}

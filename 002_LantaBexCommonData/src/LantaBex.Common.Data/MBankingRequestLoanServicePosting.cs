@@ -1,0 +1,16 @@
+using LantaBex.Common.Utilities;
+
+namespace LantaBex.Common.Data
+{
+    public class MBankingRequestLoanServiceEligibility
+    {
+        public string @ref { get; set; }
+
+        public string phone_no { get; set; }
+
+        public string prod_code { get; set; }
+
+        public decimal amt { get; set; }
+
+    }
+}

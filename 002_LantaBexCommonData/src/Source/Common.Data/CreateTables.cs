@@ -1,0 +1,27 @@
+using System.Linq.Expressions;
+using LantaBex.Common.Data.Entities;
+using LantaBex.Common.Data.Interface;
+namespace LantaBex.Common.Data {
+	public partial class CreateTables : IShowProgress {
+		private IShowProgress progressReporter;
+
+		public event CreatingTableEventHandler CreateTableEvent;
+		public event CreatingTableErrorEventHandler CreateTableErrorEvent;
+
+		public CreateTables(IShowProgress progressor) {
+			progressReporter = progressor;
+		}
+
+		protected void OnCreateTable(CreatingTableEventArg e) {
+			if (CreateTableEvent != null) {
+				CreateTableEvent.Invoke(this, e);
+			}
+		}
+
+		protected void OnCreateTableError(CreatingTableErrorEventArg creatingTableErrorEventArg) {
+			if (CreateTableErrorEvent != null) {
+				CreateTableErrorEvent.Invoke(this, creatingTableErrorEventArg);
+			}
+		}
+	}
+}
