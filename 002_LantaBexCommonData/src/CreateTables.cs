@@ -174,7 +174,7 @@ namespace LantaBex.Common.Data
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
             //Insert into branch if does not exist
-            if (new Branches().GetRecords(mDAL).Count == 0)
+            if (!mDAL.ColumnExists("Main", "Branches", "BranchCode") || new Branches().GetRecords(mDAL).Count == 0)
             { 
             SQLStr = "INSERT IGNORE INTO Main.Branches(BranchCode,BranchName,BranchIP)VALUES('001','HQ','SETIP')";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
@@ -726,25 +726,25 @@ namespace LantaBex.Common.Data
             SQLStr = "INSERT IGNORE INTO Main.AccountsList (sysCode,AccountName,UserCode,AccountCode,ClassCode,Clerk,CreationDate,CreationHour) VALUES (4,'TOTAL INCOME','4','','MAIN','SYSTEM',CURRENT_DATE(),CURRENT_TIME())";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
-            if ( Utils.StringIsNullOrWhiteSpace( mDAL.GetTableCellValue<string>( "SELECT `name` FROM Main.MainAccount WHERE `name`='LIABILITY'" )))
+            if (!mDAL.ColumnExists("Main", "MainAccount", "name") || Utils.StringIsNullOrWhiteSpace( mDAL.GetTableCellValue<string>( "SELECT `name` FROM Main.MainAccount WHERE `name`='LIABILITY'" )))
             {
                 SQLStr = "INSERT IGNORE INTO Main.MainAccount (code,name) values ('1','LIABILITY')";
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             }
 
-            if (Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='ASSETS'")))
+            if (!mDAL.ColumnExists("Main", "MainAccount", "name") || Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='ASSETS'")))
             {
                 SQLStr = "INSERT IGNORE INTO Main.MainAccount (code,name) values ('2','ASSETS')";
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             }
 
-            if (Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='INCOME'")))
+            if (!mDAL.ColumnExists("Main", "MainAccount", "name") || Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='INCOME'")))
             {
                 SQLStr = "INSERT IGNORE INTO Main.MainAccount (code,name) values ('4','INCOME')";
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             }
 
-            if (Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='EXPENSE'")))
+            if (!mDAL.ColumnExists("Main", "MainAccount", "name") || Utils.StringIsNullOrWhiteSpace(mDAL.GetTableCellValue<string>("SELECT `name` FROM Main.MainAccount WHERE `name`='EXPENSE'")))
             {
                 SQLStr = "INSERT IGNORE INTO Main.MainAccount (code,name) values ('3','EXPENSE')";
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });

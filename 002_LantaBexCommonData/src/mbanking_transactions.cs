@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using LantaBex.Common.Data.ResultObjects;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data

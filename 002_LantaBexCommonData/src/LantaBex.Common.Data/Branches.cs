@@ -28,7 +28,7 @@ namespace LantaBex.Common.Data
 
         public Branches() { }
 
-        public List<Branches> GetRecords(DAL mDAL, string branchCode)
+        public List<Branches> GetRecords(DAL mDAL, string branchCode = null)
         {
             string StrComm = "SELECT BranchCode,BranchName,BranchIP FROM Main.Branches";
             if (!string.IsNullOrWhiteSpace(branchCode))

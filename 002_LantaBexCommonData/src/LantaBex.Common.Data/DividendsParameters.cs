@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using GaltaroDAL;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data

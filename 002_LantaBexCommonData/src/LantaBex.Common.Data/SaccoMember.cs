@@ -326,7 +326,7 @@ namespace LantaBex.Common.Data
 			}
 		}
 
-		public List<SaccoMember> GetMemberRecords(DAL mDAL, string _MemberNo, string _EmployerCode, string _PayrollNo, string _IDNumber, string _SalaryAccount, string _WebPassword, string _MemId = "", SaccoMember _SaccoMember = null, string _PhoneNo = null, string _CellPhone = null,string JoinDateStartInMySQLAfter="",string JoinDateEndInMySQLAfter="",string _CategoryCode="")
+		public List<SaccoMember> GetMemberRecords(DAL mDAL, string _MemberNo, string _EmployerCode, string _PayrollNo, string _IDNumber = null, string _SalaryAccount = null, string _WebPassword = null, string _MemId = "", SaccoMember _SaccoMember = null, string _PhoneNo = null, string _CellPhone = null,string JoinDateStartInMySQLAfter="",string JoinDateEndInMySQLAfter="",string _CategoryCode="")
 		{
 			StringBuilder sbSQL = new StringBuilder("");
 			

@@ -21,7 +21,7 @@ namespace LantaBex.Common.Data
         public string LogDirPath { get; set; }
     }
 
-    internal class DBSettingsManager
+    public class DBSettingsManager
     {
         string DBSettingsFile_MAIN = "";
         string DBSettingsFile_HOUSING = "";

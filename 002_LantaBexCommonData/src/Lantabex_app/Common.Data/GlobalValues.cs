@@ -5,7 +5,6 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 
 using LantaBex.Common.Utilities;
-using ADODB;
 
 namespace LantaBex.Common.Data
 {

@@ -1,6 +1,4 @@
 using System.Linq.Expressions;
-using LantaBex.Common.Data.Entities;
-using LantaBex.Common.Data.Interface;
 namespace LantaBex.Common.Data {
 	public partial class CreateTables : IShowProgress {
 		private IShowProgress progressReporter;

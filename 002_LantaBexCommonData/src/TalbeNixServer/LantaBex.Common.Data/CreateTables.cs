@@ -5,7 +5,6 @@ namespace LantaBex.Common.Data
 {
     public partial class CreateTables : IShowProgress
     {
-        IShowProgress progressReporter;
         public void CreateINVENTORYYearlyTables(DAL mDAL, string DBName, ModuleInitSettings moduleInitSettings)
         {
 

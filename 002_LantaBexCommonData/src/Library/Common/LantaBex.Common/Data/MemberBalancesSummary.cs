@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using LantaBex.Common.Utilities;
 using System.ComponentModel.DataAnnotations;
-using LantaBex.Common.Utilities.Validation;
 
 namespace LantaBex.Common.Data
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using LantaBex.Common.Utilities;
 using System.ComponentModel.DataAnnotations;
-using LantaBex.Common.Utilities.Validation;
 
 
 namespace LantaBex.Common.Data
