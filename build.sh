@@ -19,6 +19,9 @@ install_missing() {
     fi
 }
 
+# The code was written for a MySQL server with case-insensitive table names and no strict mode.
+DB_SERVER_OPTIONS="--lower-case-table-names=1 --sql-mode=NO_ENGINE_SUBSTITUTION"
+
 # The tests run on a MariaDB server of their own (port 3307, data under /tmp), made anew for each run.
 TEST_DB_DIR=/tmp/lantabex-testdb
 TEST_DB_PORT=3307
@@ -31,8 +34,8 @@ start_test_db() {
     rm -rf "$TEST_DB_DIR" && mkdir -p "$TEST_DB_DIR"
     local user_opt=""
     [ "$(id -u)" = 0 ] && user_opt="--user=root"
-    mariadb-install-db --no-defaults --datadir="$TEST_DB_DIR/data" $user_opt --auth-root-authentication-method=socket >"$TEST_DB_DIR/install.log" 2>&1
-    mariadbd --no-defaults --datadir="$TEST_DB_DIR/data" --port=$TEST_DB_PORT --bind-address=127.0.0.1 \
+    mariadb-install-db --no-defaults --datadir="$TEST_DB_DIR/data" $user_opt --auth-root-authentication-method=socket $DB_SERVER_OPTIONS >"$TEST_DB_DIR/install.log" 2>&1
+    mariadbd --no-defaults --datadir="$TEST_DB_DIR/data" $DB_SERVER_OPTIONS --port=$TEST_DB_PORT --bind-address=127.0.0.1 \
         --socket="$TEST_DB_DIR/mysqld.sock" --pid-file="$TEST_DB_DIR/mysqld.pid" --log-error="$TEST_DB_DIR/error.log" $user_opt </dev/null >/dev/null 2>&1 &
     for _ in $(seq 1 60); do
         mysqladmin --socket="$TEST_DB_DIR/mysqld.sock" ping >/dev/null 2>&1 && break

@@ -22,146 +22,11 @@ namespace LantaBex.Common.Data
 
                 mDAL.DisableSanityCheck = true;
 
-            #region Integrated API
-
-				SQLStr = "CREATE TABLE IF NOT EXISTS Main.BankApiClients(" +
-				 "BankName VARCHAR(20) NOT NULL PRIMARY KEY," +
-				 "ClientID VARCHAR(50) NOT NULL UNIQUE," +
-				 "ClientPassword VARCHAR(255) NOT NULL UNIQUE," +
-				 "ClientStatus ENUM('ACTIVE','DISABLED') NOT NULL DEFAULT 'ACTIVE'," +
-				 "DisableReason TEXT," +
-				 "DisableDate DATE," +
-				 "BadPasswordCount INT NOT NULL DEFAULT 0," +
-				 "DisableUser VARCHAR(20)," +
-				 "LastLogin DATETIME," +
-				 "ClassCode VARCHAR(10) NOT NULL," +
-				 "DepositsAccount VARCHAR(20) NOT NULL UNIQUE," +
-				 "WithdrawalAccount VARCHAR(20) NOT NULL UNIQUE," +
-				 "MaxDepositAmount DECIMAL(15,2) NOT NULL DEFAULT 0," +
-				 "MaxDepositAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0," +
-				 "MaxWithdrawalAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0," +
-				 "MaxDepositAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0," +
-				 "MaxWithdrawalAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0," +
-				 "AllowDeposits ENUM('Y','N') NOT NULL DEFAULT 'Y'," +
-				 "AllowWithdrawals ENUM('Y','N') NOT NULL DEFAULT 'N'," +
-				 " INDEX(ClassCode,DepositsAccount)," +
-				 "INDEX(ClassCode,WithdrawalAccount)," +
-				 " FOREIGN KEY(ClassCode,DepositsAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT," +
-				 " FOREIGN KEY(ClassCode,WithdrawalAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE=INNODB;" +
-				 "";
-				
-				tmpItems.Add(new SQLDDL() { Description = "Creating Database", SQL = SQLStr });
-
-
-				SQLStr = "ALTER TABLE Main.BankApiClients ADD COLUMN BankSaccoCode VARCHAR(20)";
-				
-				tmpItems.Add(new SQLDDL() { Description = "Creating Database", SQL = SQLStr });
-
-				
-            #endregion
-			
-			///Loan Types
-			
-			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN AllowPhoneRequests ENUM('N', 'Y') NOT NULL DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN ConsiderCredits ENUM('N', 'Y') NOT NULL DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN CreditsNoOfMonths INT NOT NULL DEFAULT 0;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN CreditsPercAfterDeductions DOUBLE(15, 2) NOT NULL DEFAULT 0;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN MinNoOfCredits INT NOT NULL DEFAULT 1 AFTER CreditsNoOfMonths;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsUSSD ENUM('Y','N') DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MaxUSSDAmount DOUBLE DEFAULT 0;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MinUSSDAmount DOUBLE DEFAULT 0;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN AutoOffsetOtherLoans ENUM('Y','N') DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffAllowed ENUM('Y','N') DEFAULT 'Y';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffOnly ENUM('Y','N') DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN CheckAverageSalary ENUM('Y','N') DEFAULT 'Y';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN CheckMinimumSalary ENUM('Y','N') DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MonthsToCheckSalary INT UNSIGNED DEFAULT 1;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			
-			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN AllowOnlineApplication ENUM('Y','N') NOT NULL DEFAULT 'Y';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			#region _152
-			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN LimitLoanToPercentageOfScheme DOUBLE(15, 2) NOT NULL DEFAULT 0;";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD SendSMSReminderWhenDue ENUM('Y','N') DEFAULT 'N';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-			
-            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN RepaymentIntervalType ENUM('WEEK', 'DAY', 'MONTH', 'YEAR', 'QUARTERLY') DEFAULT 'MONTH';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN MaxAmountIssuedWithoutGuarantors DOUBLE(15, 2) NOT NULL DEFAULT 0;";
-			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			#endregion
-			
-			
-			///Saving Schemes
-			SQLStr = "ALTER TABLE Main.SavingSchemes ADD COLUMN AllowMobileContribution ENUM('Y', 'N') DEFAULT 'Y';";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			// staff only
-			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN IsStaffOnly ENUM('Y', 'N') DEFAULT 'N';";
-			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			// online application
-			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN AllowOnlineApplication ENUM('Y', 'N') DEFAULT 'N';";
-			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			
-			#region Loans in Service
-			
-			SQLStr = "ALTER TABLE Main.LoansInService ADD COLUMN LastDefaultedNotificationDate DATE;";
-			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            
-            
-            SQLStr = "ALTER TABLE Main.LoansInService ADD COLUMN InterestBalance DECIMAL(15,2) NOT NULL DEFAULT 0.00 AFTER LoanBalance";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-			#endregion
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            
-            SQLStr = "ALTER TABLE Main.OtherParams CHANGE COLUMN ParamDescr ParamDescr VARCHAR(200) DEFAULT ''";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-            SQLStr = "ALTER TABLE Main.OtherParams CHANGE COLUMN StrValue StrValue TEXT";
-            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
-
-
             SQLStr = "CREATE DATABASE IF NOT EXISTS " + DBName;
             tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
             SQLStr = "USE " + DBName;
             tmpItems.Add(new SQLDDL { Description = "Selecting Database", SQL = SQLStr });
 
-            SQLStr = "ALTER TABLE Main.MainAccount CHANGE COLUMN `name` `name` VARCHAR(20) NOT NULL UNIQUE";
-            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             
             #region Branches
             SQLStr = "CREATE TABLE IF NOT EXISTS Main.Branches(";
@@ -229,6 +94,73 @@ namespace LantaBex.Common.Data
             SQLStr = "INSERT IGNORE INTO Main.UManUsers(ModuleName,UserName,UserPassword,DateModified)values('MAINTENANCE','root','<ROOT_PASSWORD_HASH>',CURRENT_DATE);";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             SQLStr = "INSERT IGNORE INTO Main.UManUsers(ModuleName,UserName,UserPassword,DateModified)values('INVENTORY','root','<ROOT_PASSWORD_HASH>',CURRENT_DATE);";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            #endregion
+
+            #region Tables that the data classes read and write
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.OtherParams(ParamName VARCHAR(100) NOT NULL PRIMARY KEY,ParamDescr VARCHAR(200) DEFAULT '',StrValue TEXT,UserCode VARCHAR(25)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.ExternalUsers(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,UserID VARCHAR(20) NOT NULL PRIMARY KEY,FullNames VARCHAR(200),EMailAddress VARCHAR(100),PhoneNo VARCHAR(20),DesignationCode VARCHAR(20),BranchCode VARCHAR(20),MemberNo VARCHAR(20),UserPassword VARCHAR(255),LastLoginDate DATETIME,LastPasswordChange DATE,IsActive ENUM('Y','N') DEFAULT 'Y',UserType VARCHAR(50)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.ExternalUserPrivileges(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,UserID VARCHAR(20) NOT NULL,Privilege VARCHAR(200) NOT NULL,PRIMARY KEY(UserID,Privilege)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.MiscCharges(ClassCode VARCHAR(20) NOT NULL PRIMARY KEY,SOPenaltyAccNo VARCHAR(25),SOPenalty DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.AccountsNotes(AccountNo VARCHAR(25) NOT NULL,DocDate DATE,Notes TEXT,INDEX(AccountNo)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.AdditionalLoanGracePeriod(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,NewStartDate DATE) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.AgencyCharges(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,ClassCode VARCHAR(20),AccountNo VARCHAR(25),ChargeType VARCHAR(50),FromAmount DOUBLE(15,2) NOT NULL DEFAULT 0,ToAmount DOUBLE(15,2) NOT NULL DEFAULT 0,ChargeAmount DOUBLE(15,2) NOT NULL DEFAULT 0,ChargePercentage DOUBLE(15,2) NOT NULL DEFAULT 0,CommsType VARCHAR(50),AgentComms DOUBLE(15,2) NOT NULL DEFAULT 0,ProviderComms DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.AgenySettings(SettingName VARCHAR(100) NOT NULL PRIMARY KEY,SettingValue VARCHAR(100)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.BOSACreditTypes(CreditName VARCHAR(100) NOT NULL PRIMARY KEY,RecoverSTO ENUM('Y','N') DEFAULT 'N',CrSysCode VARCHAR(150),RetainedAmt DOUBLE(15,2) NOT NULL DEFAULT 0,IsLinkedToStaffPayrollSystem ENUM('Y','N') DEFAULT 'N',NoDoublePostingPerMonth ENUM('Y','N') DEFAULT 'N',AllowUSSD ENUM('Y','N') DEFAULT 'N') ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.BOSACreditTypesLinkAdvances(CreditName VARCHAR(100) NOT NULL,LoanTypeCode VARCHAR(20) NOT NULL,ClassCode VARCHAR(20),PRIMARY KEY(CreditName,LoanTypeCode)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.Beneficiaries(trxID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,MemberNo VARCHAR(20),theNames VARCHAR(200),IDNumber VARCHAR(20),RelationCode VARCHAR(20),DOB DATE,Sex VARCHAR(10),DateRegistered DATE,Email VARCHAR(100),PhoneNo VARCHAR(20),ClaimantName VARCHAR(200),ClaimantID VARCHAR(20),ClaimantPhone VARCHAR(20),ClaimantRelationCode VARCHAR(20),INDEX(MemberNo)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.ChequeSaleType(MyID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,TrxType VARCHAR(50),ClassCode VARCHAR(20),ChequeSaleName VARCHAR(100),DebitAcc VARCHAR(25),CommAcc VARCHAR(25),CommAmount DOUBLE(15,2) NOT NULL DEFAULT 0,Comm2Acc VARCHAR(25),PercentAge DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.ChequeSalesRanges(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,ChequeCode VARCHAR(20),BranchCode VARCHAR(20),BatchDate DATE,StartNo VARCHAR(20),EndNo VARCHAR(20),AuditName VARCHAR(50)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.ChequeTypes(ClassCode VARCHAR(20) NOT NULL,ChequeCode VARCHAR(20) NOT NULL,ChequeName VARCHAR(100),CommPercentage DOUBLE(15,2) NOT NULL DEFAULT 0,MinCommAmount DOUBLE(15,2) NOT NULL DEFAULT 0,MaxCommAmount DOUBLE(15,2) NOT NULL DEFAULT 0,LocalDays INT NOT NULL DEFAULT 0,CommAccount VARCHAR(25),BounceComm DOUBLE(15,2) NOT NULL DEFAULT 0,BounceAccount VARCHAR(25),SpecialChrg ENUM('Y','N') DEFAULT 'N',MinIsMandatory ENUM('Y','N') DEFAULT 'N',InHouse ENUM('Y','N') DEFAULT 'N',RequiresLoan ENUM('Y','N') DEFAULT 'N',PRIMARY KEY(ClassCode,ChequeCode)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.Claimant(id INT NOT NULL PRIMARY KEY AUTO_INCREMENT,MemberNo VARCHAR(20),ClaimantName VARCHAR(200),ClaimantID VARCHAR(20),PhoneNo VARCHAR(20),RelationCode VARCHAR(20),INDEX(MemberNo)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.Emails(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,DocDate DATETIME,RecptEmail VARCHAR(100),EmailSubject VARCHAR(255),EmailBody TEXT,Sent ENUM('N','Y') NOT NULL DEFAULT 'N') ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.FosaGuarantors(LoanSerial VARCHAR(20) NOT NULL,INDEX(LoanSerial)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.LoanProvisioningRates(RangeName VARCHAR(50) NOT NULL PRIMARY KEY,CeilDays INT NOT NULL DEFAULT 0,HRate DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.MPESANumbers(ClassCode VARCHAR(20),AccountNo VARCHAR(25),PhoneNo VARCHAR(20) NOT NULL PRIMARY KEY,Activated VARCHAR(10),MakeUser VARCHAR(30),CheckUser VARCHAR(30),MPESAPin VARCHAR(255),LoginFlag VARCHAR(10),AuthAction VARCHAR(50),LoginAttempts INT NOT NULL DEFAULT 0,AuthActionValidDate DATETIME,OTPFlag VARCHAR(10),OTPAttempts INT NOT NULL DEFAULT 0,RegisterType VARCHAR(50),RegisterStatus VARCHAR(50),RegisterStatusDate DATETIME,RegisterStatusDescription VARCHAR(255),RegisterSuspendStartDate DATETIME,RegisterSuspendEndDate DATETIME,RegisterResponse VARCHAR(255),RegisterResponseDescription VARCHAR(255),RegisterOtherDetails TEXT,RegisterMSISDNRecordHash VARCHAR(255),RegisterAccountNoRecordHash VARCHAR(255),UpdateStatus VARCHAR(50),HasPinBeenChanged VARCHAR(10),IsStaff VARCHAR(10),EmployerCode VARCHAR(20),PayrollNo VARCHAR(20),IsActive VARCHAR(10),IMSI VARCHAR(50),IMEI VARCHAR(50),DenyMobileLoans VARCHAR(10),whitelisted VARCHAR(10),whitelisted_date DATETIME,whitelisted_reason VARCHAR(255),APP_ID VARCHAR(100),MaxAllowedPerDayAmount DOUBLE(15,2) NOT NULL DEFAULT 0,MaxAllowedPerTransaction DOUBLE(15,2) NOT NULL DEFAULT 0,Created TIMESTAMP NOT NULL DEFAULT CURRENT_TIMESTAMP,INDEX(ClassCode,AccountNo),INDEX(EmployerCode,PayrollNo)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.MPESAWithdrawals(TrxID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,DocDate DATE,DocTime TIME,Amount DOUBLE(15,2) NOT NULL DEFAULT 0,ClassCode VARCHAR(20),AccountNo VARCHAR(25),Posted ENUM('Y','N') DEFAULT 'N',Processed ENUM('Y','N') DEFAULT 'N',TransStatus VARCHAR(50),StatusReason VARCHAR(255),MPESAID VARCHAR(50),PhoneNo VARCHAR(20),IsUSSD ENUM('Y','N') DEFAULT 'N',MNOComm DOUBLE(15,2) NOT NULL DEFAULT 0,SaccoComm DOUBLE(15,2) NOT NULL DEFAULT 0,Reason VARCHAR(255)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.MemberBeneficiaries(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,MemberNo VARCHAR(20),BeneficiaryName VARCHAR(200),BeneficiaryID VARCHAR(20),BeneficiaryPercentage DOUBLE(15,2) NOT NULL DEFAULT 0,Notes VARCHAR(255),Contacts VARCHAR(255),INDEX(MemberNo)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.OtherTellerBOSAReceipts(Trx INT NOT NULL PRIMARY KEY AUTO_INCREMENT,ClassCode VARCHAR(20),AccNo VARCHAR(25),Narration VARCHAR(255),DefaultAmount DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.OutStandingCheques(ClassCode VARCHAR(20),AccountNumber VARCHAR(25),ValDate DATE,ChequeNum VARCHAR(20),TransactionNum VARCHAR(50),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(ClassCode,AccountNumber)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SASRAMainSectors(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,MainSectorCode VARCHAR(20) NOT NULL PRIMARY KEY,MainSectorName VARCHAR(200),Description VARCHAR(255)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SASRASubSectors1(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,MainSectorCode VARCHAR(20),SubSector1Code VARCHAR(20) NOT NULL PRIMARY KEY,SubSector1Name VARCHAR(200),Description VARCHAR(255)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SASRASubSectors2(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,SubSector1Code VARCHAR(20),SubSector2Code VARCHAR(20) NOT NULL PRIMARY KEY,SubSector2Name VARCHAR(200),Description VARCHAR(255)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SMSOUT(trans_id INT NOT NULL PRIMARY KEY AUTO_INCREMENT,sms_detail TEXT,msisdn VARCHAR(20),acted_upon VARCHAR(10) DEFAULT 'N',acted_upon_date DATETIME,date_arrived DATETIME,EmployerCode VARCHAR(20),PayrollNo VARCHAR(20)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SMSSubscribers(EmployerCode VARCHAR(20) NOT NULL,PayrollNo VARCHAR(20) NOT NULL,ServiceName VARCHAR(100) NOT NULL,MemberNo VARCHAR(20),PRIMARY KEY(EmployerCode,PayrollNo,ServiceName)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.StandingOrder(TransNum INT NOT NULL PRIMARY KEY AUTO_INCREMENT,ClassCode VARCHAR(20),DocDate DATE,DocNum VARCHAR(50),Details VARCHAR(255),CategoryCode VARCHAR(20),DebitAcc VARCHAR(25),CreditAcc VARCHAR(25),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,Comm DOUBLE(15,2) NOT NULL DEFAULT 0,IsGoingBOSA ENUM('Y','N') DEFAULT 'N',RecoveryPoint VARCHAR(20),IsRecurrent ENUM('Y','N') DEFAULT 'N',IsPenalized ENUM('Y','N') DEFAULT 'N',NumOfMonths INT NOT NULL DEFAULT 0,WhichDayOf INT NOT NULL DEFAULT 0,MonthsRemaining INT NOT NULL DEFAULT 0,IsStopped ENUM('Y','N') DEFAULT 'N',LastDeducted DATE,OverDraw ENUM('Y','N') DEFAULT 'N',Penalty DOUBLE(15,2) NOT NULL DEFAULT 0,Frequency VARCHAR(20),STODayOfWeek INT NOT NULL DEFAULT 0,STOHourOfDay INT NOT NULL DEFAULT 0,INDEX(DocNum),INDEX(ClassCode,DebitAcc)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.SchemesStandingOrder(TransNum INT NOT NULL PRIMARY KEY AUTO_INCREMENT,DocNum VARCHAR(50),SchemeType VARCHAR(20),SchemeCode VARCHAR(20),SchemeName VARCHAR(100),RequiredAmount DOUBLE(15,2) NOT NULL DEFAULT 0,SetAmount DOUBLE(15,2) NOT NULL DEFAULT 0,EmployerCode VARCHAR(20),PayrollNo VARCHAR(20),BosaAccount VARCHAR(25),DistributeToInterestAndLoan ENUM('Y','N') DEFAULT 'N',INDEX(DocNum)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.TopUpLoans(LoanSerialNumber VARCHAR(20) NOT NULL,INDEX(LoanSerialNumber)) ENGINE = InnoDB ;";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.WithdrawalLimitsCharges(RecID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,AccNo VARCHAR(25),FromAmount DOUBLE(15,2) NOT NULL DEFAULT 0,ToAmount DOUBLE(15,2) NOT NULL DEFAULT 0,FixedWithoutNotice DOUBLE(15,2) NOT NULL DEFAULT 0,PercentageWithoutNotice DOUBLE(15,2) NOT NULL DEFAULT 0,FixedWithNotice DOUBLE(15,2) NOT NULL DEFAULT 0,PercentageWithNotice DOUBLE(15,2) NOT NULL DEFAULT 0,ClassCode VARCHAR(20)) ENGINE = InnoDB ;";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             #endregion
 
@@ -552,6 +484,8 @@ namespace LantaBex.Common.Data
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
             SQLStr = "CREATE TABLE IF NOT EXISTS Main.MainAccount(code VARCHAR(3)not null, name VARCHAR(30) not null, index superIndex (code,name)) ENGINE = InnoDB ";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.MainAccount CHANGE COLUMN `name` `name` VARCHAR(20) NOT NULL,ADD UNIQUE KEY IF NOT EXISTS `name`(`name`)";
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
 
             //Second children tiers
@@ -656,10 +590,10 @@ namespace LantaBex.Common.Data
             SQLStr += "INDEX AssIndx(AssetCode),INDEX RateInd(RateStyle),INDEX IdxSerialNo (SerialNo),UNIQUE UniSerialNo (SerialNo),";
             SQLStr += "INDEX IdxInsuranceCode (InsuranceCode),PRIMARY KEY(AssetCode,ClassCode),";
             SQLStr += "INDEX AssDrAcc(DrAcc),INDEX AssCrAcc(CrAcc),INDEX IndAssRptTo(AssRptTo),INDEX AssIndxTwo(AssetCode),";
-            SQLStr += "FOREIGN KEY DrAssetReg(AssRptTo) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE,";
-            SQLStr += "FOREIGN KEY IdxInsuranceCode (InsuranceCode) REFERENCES Main.InsurenceDetails(InsurenceCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
-            SQLStr += "FOREIGN KEY DrAssetReg(DrAcc) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE,";
-            SQLStr += "FOREIGN KEY CrAssetReg(CrAcc) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE";
+            SQLStr += "FOREIGN KEY (AssRptTo) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE,";
+            SQLStr += "FOREIGN KEY (InsuranceCode) REFERENCES Main.InsurenceDetails(InsurenceCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
+            SQLStr += "FOREIGN KEY (DrAcc) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE,";
+            SQLStr += "FOREIGN KEY (CrAcc) REFERENCES Main.AccountsList(sysCode)ON UPDATE CASCADE";
             SQLStr += ") ENGINE = InnoDB ";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
@@ -803,7 +737,7 @@ namespace LantaBex.Common.Data
             SQLStr += "INDEX IdxChargeAccount (ChargeAccount),";
             SQLStr += "UNIQUE UQECodeChargeCode (PayCode,ChargeCode),";
             SQLStr += "FOREIGN KEY FrKPayCode (ChargeAccount) REFERENCES Main.AccountsList (sysCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
-            SQLStr += "FOREIGN KEY FrKPayCode (PayCode) REFERENCES Main.PayMode (PayCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE = InnoDB ";
+            SQLStr += "FOREIGN KEY (PayCode) REFERENCES Main.PayMode (PayCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE = InnoDB ";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
             SQLStr = "CREATE TABLE IF NOT EXISTS Main.PenaltyParameter(";
@@ -814,7 +748,7 @@ namespace LantaBex.Common.Data
             SQLStr += "PenMin DOUBLE(15,2) NOT NULL DEFAULT '0.00',";
             SQLStr += "PenMax DOUBLE(15,2) NOT NULL DEFAULT '0.00',";
             SQLStr += "INDEX IdxsysCode (sysCode),";
-            SQLStr += "FOREIGN KEY IdxsysCode (sysCode) REFERENCES Main.AccountsList (sysCode) ON UPDATE CASCADE ON DELETE RESTRICT) ENGINE = InnoDB ;";
+            SQLStr += "FOREIGN KEY (sysCode) REFERENCES Main.AccountsList (sysCode) ON UPDATE CASCADE ON DELETE RESTRICT) ENGINE = InnoDB ;";
 
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
@@ -884,7 +818,7 @@ namespace LantaBex.Common.Data
             SQLStr += "MandateStartDate DATE,";
             SQLStr += "MandatePeriod INT NOT NULL DEFAULT '0',";
             SQLStr += "MandateExpiriryDate DATE,";
-            SQLStr += "MaxMandateAmt DOUBLE(15,2) NOT NULL DEFAULT '0.00',";
+            SQLStr += "MaxMandateAmt DOUBLE(15,2) NOT NULL DEFAULT '0.00',PhoneNo VARCHAR(20),";
             SQLStr += "INDEX xAccNo(AccountNo),";
             SQLStr += "INDEX IdxAccRef (ClassCode,AccountNo),";
             SQLStr += "FOREIGN KEY FrkAccRef (ClassCode,AccountNo) REFERENCES Main.AccountsList (ClassCode,UserCode) ON UPDATE CASCADE ON DELETE CASCADE) ENGINE = InnoDB ";
@@ -1273,7 +1207,7 @@ namespace LantaBex.Common.Data
             SQLStr += "UserCode VARCHAR(150),SysCode VARCHAR(150),";
             SQLStr += "INDEX indexCA(ModuleName,UserCode),";
             SQLStr += "INDEX indexCSys(ModuleName,SysCode),";
-            SQLStr += "FOREIGN KEY indexCA(ModuleName,UserCode) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
+            SQLStr += "FOREIGN KEY (ModuleName,UserCode) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
             SQLStr += "FOREIGN KEY indexCSys(ModuleName,SysCode) REFERENCES Main.AccountsList(ClassCode,sysCode) ON UPDATE CASCADE ON DELETE RESTRICT";
             SQLStr += ") ENGINE = InnoDB ";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
@@ -1447,7 +1381,7 @@ namespace LantaBex.Common.Data
             SQLStr += " INDEX IdxSysCode (SysCode),";
             SQLStr += " PRIMARY KEY (LoanCode,ChargeCode),";
             SQLStr += " FOREIGN KEY IdxLoanCode (LoanCode) REFERENCES Main.LoanTypes (LoanTypeCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
-            SQLStr += " FOREIGN KEY IdxSysCode (SysCode) REFERENCES Main.AccountsList (sysCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE = InnoDB ";
+            SQLStr += " FOREIGN KEY (SysCode) REFERENCES Main.AccountsList (sysCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE = InnoDB ";
 
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
@@ -1496,7 +1430,7 @@ namespace LantaBex.Common.Data
             SQLStr += " INDEX IdxLoanSerialNumber (LoanSerialNumber),";
             SQLStr += " INDEX IdxAdvicedDate (AdvicedDate),";
             SQLStr += " UNIQUE (EmployerNo,PayrollNo,LoanSerialNumber),";
-            SQLStr += " FOREIGN KEY IdxPayrollNoEmployerNo (EmployerNo,PayrollNo) REFERENCES Main.MembersMasterFile (EmployerCode,PayrollNo) ON UPDATE CASCADE ON DELETE CASCADE,";
+            SQLStr += " FOREIGN KEY (EmployerNo,PayrollNo) REFERENCES Main.MembersMasterFile (EmployerCode,PayrollNo) ON UPDATE CASCADE ON DELETE CASCADE,";
             SQLStr += " FOREIGN KEY IdxLoanSerialNumber (LoanSerialNumber) REFERENCES Main.LoansInService (LoanSerialNumber) ON UPDATE CASCADE ON DELETE CASCADE)ENGINE = InnoDB ";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
@@ -1808,6 +1742,8 @@ namespace LantaBex.Common.Data
                 }
                 #endregion
 
+            SQLStr = "CREATE TABLE IF NOT EXISTS Main.DirectorsAndStaff(MemberNo VARCHAR(20) NOT NULL,Category VARCHAR(20) NOT NULL,PRIMARY KEY(MemberNo),INDEX(Category),FOREIGN KEY(MemberNo) REFERENCES Main.MembersMasterFile(MemberNo) ON DELETE CASCADE ON UPDATE CASCADE)ENGINE=INNODB";
+            tmpItems.Add(new SQLDDL { Description = "Creating Company Assets", SQL = SQLStr });
             SQLStr = "CREATE TABLE IF NOT EXISTS Main.CompanyAssets(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,Transacted ENUM('N','Y') NOT NULL DEFAULT 'N',AssetCode VARCHAR(100) NOT NULL PRIMARY KEY,AssetName VARCHAR(200) NOT NULL,GroupCode VARCHAR(20) NOT NULL,";
                 SQLStr += "Barcode VARCHAR(200),ManufacturerCode VARCHAR(50),PartNo VARCHAR(100),ModelNo VARCHAR(100),SerialNo VARCHAR(100),AssetStatus ENUM('ACTIVE','DISPOSED','OTHER') NOT NULL DEFAULT 'ACTIVE',AssetCondition ENUM('NEW','GOOD','DAMAGED','OLD','OTHER') NOT NULL DEFAULT 'GOOD',";
                 SQLStr += "Notes VARCHAR(250),RegistrationNo VARCHAR(100), ";
@@ -1885,7 +1821,7 @@ namespace LantaBex.Common.Data
                 SQLStr += "INDEX xAccountNo(ClassCode,AccountNo),";
                 SQLStr += "INDEX xForeignIDNo(ForeignIDNo),";
                 SQLStr += "FOREIGN KEY xfkyForeignIDNo(ForeignIDNo) REFERENCES Main.MembersMasterFile(IDNumber) ON UPDATE CASCADE ON DELETE RESTRICT,";
-                SQLStr += "FOREIGN KEY xfkyAccountNo(ClassCode,AccountNo) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT";
+                SQLStr += "FOREIGN KEY (ClassCode,AccountNo) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT";
                 SQLStr += ")ENGINE=INNODB";
                 tmpItems.Add(new SQLDDL { Description = "Creating Inventory Customers Tables", SQL = SQLStr });
 
@@ -1894,7 +1830,7 @@ namespace LantaBex.Common.Data
 
             SQLStr = "CREATE TABLE IF NOT EXISTS Main.ShopSuppliers(RefID INT NOT NULL UNIQUE AUTO_INCREMENT,SupplierCode VARCHAR(20) NOT NULL PRIMARY KEY,SupplierName TEXT NOT NULL,Address VARCHAR(20),PhoneNo VARCHAR(20),FaxNo VARCHAR(20),RegNo VARCHAR(20),IDNo VARCHAR(20) UNIQUE,PINNo VARCHAR(20),VATNo  VARCHAR(20),ClassCode VARCHAR(20) NOT NULL,AccountNo VARCHAR(50) NOT NULL,AltContact VARCHAR(200),EMail VARCHAR(200),ShippingAddress VARCHAR(200),OpeningBalance DOUBLE(15,2) NOT NULL DEFAULT 0,BalDate DATE,Notes TEXT,";
                 SQLStr += "INDEX xAccountNo(ClassCode,AccountNo),";
-                SQLStr += "FOREIGN KEY xfkyAccountNo(ClassCode,AccountNo) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT";
+                SQLStr += "FOREIGN KEY (ClassCode,AccountNo) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT";
                 SQLStr += ")ENGINE=INNODB";
                 tmpItems.Add(new SQLDDL { Description = "Creating Inventory Tables", SQL = SQLStr });
 
@@ -1906,7 +1842,7 @@ namespace LantaBex.Common.Data
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = "ALTER TABLE Main.ShopInvoices ADD INDEX xInvNo(InvoiceNo)" });
-            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = "ALTER TABLE Main.ShopInvoices ADD UNIQUE KEY (InvoiceNo)" });
+            tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = "ALTER TABLE Main.ShopInvoices ADD UNIQUE KEY IF NOT EXISTS InvoiceNo(InvoiceNo)" });
 
             SQLStr = "ALTER TABLE Main.ShopInvoices ADD COLUMN BranchCode VARCHAR(20)";
             tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
@@ -1996,6 +1932,139 @@ namespace LantaBex.Common.Data
 
 
                 tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = "ALTER TABLE mbanking.`MBankingSettings` ADD COLUMN RowID INT(5) NOT NULL UNIQUE AUTO_INCREMENT" });
+
+
+            #region Integrated API
+
+				SQLStr = "CREATE TABLE IF NOT EXISTS Main.BankApiClients(" +
+				 "BankName VARCHAR(20) NOT NULL PRIMARY KEY," +
+				 "ClientID VARCHAR(50) NOT NULL UNIQUE," +
+				 "ClientPassword VARCHAR(255) NOT NULL UNIQUE," +
+				 "ClientStatus ENUM('ACTIVE','DISABLED') NOT NULL DEFAULT 'ACTIVE'," +
+				 "DisableReason TEXT," +
+				 "DisableDate DATE," +
+				 "BadPasswordCount INT NOT NULL DEFAULT 0," +
+				 "DisableUser VARCHAR(20)," +
+				 "LastLogin DATETIME," +
+				 "ClassCode VARCHAR(20) NOT NULL," +
+				 "DepositsAccount VARCHAR(25) NOT NULL UNIQUE," +
+				 "WithdrawalAccount VARCHAR(25) NOT NULL UNIQUE," +
+				 "MaxDepositAmount DECIMAL(15,2) NOT NULL DEFAULT 0," +
+				 "MaxDepositAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0," +
+				 "MaxWithdrawalAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0," +
+				 "MaxDepositAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0," +
+				 "MaxWithdrawalAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0," +
+				 "AllowDeposits ENUM('Y','N') NOT NULL DEFAULT 'Y'," +
+				 "AllowWithdrawals ENUM('Y','N') NOT NULL DEFAULT 'N'," +
+				 " INDEX(ClassCode,DepositsAccount)," +
+				 "INDEX(ClassCode,WithdrawalAccount)," +
+				 " FOREIGN KEY(ClassCode,DepositsAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT," +
+				 " FOREIGN KEY(ClassCode,WithdrawalAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE=INNODB;" +
+				 "";
+				
+				tmpItems.Add(new SQLDDL() { Description = "Creating Database", SQL = SQLStr });
+
+
+				SQLStr = "ALTER TABLE Main.BankApiClients ADD COLUMN BankSaccoCode VARCHAR(20)";
+				
+				tmpItems.Add(new SQLDDL() { Description = "Creating Database", SQL = SQLStr });
+
+				
+            #endregion
+			
+			///Loan Types
+			
+			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN AllowPhoneRequests ENUM('N', 'Y') NOT NULL DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN ConsiderCredits ENUM('N', 'Y') NOT NULL DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN CreditsNoOfMonths INT NOT NULL DEFAULT 0;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN CreditsPercAfterDeductions DOUBLE(15, 2) NOT NULL DEFAULT 0;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN MinNoOfCredits INT NOT NULL DEFAULT 1 AFTER CreditsNoOfMonths;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsUSSD ENUM('Y','N') DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MaxUSSDAmount DOUBLE DEFAULT 0;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MinUSSDAmount DOUBLE DEFAULT 0;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN AutoOffsetOtherLoans ENUM('Y','N') DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffAllowed ENUM('Y','N') DEFAULT 'Y';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffOnly ENUM('Y','N') DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN CheckAverageSalary ENUM('Y','N') DEFAULT 'Y';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN CheckMinimumSalary ENUM('Y','N') DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN MonthsToCheckSalary INT UNSIGNED DEFAULT 1;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			
+			SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN AllowOnlineApplication ENUM('Y','N') NOT NULL DEFAULT 'Y';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			#region _152
+			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN LimitLoanToPercentageOfScheme DOUBLE(15, 2) NOT NULL DEFAULT 0;";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD SendSMSReminderWhenDue ENUM('Y','N') DEFAULT 'N';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+
+			
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN RepaymentIntervalType ENUM('WEEK', 'DAY', 'MONTH', 'YEAR', 'QUARTERLY') DEFAULT 'MONTH';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN MaxAmountIssuedWithoutGuarantors DOUBLE(15, 2) NOT NULL DEFAULT 0;";
+			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			#endregion
+			
+			
+			///Saving Schemes
+			SQLStr = "ALTER TABLE Main.SavingSchemes ADD COLUMN AllowMobileContribution ENUM('Y', 'N') DEFAULT 'Y';";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			// staff only
+			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN IsStaffOnly ENUM('Y', 'N') DEFAULT 'N';";
+			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			// online application
+			SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN AllowOnlineApplication ENUM('Y', 'N') DEFAULT 'N';";
+			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			
+			#region Loans in Service
+			
+			SQLStr = "ALTER TABLE Main.LoansInService ADD COLUMN LastDefaultedNotificationDate DATE;";
+			tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            
+            
+            SQLStr = "ALTER TABLE Main.LoansInService ADD COLUMN InterestBalance DECIMAL(15,2) NOT NULL DEFAULT 0.00 AFTER LoanBalance";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+			#endregion
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            
+            SQLStr = "ALTER TABLE Main.OtherParams CHANGE COLUMN ParamDescr ParamDescr VARCHAR(200) DEFAULT ''";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.OtherParams CHANGE COLUMN StrValue StrValue TEXT";
+            tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
 
 
                 int ErrorsCount = 0;

@@ -1,6 +1,9 @@
+using System;
 using System.IO;
 using LantaBex.Common.Data;
 using LantaBex.Common.Utilities;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace LantaBex.Tests
 {
@@ -29,9 +32,43 @@ namespace LantaBex.Tests
             Settings = manager.GetConnectionDetailsFromFile(ERPSystems.MAIN);
         }
 
+        public static readonly string YearDB = "BOSA" + DateTime.Now.Year;
+        private static bool schemaCreated;
+
+        /// <summary>
+        /// A DAL on the test server, the schema created on it once per test run.
+        /// </summary>
         public static DAL Open()
         {
-            return new DAL(Settings);
+            DAL dal = new DAL(Settings);
+            lock (ConfigDir)
+            {
+                if (!schemaCreated)
+                {
+                    CreateSchema(dal);
+                    schemaCreated = true;
+                }
+            }
+            return dal;
+        }
+
+        /// <summary>
+        /// The schema job as the program runs it: Main, this year's database, then the mobile banking and portal updates.
+        /// </summary>
+        public static void CreateSchema(DAL dal)
+        {
+            new CreateTables(null).CreateMainDBTables(dal, "Main");
+            if (new FinancialYear().GetFinancialYears(dal, "BOSA").Count == 0)
+            {
+                new FinancialYear { DBName = YearDB, YearExtension = DateTime.Now.Year.ToString(), UserDefinedYearName = DateTime.Now.Year.ToString(), ModuleName = "BOSA",
+                    StartDate = DateTime.Now.Year + "-01-01", EndDate = DateTime.Now.Year + "-12-31", YearStatus = "OPENED", AllowBankRecon = "Y" }.SaveAsNew(dal);
+            }
+            foreach (FinancialYear year in new FinancialYear().GetFinancialYears(dal, "BOSA"))
+            {
+                new CreateTables(null).CreateBOSAYearlyTables(dal, year.DBName);
+            }
+            new MBankingDBUpdate().StartDBUpdateMinRequiredForMBanking(dal, new FinancialYear().GetFinancialYears(dal, "BOSA"), null);
+            new MembersPortalDBUpdate().StartDBUpdateMinRequiredForPortal(dal, new FinancialYear().GetFinancialYears(dal, "BOSA"), null);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("SET SESSION  @@old_alter_table='ON'");
             arrSQLQueries.Add("SET LOCAL  @@old_alter_table='ON'");
 
-            strSQL = "CREATE TABLE IF NOT EXISTS Main.BankApiClients(BankName VARCHAR(20) NOT NULL PRIMARY KEY,ClientID VARCHAR(50) NOT NULL UNIQUE,ClientPassword VARCHAR(255) NOT NULL UNIQUE,ClientStatus ENUM('ACTIVE','DISABLED') NOT NULL DEFAULT 'ACTIVE',DisableReason TEXT,DisableDate DATE,BadPasswordCount INT NOT NULL DEFAULT 0,DisableUser VARCHAR(20),LastLogin DATETIME,ClassCode VARCHAR(10) NOT NULL,DepositsAccount VARCHAR(20) NOT NULL UNIQUE,WithdrawalAccount VARCHAR(20) NOT NULL UNIQUE,MaxDepositAmount DECIMAL(15,2) NOT NULL DEFAULT 0,MaxDepositAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0,MaxWithdrawalAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0,MaxDepositAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0,MaxWithdrawalAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0,AllowDeposits ENUM('Y','N') NOT NULL DEFAULT 'Y',AllowWithdrawals ENUM('Y','N') NOT NULL DEFAULT 'N',";
+            strSQL = "CREATE TABLE IF NOT EXISTS Main.BankApiClients(BankName VARCHAR(20) NOT NULL PRIMARY KEY,ClientID VARCHAR(50) NOT NULL UNIQUE,ClientPassword VARCHAR(255) NOT NULL UNIQUE,ClientStatus ENUM('ACTIVE','DISABLED') NOT NULL DEFAULT 'ACTIVE',DisableReason TEXT,DisableDate DATE,BadPasswordCount INT NOT NULL DEFAULT 0,DisableUser VARCHAR(20),LastLogin DATETIME,ClassCode VARCHAR(20) NOT NULL,DepositsAccount VARCHAR(25) NOT NULL UNIQUE,WithdrawalAccount VARCHAR(25) NOT NULL UNIQUE,MaxDepositAmount DECIMAL(15,2) NOT NULL DEFAULT 0,MaxDepositAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0,MaxWithdrawalAmountPerDay DECIMAL(15,2) NOT NULL DEFAULT 0,MaxDepositAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0,MaxWithdrawalAmountPerSession DECIMAL(15,2) NOT NULL DEFAULT 0,AllowDeposits ENUM('Y','N') NOT NULL DEFAULT 'Y',AllowWithdrawals ENUM('Y','N') NOT NULL DEFAULT 'N',";
             strSQL += " INDEX(ClassCode,DepositsAccount),INDEX(ClassCode,WithdrawalAccount),";
             strSQL += " FOREIGN KEY(ClassCode,DepositsAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT,";
             strSQL += " FOREIGN KEY(ClassCode,WithdrawalAccount) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE ON DELETE RESTRICT)ENGINE=INNODB;";
@@ -31,10 +31,8 @@ namespace LantaBex.Common.Data
 
             arrSQLQueries.Add("ALTER TABLE Main.BankApiClients ADD COLUMN BankSaccoCode VARCHAR(20)");
 
-            arrSQLQueries.Add("ALTER TABLE mpesa.mpesa_statements ADD COLUMN Deleted ENUM('N','Y') NOT NULL DEFAULT 'N'");
             arrSQLQueries.Add("ALTER TABLE Main.SavingSchemes ADD COLUMN AllowMobileContribution ENUM('Y', 'N') NOT NULL DEFAULT 'Y';");
             arrSQLQueries.Add("ALTER TABLE Main.LoansInService ADD COLUMN InterestBalance DECIMAL(15,2) NOT NULL DEFAULT 0.00 AFTER LoanBalance");
-            arrSQLQueries.Add("ALTER TABLE SMS.SMSCHARGESSPECIAL ADD UNIQUE KEY kyAcCodeChargeName(ChargeName,AccountCode)");
 
             arrSQLQueries.Add("CREATE TABLE Main.MobileNetworkOperators(OperatorCode INT UNSIGNED PRIMARY KEY NOT NULL, OperatorName VARCHAR(40) NOT NULL)");
             arrSQLQueries.Add("INSERT INTO Main.MobileNetworkOperators(OperatorCode, OperatorName) VALUES('1', 'SAFARICOM LIMITED')");
@@ -50,6 +48,7 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("INSERT INTO mpesa.`B2CStatus`(Service)VALUES('Y')");
 
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS mpesa.`mpesa_statements` (  `statement_id` bigint(20) unsigned NOT NULL AUTO_INCREMENT,  `receipt` varchar(20) NOT NULL,  `statement_date` datetime NOT NULL,  `details` varchar(600) DEFAULT NULL,  `statement_status` varchar(50) DEFAULT NULL,  `withdrawn` double(20,2) DEFAULT NULL,  `paid_in` double(20,2) DEFAULT NULL,  `balance` double(20,2) DEFAULT NULL,  `statement_type` enum('UNKNOWN','Payment','FundsTransfer','SettleBusinessCharges') NOT NULL,  `payment_from_mobile` varchar(20) DEFAULT NULL,  `payment_from_names` varchar(100) DEFAULT NULL,  `payment_to_account` varchar(50) DEFAULT NULL,  `process_status` enum('Pending','Completed','Error') NOT NULL,  PRIMARY KEY (`statement_id`),  UNIQUE KEY `receipt` (`receipt`,`details`)) ENGINE=InnoDB AUTO_INCREMENT=15910");
+            arrSQLQueries.Add("ALTER TABLE mpesa.mpesa_statements ADD COLUMN Deleted ENUM('N','Y') NOT NULL DEFAULT 'N'");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS mpesa.`withdraw_requests` (  `withdraw_requests_id` bigint(20) NOT NULL AUTO_INCREMENT,  `id_number` bigint(20) DEFAULT NULL,  `phone_number` bigint(20) NOT NULL,  `amount` double NOT NULL,  `date_transaction_started` varchar(100) COLLATE utf8_bin DEFAULT NULL,  `date_transaction_ended` varchar(100) COLLATE utf8_bin DEFAULT NULL,  `status` varchar(20) COLLATE utf8_bin NOT NULL,  PRIMARY KEY (`withdraw_requests_id`)) ENGINE=InnoDB AUTO_INCREMENT=17 DEFAULT CHARSET=utf8 COLLATE=utf8_bin");
 
             //mpesa settings tables
@@ -116,19 +115,16 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("CREATE TABLE Main.ExciseDuty(`ClassCode` varchar(10) NOT NULL, `ExcisePerc` double default '0',  `ExciseAccount` varchar(20) NOT NULL,  KEY `ClassCode` (`ClassCode`,`ExciseAccount`),  CONSTRAINT `ExciseDuty_ibfk_1` FOREIGN KEY (`ClassCode`, `ExciseAccount`) REFERENCES Main.AccountsList (`ClassCode`, `UserCode`) ON UPDATE CASCADE) ENGINE=InnoDB");
 
             arrSQLQueries.Add("ALTER TABLE Main.`MPESAWithdrawals` ADD COLUMN StatusReason VARCHAR(500) DEFAULT ''");
-            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN ClassCode ClassCode VARCHAR(20) DEFAULT NULL");
-            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN AccountNo AccountNo VARCHAR(20) DEFAULT NULL");
-            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN SchemeCode SchemeCode VARCHAR(20) DEFAULT NULL");
-            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN AccountCode AccountCode VARCHAR(20) DEFAULT NULL");
             arrSQLQueries.Add("ALTER TABLE Main.OtherParams CHANGE COLUMN ParamDescr ParamDescr VARCHAR(100) DEFAULT ''");
             arrSQLQueries.Add("ALTER TABLE Main.OtherParams CHANGE COLUMN StrValue StrValue TEXT");
 
             //engineering mpesa database
             arrSQLQueries.Add("CREATE DATABASE IF NOT EXISTS mbanking");
+            arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS mbanking.msg_log(originator_id VARCHAR(100),msg_id VARCHAR(100),server_id VARCHAR(100),msg_product_id VARCHAR(100),msg_provider_code VARCHAR(100),msg_charge VARCHAR(20),msg_charge_applied VARCHAR(20),msg_status_code INT,msg_status_description VARCHAR(100),msg_status_date DATETIME,sender_type VARCHAR(50),sender VARCHAR(50),receiver_type VARCHAR(50),receiver VARCHAR(50),msg TEXT,msg_format VARCHAR(20),msg_type VARCHAR(20),msg_command VARCHAR(50),msg_sensitivity VARCHAR(20),msg_category VARCHAR(100),msg_priority INT,msg_source_reference VARCHAR(100),msg_destination_reference VARCHAR(100),msg_xml_data TEXT,msg_send_count INT NOT NULL DEFAULT 0,schedule_msg VARCHAR(10),date_scheduled DATETIME,msg_send_integrity_hash VARCHAR(255),msg_response_description TEXT,msg_response_xml_data TEXT,msg_response_date DATETIME,msg_response_integrity_hash VARCHAR(255),msg_result_description TEXT,msg_result_xml_data TEXT,msg_result_date DATETIME,msg_result_integrity_hash VARCHAR(255),msg_result_submit_count INT,msg_result_submit_status VARCHAR(50),msg_result_submit_description TEXT,msg_result_submit_date DATETIME,msg_general_flag VARCHAR(50),transaction_date DATETIME,date_created DATETIME,LoaneeMemberNo VARCHAR(20),debit_acc_syscode VARCHAR(150),log_username VARCHAR(50),posted ENUM('N','Y') DEFAULT 'N' NOT NULL,INDEX idxpostd(posted))ENGINE=INNODB");
 
             arrSQLQueries.Add("CREATE TABLE mbanking.MBankingCharges(`TransactionType` int(11) NOT NULL UNIQUE AUTO_INCREMENT,  `TransactionName` varchar(200) NOT NULL UNIQUE,  `Narration` varchar(200) DEFAULT NULL,  `Commission` double(15, 4) NOT NULL DEFAULT '0.0000',  `VendorCommission` double(15, 4) NOT NULL DEFAULT '0.0000',  `IntrOnly` smallint(6) NOT NULL DEFAULT '0',  `MBankingCommType` enum('F','P','C') NOT NULL DEFAULT 'F',  `MNOCharge` double (15,4) NOT NULL DEFAULT '0.0000',  `MNOChargeType` enum('F','P','C') NOT NULL DEFAULT 'F',  `MinPerSession` double (15,4) NOT NULL DEFAULT '0.0000',  `MaxPerSession` double (15,4) NOT NULL DEFAULT '0.0000',  `MaxPerDay` double (15,4) NOT NULL DEFAULT '0.0000',  `IsActive` smallint(6) NOT NULL DEFAULT '1',  PRIMARY KEY(`TransactionType`)) ENGINE=InnoDB");
-            arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL UNIQUE AUTO_INCREMENT");
-            arrSQLQueries.Add("ALTER TABLE MBanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL UNIQUE AUTO_INCREMENT");
+            arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL AUTO_INCREMENT");
+            arrSQLQueries.Add("ALTER TABLE MBanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL AUTO_INCREMENT");
             arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges ADD COLUMN SecondPartyCommission DECIMAL(15,2) NOT NULL DEFAULT 0");
             arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges ADD COLUMN MNOChargeRecoverFrom INT NOT NULL DEFAULT 0");
             arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges ADD COLUMN CustomNarration TEXT DEFAULT NULL");
@@ -140,8 +136,8 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges ADD COLUMN MinPerSession DOUBLE(15,2) NOT NULL DEFAULT 0");
             arrSQLQueries.Add("INSERT IGNORE INTO mbanking.MBankingCharges VALUES (1,'BALANCE ENQUIRY',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(2,'MINI STATEMENT',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(3,'WITHDRAWAL',NULL,45.0000,0.0000,0,'F',0.0000,'C',70000.0000,140000.0000,0),(4,'DEPOSIT',NULL,0.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(5,'TRANSFER TO ACCOUNT (OWN)',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(6,'TRANSFER TO ACCOUNT (OTHER)',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(9,'LOAN REQUEST',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(13,'CHEQUE BK REQUEST',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(14,'STOP CHEQUE',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(15,'AIRTIME TOPUP',NULL,5.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(16,'BANKERS CHQ REQUEST',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(17,'BILL PAYMENT',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,20000.0000,1),(18,'ACCOUNT TO BANK',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,20000.0000,1),(19,'REQUEST ADVANCE',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(21,'BUY SHARES',NULL,30.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(30,'PAY LOAN FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(31,'BUY SHARES FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(32,'BUY DEPOSITS FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1)");
             arrSQLQueries.Add("INSERT IGNORE INTO MBanking.MBankingCharges VALUES (1,'BALANCE ENQUIRY',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(2,'MINI STATEMENT',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(3,'WITHDRAWAL',NULL,45.0000,0.0000,0,'F',0.0000,'C',70000.0000,140000.0000,0),(4,'DEPOSIT',NULL,0.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(5,'TRANSFER TO ACCOUNT (OWN)',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(6,'TRANSFER TO ACCOUNT (OTHER)',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(9,'LOAN REQUEST',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(13,'CHEQUE BK REQUEST',NULL,50.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(14,'STOP CHEQUE',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(15,'AIRTIME TOPUP',NULL,5.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(16,'BANKERS CHQ REQUEST',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(17,'BILL PAYMENT',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,20000.0000,1),(18,'ACCOUNT TO BANK',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,20000.0000,1),(19,'REQUEST ADVANCE',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(21,'BUY SHARES',NULL,30.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(30,'PAY LOAN FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(31,'BUY SHARES FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1),(32,'BUY DEPOSITS FROM ACC',NULL,20.0000,0.0000,0,'F',0.0000,'F',0.0000,0.0000,1)");
-            arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL UNIQUE AUTO_INCREMENT");
-            arrSQLQueries.Add("ALTER TABLE MBanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL UNIQUE AUTO_INCREMENT");
+            arrSQLQueries.Add("ALTER TABLE mbanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL AUTO_INCREMENT");
+            arrSQLQueries.Add("ALTER TABLE MBanking.MBankingCharges CHANGE COLUMN TransactionType TransactionType INT NOT NULL AUTO_INCREMENT");
             arrSQLQueries.Add("ALTER TABLE MBanking.MBankingCharges ADD COLUMN MinPerSession DECIMAL(15,2) NOT NULL DEFAULT 0");
             arrSQLQueries.Add("UPDATE mbanking.MBankingCharges SET TransactionName='REPAY LOAN - ACC' WHERE TransactionName='PAY LOAN FROM ACC'");
             arrSQLQueries.Add("UPDATE mbanking.MBankingCharges SET TransactionName='BUY SHARES FROM ACC' WHERE TransactionName='BUY SHARES - ACC'");
@@ -214,7 +210,7 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("ALTER TABLE Main.`B2CSettings` ADD COLUMN MpesaFloatDailyLimit DOUBLE DEFAULT 0");
             arrSQLQueries.Add("ALTER TABLE Main.`B2CSettings` ADD COLUMN MpesaFloatPerTransaction DOUBLE DEFAULT 0");
 
-            strSQL = "ALTER TABLE mpesa.mpesa_statements CHANGE COLUMN receipt receipt VARCHAR(50) NOT NULL UNIQUE";
+            strSQL = "ALTER TABLE mpesa.mpesa_statements CHANGE COLUMN receipt receipt VARCHAR(50) NOT NULL";
             arrSQLQueries.Add(strSQL);
 
             strSQL = "CREATE TABLE IF NOT EXISTS mbanking.mbanking_transactions(ref_id bigint(10) unsigned not null unique auto_increment,trans_timestamp timestamp not null default CURRENT_TIMESTAMP,api_request_id VARCHAR(50) NOT NULL UNIQUE,phone_no VARCHAR(20) not null,class_code VARCHAR(20) DEFAULT 'BOSA',account_no varchar(20) ,amount double(15,2) not null default 0,";
@@ -384,6 +380,9 @@ namespace LantaBex.Common.Data
 
             //sms database
             arrSQLQueries.Add("CREATE DATABASE IF NOT EXISTS `SMS`");
+            arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS SMS.msg_log(msg_product_id VARCHAR(100),apply_transaction_charge VARCHAR(10),msg_status_code INT,msg_status_description VARCHAR(100),msg_status_date DATETIME,sender VARCHAR(50),receiver VARCHAR(50),msg TEXT,msg_type VARCHAR(20),msg_source_reference VARCHAR(100),msg_destination_reference VARCHAR(100),msg_xml_data TEXT,msg_priority INT,msg_send_count INT NOT NULL DEFAULT 0,schedule_msg VARCHAR(10),date_scheduled DATETIME,msg_send_integrity_hash VARCHAR(255),msg_response_xml_data TEXT,msg_response_integrity_hash VARCHAR(255),transaction_date DATETIME,date_created DATETIME)ENGINE=INNODB");
+            arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS SMS.SMSCHARGESSPECIAL(ChargeName VARCHAR(100) NOT NULL,Amount DOUBLE(15,2) NOT NULL DEFAULT 0,ClassCode VARCHAR(20),AccountCode VARCHAR(25) NOT NULL)ENGINE=INNODB");
+            arrSQLQueries.Add("ALTER TABLE SMS.SMSCHARGESSPECIAL ADD UNIQUE KEY kyAcCodeChargeName(ChargeName,AccountCode)");
             strSQL = "CREATE TABLE IF NOT EXISTS SMS.SMSAccountsInterface (";
             strSQL += "`InterfaceName` varchar(100) NOT NULL DEFAULT '',";
             strSQL += "`AccountCode` varchar(20) NOT NULL DEFAULT '',";
@@ -578,7 +577,7 @@ namespace LantaBex.Common.Data
                 arrSQLQueries.Add(strSQL);
                 strSQL = "ALTER TABLE " + fY.DBName + ".MemberLoanApplication ADD INDEX idxFAccCls(ClassCode,FOSAAccount)";
                 arrSQLQueries.Add(strSQL);
-                strSQL = "ALTER TABLE " + fY.DBName + ".MemberLoanApplication ADD FOREIGN KEY fkFAccCls(ClassCode,FOSAAccount) REFERENCES Main.MembersAccounts(ClassCode,UserCode) ON DELETE RESTRICT ON UPDATE CASCADE";
+                strSQL = "ALTER TABLE " + fY.DBName + ".MemberLoanApplication ADD FOREIGN KEY fkFAccCls(ClassCode,FOSAAccount) REFERENCES Main.MembersAccounts(ClassCode,AccountNo) ON DELETE RESTRICT ON UPDATE CASCADE";
                 arrSQLQueries.Add(strSQL);
                 strSQL = "ALTER TABLE " + fY.DBName + ".MemberLoanApplication ADD COLUMN BankName VARCHAR(200)";
                 arrSQLQueries.Add(strSQL);
@@ -715,6 +714,10 @@ namespace LantaBex.Common.Data
             arrSQLQueries.Add("ALTER TABLE Main.MPESANumbers ADD CONSTRAINT fkeyB2CEmpPayNo FOREIGN KEY (EmployerCode,PayrollNo) REFERENCES Main.MembersMasterFile(EmployerCode,PayrollNo) ON UPDATE CASCADE ON DELETE RESTRICT");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS Main.`MPESATrxSettings` (  `AccountCode` char(2) NOT NULL DEFAULT '',  `SchemeCode` varchar(20) NOT NULL DEFAULT '',  `IsBOSA` enum('Y','N') DEFAULT 'N',  `SchemeDescription` varchar(40) NOT NULL DEFAULT '',  PRIMARY KEY (`AccountCode`),  UNIQUE KEY `SchemeCode` (`SchemeCode`)) ENGINE=InnoDB");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS Main.MPESATransactions(TrxID int auto_increment unique not null,DocDate date,DocTime time not null,ClassCode varchar(20) not null,AccountNo varchar(20) not null,AccountCode char(2) not null,SchemeCode varchar(20) not null,DocNum varchar(20) unique not null,PhoneNo varchar(20) not null,Amount double default 0,Details varchar(100) not null,index(ClassCode,AccountNo),index(DocDate),index(DocTime),index(AccountCode),FOREIGN KEY(ClassCode,AccountNo) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE,FOREIGN KEY(AccountCode) REFERENCES Main.MPESATrxSettings(AccountCode) ON UPDATE CASCADE)ENGINE=INNODB");
+            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN ClassCode ClassCode VARCHAR(20) DEFAULT NULL");
+            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN AccountNo AccountNo VARCHAR(20) DEFAULT NULL");
+            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN SchemeCode SchemeCode VARCHAR(20) DEFAULT NULL");
+            arrSQLQueries.Add("ALTER TABLE Main.MPESATransactions CHANGE COLUMN AccountCode AccountCode VARCHAR(20) DEFAULT NULL");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS  mpesa.`B2CStatus` (  `Service` ENUM('Y','N') NOT NULL DEFAULT 'Y',  PRIMARY KEY (`Service`)) ENGINE=MYISAM");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS Main.B2CSettings(ClassCode VARCHAR(20) NOT NULL,B2CUtilityAcc VARCHAR(20) NOT NULL,SaccoCommissionAcc VARCHAR(20) NOT NULL,MaxAmount DOUBLE DEFAULT 0,INDEX(ClassCode,B2CUtilityAcc),INDEX(ClassCode,SaccoCommissionAcc),FOREIGN KEY(ClassCode,B2CUtilityAcc) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE, FOREIGN KEY(ClassCode,SaccoCommissionAcc) REFERENCES Main.AccountsList(ClassCode,UserCode) ON UPDATE CASCADE,  MNOOperatorCharge DOUBLE DEFAULT 0)ENGINE=INNODB");
             arrSQLQueries.Add("CREATE TABLE IF NOT EXISTS Main.B2CCommissionsTable(AmountFrom DOUBLE DEFAULT 0, AmountTo DOUBLE DEFAULT 0,Commission DOUBLE DEFAULT 0)ENGINE=INNODB");

@@ -286,7 +286,7 @@ namespace LantaBex.Common.Data
                 });
 
 
-                strSQL = "ALTER TABLE  " + strDBName + ".CustomerCashTransfers CHANGE COLUMN DocNo DocNo VARCHAR(250) NOT NULL UNIQUE";
+                strSQL = "ALTER TABLE  " + strDBName + ".CustomerCashTransfers CHANGE COLUMN DocNo DocNo VARCHAR(250) NOT NULL";
 
                 lstDDLs.Add(new SQLDDL
                 {

@@ -27,6 +27,11 @@ namespace LantaBex.Common.Data
 
             mDAL.DisableSanityCheck = true;
 
+            SQL = "CREATE DATABASE IF NOT EXISTS " + DBName;
+            pDDLList.Add(new SQLDDL() { Description = "Creating Database", SQL = SQL });
+            SQL = "USE " + DBName;
+            pDDLList.Add(new SQLDDL() { Description = "Selecting Database", SQL = SQL });
+
             SQL = "USE " + DBName;
 
             SQL = "CREATE DATABASE IF NOT EXISTS AssetsDocuments";
@@ -85,10 +90,6 @@ namespace LantaBex.Common.Data
             SQL += "FOREIGN KEY(AssetCode) REFERENCES Main.CompanyAssets(AssetCode) ON UPDATE CASCADE ON DELETE CASCADE)ENGINE=INNODB";
             pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
 
-            SQL = "CREATE DATABASE IF NOT EXISTS " + DBName;
-            pDDLList.Add(new SQLDDL() { Description = "Creating Database", SQL = SQL });
-            SQL = "USE " + DBName;
-            pDDLList.Add(new SQLDDL() { Description = "Selecting Database", SQL = SQL });
 
             
             SQL = "CREATE TABLE IF NOT EXISTS BOSASettings(";
@@ -98,6 +99,69 @@ namespace LantaBex.Common.Data
             SQL += "FinancialYear VARCHAR(60), ";
             SQL += "AccountFormats VARCHAR(60)";
             SQL += ") ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".BOSAFinancialMonths(MonthID VARCHAR(2) NOT NULL PRIMARY KEY,MonthName VARCHAR(20) NOT NULL,Status ENUM('OPENED','CLOSED') NOT NULL DEFAULT 'OPENED',CalendarYear INT NOT NULL,DB_Extension VARCHAR(20)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".Settings(Parameter VARCHAR(100) NOT NULL PRIMARY KEY,Setting VARCHAR(100)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".chartAccounts(SubOf VARCHAR(150) NOT NULL PRIMARY KEY,January DOUBLE(15,2) NOT NULL DEFAULT 0,February DOUBLE(15,2) NOT NULL DEFAULT 0,March DOUBLE(15,2) NOT NULL DEFAULT 0,April DOUBLE(15,2) NOT NULL DEFAULT 0,May DOUBLE(15,2) NOT NULL DEFAULT 0,June DOUBLE(15,2) NOT NULL DEFAULT 0,July DOUBLE(15,2) NOT NULL DEFAULT 0,August DOUBLE(15,2) NOT NULL DEFAULT 0,September DOUBLE(15,2) NOT NULL DEFAULT 0,October DOUBLE(15,2) NOT NULL DEFAULT 0,November DOUBLE(15,2) NOT NULL DEFAULT 0,December DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".FinalBudget(sysCode VARCHAR(150) NOT NULL PRIMARY KEY) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".SupplimentBudget(sysCode VARCHAR(150) NOT NULL PRIMARY KEY) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".TreasuryTransactions(EntryNumber VARCHAR(20),TransName VARCHAR(100),Details VARCHAR(255),UserName VARCHAR(30),TreasuryAccountCode VARCHAR(25),TransDate DATE,TransTime TIME,DebitAccount VARCHAR(25),CreditAccount VARCHAR(25),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,DocNo VARCHAR(100),EntryStamp TIMESTAMP NOT NULL DEFAULT CURRENT_TIMESTAMP,ModuleName VARCHAR(20),DebitAmount DOUBLE(15,2) NOT NULL DEFAULT 0,CreditAmount DOUBLE(15,2) NOT NULL DEFAULT 0,OldBal DOUBLE(15,2) NOT NULL DEFAULT 0,NewBal DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(TreasuryAccountCode)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".EODTellerReconciliation(TellerName VARCHAR(30) NOT NULL,TellerAccount VARCHAR(25) NOT NULL,EOD_Date DATE NOT NULL,Bal_BF DOUBLE(15,2) NOT NULL DEFAULT 0,TotalReceipts DOUBLE(15,2) NOT NULL DEFAULT 0,TotalPayments DOUBLE(15,2) NOT NULL DEFAULT 0,SystemCIH DOUBLE(15,2) NOT NULL DEFAULT 0,ActualCIH DOUBLE(15,2) NOT NULL DEFAULT 0,Difference DOUBLE(15,2) NOT NULL DEFAULT 0,BAl_CD DOUBLE(15,2) NOT NULL DEFAULT 0,DocNo VARCHAR(100),ModuleName VARCHAR(20),Posted ENUM('Y','N') DEFAULT 'N',PostedBy VARCHAR(30),ShortageAccCode VARCHAR(25),SurplusAccCode VARCHAR(25),PRIMARY KEY(TellerName,TellerAccount,EOD_Date)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".PettyCash(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,DocNo VARCHAR(50),ExpenseAcc VARCHAR(25),ClassCode VARCHAR(20),CustomerAcc VARCHAR(25),PayMode VARCHAR(50),TellerAcc VARCHAR(25),TransDate DATE,ApprovalDate DATE,PostDate DATE,CaptureUser VARCHAR(30),ApprovalUser VARCHAR(30),PostUser VARCHAR(30),Status VARCHAR(20),Posted ENUM('Y','N') DEFAULT 'N',Description VARCHAR(255),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,RejectionReason VARCHAR(255),PaidTo VARCHAR(200),IDNumber VARCHAR(20),BranchCode VARCHAR(20),OtherAcc VARCHAR(25),INDEX(DocNo)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".ChequeTransactions(TransactionNum VARCHAR(50) NOT NULL PRIMARY KEY,ClassCode VARCHAR(20),AccountNumber VARCHAR(25),BankAccount VARCHAR(25),MainBankCode VARCHAR(20),ChequeCode VARCHAR(20),ChequeNum VARCHAR(20),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,BatchDate DATE,DocDate DATE,ValDate DATE,DocNumber VARCHAR(100),Period VARCHAR(10),Details VARCHAR(255),Status VARCHAR(20),TellerName VARCHAR(30),ClearSysCode VARCHAR(150),ReValueReason VARCHAR(255),INDEX(ClassCode,AccountNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".ChequeLeafTransactions(MyID INT NOT NULL,ClassCode VARCHAR(20),AccountNumber VARCHAR(25),DocNum VARCHAR(100),ChequeNum VARCHAR(20),DebitAccount VARCHAR(25),CommAmount DOUBLE(15,2) NOT NULL DEFAULT 0,Amount DOUBLE(15,2) NOT NULL DEFAULT 0,Payee VARCHAR(200),BranchCode VARCHAR(20),Period VARCHAR(10),MemberSale ENUM('Y','N') DEFAULT 'Y',TellerName VARCHAR(30),BatchDate DATE,INDEX(MyID)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".Coinage(TransDescription VARCHAR(255),CoinDate DATE,TellerName VARCHAR(30),DocNo VARCHAR(100),Denomination DOUBLE(15,2) NOT NULL DEFAULT 0,DenominationCount INT NOT NULL DEFAULT 0,BadCoinage DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(DocNo)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".LoanAppraisals(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,VoucherNo VARCHAR(50),LoanDate DATE,AppraisalPeriod VARCHAR(10),MemberNumber VARCHAR(20),LoanCycle INT NOT NULL DEFAULT 0,Age INT NOT NULL DEFAULT 0,RequestedAmount DOUBLE(15,2) NOT NULL DEFAULT 0,TotalOwnShares DOUBLE(15,2) NOT NULL DEFAULT 0,CommittedShares DOUBLE(15,2) NOT NULL DEFAULT 0,PurposeForLoan VARCHAR(255),LoanStatus VARCHAR(20),LoanType VARCHAR(20),ClassCode VARCHAR(20),CreditAccount VARCHAR(25),AppraiseUser VARCHAR(30),ApproveUser VARCHAR(30),VerifyUser VARCHAR(30),VerifyDate DATE,Verified ENUM('Y','N') DEFAULT 'N',BankInstallment DOUBLE(15,2) NOT NULL DEFAULT 0,RepayFormular VARCHAR(50),PostUser VARCHAR(30),LnIntrust DOUBLE(15,2) NOT NULL DEFAULT 0,PayEFT ENUM('Y','N') DEFAULT 'N',InsuranceFactor DOUBLE(15,2) NOT NULL DEFAULT 0,PaymentMode VARCHAR(50),ViolationReason VARCHAR(255),UpFrontCharges DOUBLE(15,2) NOT NULL DEFAULT 0,IntAdjusted ENUM('Y','N') DEFAULT 'N',IntTypeAdjusted ENUM('Y','N') DEFAULT 'N',FormularAdjusted ENUM('Y','N') DEFAULT 'N',RequestedRepayAmt DOUBLE(15,2) NOT NULL DEFAULT 0,HRRepayAmt DOUBLE(15,2) NOT NULL DEFAULT 0,HRApproved ENUM('Y','N') DEFAULT 'N',EditedAfterHR ENUM('Y','N') DEFAULT 'N',BranchCode VARCHAR(20),SectorDescCode VARCHAR(20),SubSector2Code VARCHAR(20),INDEX(MemberNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalParameters(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,InterestType VARCHAR(20),Interest DOUBLE(15,2) NOT NULL DEFAULT 0,MAXRepaymentPeriod INT NOT NULL DEFAULT 0,MAXLoanAmount DOUBLE(15,2) NOT NULL DEFAULT 0,GracePeriod INT NOT NULL DEFAULT 0,PercentageOfIncome DOUBLE(15,2) NOT NULL DEFAULT 0,RoundDownValue DOUBLE(15,2) NOT NULL DEFAULT 0,SharesMultiplier DOUBLE(15,2) NOT NULL DEFAULT 0,MINSharesAmount DOUBLE(15,2) NOT NULL DEFAULT 0,MINMembershipPeriod INT NOT NULL DEFAULT 0,DualLoan ENUM('Y','N') DEFAULT 'N',CalenderYear ENUM('Y','N') DEFAULT 'N',UseCommittedShares ENUM('Y','N') DEFAULT 'N',SharesBoostWAITPeriod INT NOT NULL DEFAULT 0,LoanClearanceWAITPeriod INT NOT NULL DEFAULT 0,WaitingPeriod INT NOT NULL DEFAULT 0,MAXGuarantors INT NOT NULL DEFAULT 0,MINGuarantors INT NOT NULL DEFAULT 0,MAXTimesToGuarantee INT NOT NULL DEFAULT 0,RetirementAge INT NOT NULL DEFAULT 0,UsesSalary ENUM('Y','N') DEFAULT 'N',ConstantInt ENUM('Y','N') DEFAULT 'N',ConstantAmt ENUM('Y','N') DEFAULT 'N',IgnoreSalComputationIfBlank ENUM('Y','N') DEFAULT 'N',RecFromSal ENUM('Y','N') DEFAULT 'N',RecFromCashDep ENUM('Y','N') DEFAULT 'N',RecFromChqs ENUM('Y','N') DEFAULT 'N',RecFromRefunds ENUM('Y','N') DEFAULT 'N',RecAuto ENUM('Y','N') DEFAULT 'N') ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalReport(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,TotalShares DOUBLE(15,2) NOT NULL DEFAULT 0,SharesMultiplied DOUBLE(15,2) NOT NULL DEFAULT 0,IncomeFractionised DOUBLE(15,2) NOT NULL DEFAULT 0,TotalDeductionsFromIncome DOUBLE(15,2) NOT NULL DEFAULT 0,RecommendedAmount DOUBLE(15,2) NOT NULL DEFAULT 0,InstallmentAmount DOUBLE(15,2) NOT NULL DEFAULT 0,RepaymentPeriod INT NOT NULL DEFAULT 0,StartPeriod VARCHAR(10),StartMonthName VARCHAR(20),StartYear INT NOT NULL DEFAULT 0,Reasons TEXT,SalaryEligibiliy DOUBLE(15,2) NOT NULL DEFAULT 0,SharesEligibiliy DOUBLE(15,2) NOT NULL DEFAULT 0,GrantsEligibiliy DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalDeductions(LoanSerialNumber VARCHAR(20) NOT NULL,DeductionCode VARCHAR(20),DeductionName VARCHAR(200),DeductionAmount DOUBLE(15,2) NOT NULL DEFAULT 0,IsStatutory ENUM('Y','N') DEFAULT 'N',INDEX(LoanSerialNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalEarnings(LoanSerialNumber VARCHAR(20) NOT NULL,EarningCode VARCHAR(20),EarningName VARCHAR(200),ComputationalPercentage DOUBLE(15,2) NOT NULL DEFAULT 0,EarningAmount DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(LoanSerialNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalGuarantors(LoanSerialNumber VARCHAR(20) NOT NULL,GuarantorMemberNumber VARCHAR(20) NOT NULL,AvailableShares DOUBLE(15,2) NOT NULL DEFAULT 0,AvailableLoanBal DOUBLE(15,2) NOT NULL DEFAULT 0,SharesToCommit DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(LoanSerialNumber),INDEX(GuarantorMemberNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AppraisalOtherLoans(LoanSerialNumber VARCHAR(20) NOT NULL,OtherLoanSerialNumber VARCHAR(20),LoanBalance DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(LoanSerialNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".OtherLoanSecurities(LoanSerialNumber VARCHAR(20) NOT NULL,INDEX(LoanSerialNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AutoLnDistribution(LoanSerialNumber VARCHAR(20) NOT NULL,TransType ENUM('S','L','I','O') NOT NULL,AccCr VARCHAR(150),Scheme VARCHAR(20),ClearLoanCode VARCHAR(20),OffsetInt VARCHAR(20),AutoAmt DOUBLE(15,2) NOT NULL DEFAULT 0,OtherNarration VARCHAR(255),Posted ENUM('Y','N') DEFAULT 'N',INDEX(LoanSerialNumber)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".ApprovedLoans(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,DateOfApproval DATE,ApprovalPeriod VARCHAR(10),ApprovedAmount DOUBLE(15,2) NOT NULL DEFAULT 0,InstallmentAmount DOUBLE(15,2) NOT NULL DEFAULT 0,RepaymentPeriod INT NOT NULL DEFAULT 0,StartPeriod VARCHAR(10),StartMonthName VARCHAR(20),StartYear INT NOT NULL DEFAULT 0,ViolatesLP ENUM('Y','N') DEFAULT 'N',AprvStart VARCHAR(20),Commission DOUBLE(15,2) NOT NULL DEFAULT 0,ConstantInt ENUM('Y','N') DEFAULT 'N',ConstantAmt ENUM('Y','N') DEFAULT 'N',PostedAmt DOUBLE(15,2) NOT NULL DEFAULT 0) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".RejectedLoans(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,DateOfRejection DATE,RejectionPeriod VARCHAR(10),ReasonStatement TEXT) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".DeferredLoans(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,DateOfDefering DATE,DeferringPeriod VARCHAR(10)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".PostedLoans(LoanSerialNumber VARCHAR(20) NOT NULL PRIMARY KEY,DateOfPosting DATE,PostingPeriod VARCHAR(10),PostedAmount DOUBLE(15,2) NOT NULL DEFAULT 0,InstallmentAmount DOUBLE(15,2) NOT NULL DEFAULT 0,RepaymentPeriod INT NOT NULL DEFAULT 0,StartPeriod VARCHAR(10),StartMonthName VARCHAR(20),StartYear INT NOT NULL DEFAULT 0,ChequeNo VARCHAR(50),ChequeDate DATE) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".OtherCreditAdviceControl(BatchNo VARCHAR(20) NOT NULL,Period VARCHAR(10) NOT NULL,BatchDate DATE,ChqNo VARCHAR(50),PaymentType VARCHAR(100),PaymentDescription VARCHAR(255),BranchCode VARCHAR(20),PRIMARY KEY(BatchNo,Period)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".PayoutBatchDetails(CustomerAcc VARCHAR(25),PeriodCode VARCHAR(10),Posted ENUM('Y','N') DEFAULT 'N',Amount DOUBLE(15,2) NOT NULL DEFAULT 0,INDEX(CustomerAcc)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".DividendsParameters(SchemeCode VARCHAR(20) NOT NULL PRIMARY KEY,DisplayOnWebPortal ENUM('Y','N') DEFAULT 'N',CalculateUsingMonthlyShares ENUM('Y','N') DEFAULT 'N',UseBothSharesAndDeposits ENUM('Y','N') DEFAULT 'N',MaximumShares DOUBLE(15,2) NOT NULL DEFAULT 0,AmountPerShare DOUBLE(15,2) NOT NULL DEFAULT 0,RatePerShare DOUBLE(15,2) NOT NULL DEFAULT 0,RateForDeposits DOUBLE(15,2) NOT NULL DEFAULT 0,ProcessingFees DOUBLE(15,2) NOT NULL DEFAULT 0,TaxRate DOUBLE(15,2) NOT NULL DEFAULT 0,ProcessingFeesGL_Acc VARCHAR(25),TaxGL_Acc VARCHAR(25),CreditSharesForNet ENUM('Y','N') DEFAULT 'N',AmountToCreditShares DOUBLE(15,2) NOT NULL DEFAULT 0,DoNotChargeProcessingFees ENUM('Y','N') DEFAULT 'N',NetAmountNotToChargeProcessingFees DOUBLE(15,2) NOT NULL DEFAULT 0,MinimumMembership INT NOT NULL DEFAULT 0,RateType VARCHAR(20),FixedMargin DOUBLE(15,2) NOT NULL DEFAULT 0,Capitalize ENUM('Y','N') DEFAULT 'N',CapitalizeRate DOUBLE(15,2) NOT NULL DEFAULT 0,CapitalizeToScheme VARCHAR(20),EndPeriod VARCHAR(10)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".ProcessedDividends(MemberNo VARCHAR(20),EmployerCode VARCHAR(20) NOT NULL,PayrollNo VARCHAR(20) NOT NULL,SchemeCode VARCHAR(20) NOT NULL,Posted ENUM('Y','N') DEFAULT 'N',OpeningBalance DOUBLE(15,2) NOT NULL DEFAULT 0,January DOUBLE(15,2) NOT NULL DEFAULT 0,February DOUBLE(15,2) NOT NULL DEFAULT 0,March DOUBLE(15,2) NOT NULL DEFAULT 0,April DOUBLE(15,2) NOT NULL DEFAULT 0,May DOUBLE(15,2) NOT NULL DEFAULT 0,June DOUBLE(15,2) NOT NULL DEFAULT 0,July DOUBLE(15,2) NOT NULL DEFAULT 0,August DOUBLE(15,2) NOT NULL DEFAULT 0,September DOUBLE(15,2) NOT NULL DEFAULT 0,October DOUBLE(15,2) NOT NULL DEFAULT 0,November DOUBLE(15,2) NOT NULL DEFAULT 0,December DOUBLE(15,2) NOT NULL DEFAULT 0,MaximumShares DOUBLE(15,2) NOT NULL DEFAULT 0,TotalDeposits DOUBLE(15,2) NOT NULL DEFAULT 0,TotalShareContribution DOUBLE(15,2) NOT NULL DEFAULT 0,DividendsEarnedOnMaximumShares DOUBLE(15,2) NOT NULL DEFAULT 0,InterestEarnedOnDeposits DOUBLE(15,2) NOT NULL DEFAULT 0,TotalDividendsEarnedBeforeTax DOUBLE(15,2) NOT NULL DEFAULT 0,TotalTaxCharged DOUBLE(15,2) NOT NULL DEFAULT 0,DividendsAfterTaxBeforeDeductingProcessingFees DOUBLE(15,2) NOT NULL DEFAULT 0,ProcessingFees DOUBLE(15,2) NOT NULL DEFAULT 0,DividendsEarnedAfterTaxAndProcessingFees DOUBLE(15,2) NOT NULL DEFAULT 0,RateType VARCHAR(20),FixedMargin DOUBLE(15,2) NOT NULL DEFAULT 0,SentSMS ENUM('Y','N') DEFAULT 'N',PRIMARY KEY(EmployerCode,PayrollNo,SchemeCode)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".DivdPayMode(EmployerCode VARCHAR(20) NOT NULL,PayrollNo VARCHAR(20) NOT NULL,AmountEarned DOUBLE(15,2) NOT NULL DEFAULT 0,PayMode VARCHAR(20),GeneralPayMode VARCHAR(20),LoanSerialNumber VARCHAR(20),AmountToPay DOUBLE(15,2) NOT NULL DEFAULT 0,SchemeCode VARCHAR(20),FOSA_Account VARCHAR(25),ClassCode VARCHAR(20),Posted ENUM('Y','N') DEFAULT 'N',PostToSchemeCode VARCHAR(20),INDEX(EmployerCode,PayrollNo),INDEX(PostToSchemeCode)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".DividendsInstructions(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,EmployerCode VARCHAR(20),PayrollNo VARCHAR(20),SchemeCode VARCHAR(20),BPType VARCHAR(20),LoanSerialNumber VARCHAR(20),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,CaptureUser VARCHAR(30),PostUser VARCHAR(30),Posted ENUM('Y','N') DEFAULT 'N',BatchDate DATE,PostDate DATE,GroupNo VARCHAR(20),INDEX(EmployerCode,PayrollNo)) ENGINE = InnoDB ";
+            pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".AgentTransactions(ClassCode VARCHAR(20)) ENGINE = InnoDB ";
             pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
 
             
@@ -290,7 +354,7 @@ namespace LantaBex.Common.Data
             pDDLList.Add(new SQLDDL() { Description = "Creating MemberLoanApplications", SQL = SQL }); // 1
 
 
-            SQL = "ALTER TABLE " + DBName + ".MemberLoanApplication ADD CONSTRAINT fkFAccCls FOREIGN KEY(ClassCode,FOSAAccount) REFERENCES Main.MembersAccounts(ClassCode,UserCode) ON DELETE RESTRICT ON UPDATE CASCADE";
+            SQL = "ALTER TABLE " + DBName + ".MemberLoanApplication ADD CONSTRAINT fkFAccCls FOREIGN KEY(ClassCode,FOSAAccount) REFERENCES Main.MembersAccounts(ClassCode,AccountNo) ON DELETE RESTRICT ON UPDATE CASCADE";
             pDDLList.Add(new SQLDDL() { Description = "Creating MemberLoanApplications", SQL = SQL }); // 1
 
 
@@ -944,6 +1008,19 @@ namespace LantaBex.Common.Data
             {
                 string TableRef = (HX + 1) < 10 ? "0" + (HX + 1).ToString() : (HX + 1).ToString();
 
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".Transactions" + TableRef + "(Trx INT NOT NULL PRIMARY KEY AUTO_INCREMENT,SysCode VARCHAR(150),Class_code VARCHAR(20),UserCode VARCHAR(25),Activity VARCHAR(100),Period VARCHAR(10),Emp_code VARCHAR(20),Payroll_No VARCHAR(20),Document_no VARCHAR(100),Cheque_no VARCHAR(50),Document_Ref_no VARCHAR(100),ForeignDocNo VARCHAR(100),ForeignDocDate DATE,Document_Date DATE,Cheque_date DATE,Debit DOUBLE(15,2) NOT NULL DEFAULT 0,Credit DOUBLE(15,2) NOT NULL DEFAULT 0,Description VARCHAR(255),ForeignAcc VARCHAR(100),BranchCD VARCHAR(20),Posted ENUM('Y','N') DEFAULT 'Y',CLERK VARCHAR(30),Authoriser VARCHAR(30),Day DATE,currTIME TIME,Recon ENUM('Y','N') DEFAULT 'N',TransType VARCHAR(20),SMSCharged ENUM('Y','N') DEFAULT 'N',BranchReportCode VARCHAR(10),INDEX(SysCode),INDEX(Document_no),INDEX(Class_code,UserCode)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".OtherTransactions" + TableRef + "(Trx INT NOT NULL PRIMARY KEY AUTO_INCREMENT,SysCode VARCHAR(150),AccountName VARCHAR(200),Class_code VARCHAR(20),UserCode VARCHAR(25),Activity VARCHAR(100),Period VARCHAR(10),Emp_code VARCHAR(20),Payroll_No VARCHAR(20),Document_no VARCHAR(100),Cheque_no VARCHAR(50),Document_Ref_no VARCHAR(100),ForeignDocNo VARCHAR(100),ForeignDocDate DATE,Document_Date DATE,Cheque_date DATE,Debit DOUBLE(15,2) NOT NULL DEFAULT 0,Credit DOUBLE(15,2) NOT NULL DEFAULT 0,Description VARCHAR(255),ForeignAcc VARCHAR(100),BranchCD VARCHAR(20),Posted ENUM('Y','N') DEFAULT 'Y',CLERK VARCHAR(30),Authoriser VARCHAR(30),Day DATE,currTIME TIME,INDEX(SysCode)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".MEM_STATEMENT" + TableRef + "(Employer_Code VARCHAR(20),Payroll_No VARCHAR(20),Scheme VARCHAR(20),Reference_Code VARCHAR(20),Document_Number VARCHAR(100),Document_Date DATE,ActivityRef VARCHAR(20),Reference_Name VARCHAR(150),Period VARCHAR(10),Trans_Date DATE,Share_Dr DOUBLE(15,2) NOT NULL DEFAULT 0,Share_Cr DOUBLE(15,2) NOT NULL DEFAULT 0,Loan_Dr DOUBLE(15,2) NOT NULL DEFAULT 0,Loan_Cr DOUBLE(15,2) NOT NULL DEFAULT 0,Interest_Dr DOUBLE(15,2) NOT NULL DEFAULT 0,Interest_Cr DOUBLE(15,2) NOT NULL DEFAULT 0,EntryTime TIME,INDEX(Employer_Code,Payroll_No),INDEX(Reference_Code),INDEX(Scheme)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".TellerTransactions" + TableRef + "(EntryNumber VARCHAR(20),TransName VARCHAR(100),Details VARCHAR(255),TellerName VARCHAR(30),TellerAccountCode VARCHAR(25),TransDate DATE,TransTime TIME,DebitAccount VARCHAR(25),CreditAccount VARCHAR(25),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,DocNo VARCHAR(100),ID_Number VARCHAR(20),ModuleName VARCHAR(20),DebitAmount DOUBLE(15,2) NOT NULL DEFAULT 0,CreditAmount DOUBLE(15,2) NOT NULL DEFAULT 0,OldBal DOUBLE(15,2) NOT NULL DEFAULT 0,NewBal DOUBLE(15,2) NOT NULL DEFAULT 0,ATPno VARCHAR(50),Narration VARCHAR(255),EntryStamp TIMESTAMP NOT NULL DEFAULT CURRENT_TIMESTAMP,INDEX(TellerName),INDEX(DocNo)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".BosaAuditTrail" + TableRef + "(Date DATE,Time VARCHAR(10),Username VARCHAR(30),Type VARCHAR(30),Action VARCHAR(15),ActionDescription VARCHAR(255),OldValue VARCHAR(255),NewValue VARCHAR(255),INDEX(Date),INDEX(Type)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+                SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".OtherCreditAdvice" + TableRef + "(RefID INT NOT NULL PRIMARY KEY AUTO_INCREMENT,TransNo INT NOT NULL DEFAULT 0,BatchNo VARCHAR(20),Period VARCHAR(10),EmployerCode VARCHAR(20),PayrollNo VARCHAR(20),AccountNo VARCHAR(25),Amount DOUBLE(15,2) NOT NULL DEFAULT 0,PaymentType VARCHAR(100),Posted ENUM('Y','N') DEFAULT 'N',CaptureUser VARCHAR(30),CaptureDate DATE,PostUser VARCHAR(30),PostDate DATE,INDEX(BatchNo,Period),INDEX(EmployerCode,PayrollNo)) ENGINE = InnoDB ";
+                pDDLList.Add(new SQLDDL() { Description = "Creating Tables", SQL = SQL });
+
                 SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".DeductionsFromDairy" + TableRef + "("; // 1
                 SQL += "RefID INT NOT NULL UNIQUE AUTO_INCREMENT,";
                 SQL += "InvoiceNo VARCHAR(20) UNIQUE NOT NULL PRIMARY KEY,";
@@ -1128,7 +1205,7 @@ namespace LantaBex.Common.Data
             SQL += ")ENGINE=INNODB";
             pDDLList.Add(new SQLDDL() { Description = "Creating Members Web Related tables", SQL = SQL }); //9
 
-            SQL = "ALTER TABLE  " + DBName + ".CustomerCashTransfers CHANGE COLUMN DocNo DocNo VARCHAR(250) NOT NULL UNIQUE"; // 1
+            SQL = "ALTER TABLE  " + DBName + ".CustomerCashTransfers CHANGE COLUMN DocNo DocNo VARCHAR(250) NOT NULL"; // 1
             pDDLList.Add(new SQLDDL() { Description = "Creating Members Web Related tables", SQL = SQL }); //9
             
             // updated 2 Nov 2018
