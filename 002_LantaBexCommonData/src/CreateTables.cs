@@ -2067,6 +2067,35 @@ namespace LantaBex.Common.Data
             tmpItems.Add(new SQLDDL { Description = "Creating Database", SQL = SQLStr });
 
 
+            #region Columns that the data classes read and write
+            SQLStr = "ALTER TABLE Main.AccountsList ADD COLUMN IF NOT EXISTS ActivityName VARCHAR(100),ADD COLUMN IF NOT EXISTS Id INT NOT NULL UNIQUE AUTO_INCREMENT";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.DirectorsAndStaff ADD COLUMN IF NOT EXISTS Position VARCHAR(100)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.LoanPostDeductions ADD COLUMN IF NOT EXISTS DebitScheme ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS DebitSchemeCode VARCHAR(20),ADD COLUMN IF NOT EXISTS MaxAmt DOUBLE(15,2) NOT NULL DEFAULT 0";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.LoanTypes ADD COLUMN IF NOT EXISTS IsAmortized ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS IsMobileLoan ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS DebitLoanWithTotalInterestOnPosting ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS RecDividends ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS IsRefinanceLoan ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS AllowTopUp ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS RecAutoAfterDefaultMonths INT NOT NULL DEFAULT 0";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.LoansInService ADD COLUMN IF NOT EXISTS LnRecheduled ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS LastAutoRecoveryDate DATE,ADD COLUMN IF NOT EXISTS AutoRecoveryIntervalDays INT NOT NULL DEFAULT 0,ADD COLUMN IF NOT EXISTS RecDividends ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS TSCAccountNo VARCHAR(25),ADD COLUMN IF NOT EXISTS CrAccount VARCHAR(25),ADD COLUMN IF NOT EXISTS ClassCode VARCHAR(20) DEFAULT 'BOSA',ADD COLUMN IF NOT EXISTS SalaryEligibility DOUBLE(15,2) NOT NULL DEFAULT 0,ADD COLUMN IF NOT EXISTS IsAmortized ENUM('Y','N') DEFAULT 'N'";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.MembersAccountsSignatories ADD COLUMN IF NOT EXISTS SignType VARCHAR(50)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.NextOfKins ADD COLUMN IF NOT EXISTS Ratio DOUBLE(15,2) NOT NULL DEFAULT 0,ADD COLUMN IF NOT EXISTS Address VARCHAR(255)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.MembersMasterFile ADD COLUMN IF NOT EXISTS AndroPass VARCHAR(255),ADD COLUMN IF NOT EXISTS LandLine VARCHAR(20),ADD COLUMN IF NOT EXISTS LandLine1 VARCHAR(20),ADD COLUMN IF NOT EXISTS LandLine2 VARCHAR(20),ADD COLUMN IF NOT EXISTS Email2 VARCHAR(100),ADD COLUMN IF NOT EXISTS StatementPrintCount INT NOT NULL DEFAULT 0,ADD COLUMN IF NOT EXISTS RecruitedBy VARCHAR(50),ADD COLUMN IF NOT EXISTS IntroducedBy VARCHAR(50),ADD COLUMN IF NOT EXISTS WebPassword VARCHAR(255),ADD COLUMN IF NOT EXISTS EntityType VARCHAR(50),ADD COLUMN IF NOT EXISTS PinNo VARCHAR(20),ADD COLUMN IF NOT EXISTS RegNo VARCHAR(50),ADD COLUMN IF NOT EXISTS VatNo VARCHAR(20),ADD COLUMN IF NOT EXISTS CompanyRegDate DATE,ADD COLUMN IF NOT EXISTS CompanyName VARCHAR(200),ADD COLUMN IF NOT EXISTS CompanyType VARCHAR(100),ADD COLUMN IF NOT EXISTS BusinessDescription VARCHAR(255),ADD COLUMN IF NOT EXISTS TaxExempt ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS TaxExemptStartDate DATE,ADD COLUMN IF NOT EXISTS TaxExemptMonths INT NOT NULL DEFAULT 0,ADD COLUMN IF NOT EXISTS TaxExemptEndDate DATE,ADD COLUMN IF NOT EXISTS TaxExemptCertNo VARCHAR(50),ADD COLUMN IF NOT EXISTS TaxExemptReason VARCHAR(255)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.SavingSchemes ADD COLUMN IF NOT EXISTS IsMFI ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS IsEquity ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS IsVoluntaryDairySavings ENUM('Y','N') DEFAULT 'N'";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.Cashiers ADD COLUMN IF NOT EXISTS IsActive ENUM('Y','N') DEFAULT 'Y',ADD COLUMN IF NOT EXISTS MpesaAccount VARCHAR(25)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.TreasuryAccounts ADD COLUMN IF NOT EXISTS BranchCode VARCHAR(20)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.TypesOfMemberAccounts ADD COLUMN IF NOT EXISTS AccTypeClosed ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS IsVisibleOnMobile ENUM('Y','N') DEFAULT 'Y',ADD COLUMN IF NOT EXISTS CanWithdrawOnMobile ENUM('Y','N') DEFAULT 'N',ADD COLUMN IF NOT EXISTS CanDepositOnMobile ENUM('Y','N') DEFAULT 'N'";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            SQLStr = "ALTER TABLE Main.UManUsers ADD COLUMN IF NOT EXISTS LastPasswordChange DATE,ADD COLUMN IF NOT EXISTS PhoneNo VARCHAR(20),ADD COLUMN IF NOT EXISTS Address VARCHAR(255),ADD COLUMN IF NOT EXISTS MemberNo VARCHAR(20),ADD COLUMN IF NOT EXISTS IDNumber VARCHAR(20)";
+            tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
+            #endregion
+
                 int ErrorsCount = 0;
 
                 foreach (SQLDDL SQL in tmpItems)

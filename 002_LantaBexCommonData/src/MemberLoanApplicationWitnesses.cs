@@ -30,7 +30,7 @@ namespace LantaBex.Common.Data
         {
         }
 
-        public List<MemberLoanApplicationWitnesses> GetRecords(DAL mDAL, string DBName, string loanRefNo, string witnessMemberNo, string witnessResponse, string loaneeMemberNo, string loanProcessStatus = "")
+        public List<MemberLoanApplicationWitnesses> GetRecords(DAL mDAL, string DBName, string loanRefNo, string witnessMemberNo = null, string witnessResponse = null, string loaneeMemberNo = null, string loanProcessStatus = "")
         {
             string mSQL = "SELECT C.ProcessStatus,C.LoanDate,E.LoanTypeName,C.RequestedAmount,C.RepaymentAmount,"
                 + "CONCAT(D.Surname,' ',D.OtherNames) AS LoaneeNames,D.PhoneNo AS LoaneePhoneNo,D.MemberNo AS LoaneeMemberNo,D.EMailAddress AS LoaneeEMailAddress,"

@@ -585,10 +585,10 @@ namespace LantaBex.Common.Core
 
                         PostMemberTransaction(DBName, _saccoSettings.LatestPeriodCode,
                           member.EmployerCode, member.PayrollNo, null,
-                          loanToUse.LoanSerialNumber, transRef, transactionNo: "CCTI",
-                         description: "Transfer from account to LN: " + loanToUse.LoanTypeName + " (" + loanToUse.LoanSerialNumber + ")  Ref " + transRef, 
-                         amount1: 0.00M, amount2: 0.00M, amount3: 0.00M,
-                         amount4: 0.00M, amount5: 0.00M, amount6: AmtToPayOnInterest);
+                          loanToUse.LoanSerialNumber, transRef, ActivityRef: "CCTI",
+                         Reference_Name: "Transfer from account to LN: " + loanToUse.LoanTypeName + " (" + loanToUse.LoanSerialNumber + ")  Ref " + transRef, 
+                         Share_Dr: 0.00M, Share_Cr: 0.00M, Loan_Dr: 0.00M,
+                         Loan_Cr: 0.00M, Interest_Dr: 0.00M, Interest_Cr: AmtToPayOnInterest);
                         transfer.DestAccNo = loanType.InterestAccount;
                     }
 
@@ -603,10 +603,10 @@ namespace LantaBex.Common.Core
 
                         PostMemberTransaction(DBName, _saccoSettings.LatestPeriodCode,
                           member.EmployerCode, member.PayrollNo, null,
-                          loanToUse.LoanSerialNumber, transRef, transactionNo: "CCTL",
-                         description: "Transfer from account to LN: " + loanToUse.LoanTypeName + " (" + loanToUse.LoanSerialNumber + ")  Ref " + transRef,
-                         amount1: 0.00M, amount2: 0.00M, amount3: 0.00M,
-                         amount4: AmtToPayOnLoan, amount5: 0.00M, amount6: 0.00M);
+                          loanToUse.LoanSerialNumber, transRef, ActivityRef: "CCTL",
+                         Reference_Name: "Transfer from account to LN: " + loanToUse.LoanTypeName + " (" + loanToUse.LoanSerialNumber + ")  Ref " + transRef,
+                         Share_Dr: 0.00M, Share_Cr: 0.00M, Loan_Dr: 0.00M,
+                         Loan_Cr: AmtToPayOnLoan, Interest_Dr: 0.00M, Interest_Cr: 0.00M);
 
                         transfer.DestAccNo = loanType.LoanAccount;
                     }
@@ -680,10 +680,10 @@ namespace LantaBex.Common.Core
 
                     PostMemberTransaction(DBName, _saccoSettings.LatestPeriodCode,
                         member.EmployerCode, member.PayrollNo, scheme.SchemeCode,
-                        null, transRef, transactionNo: "CCTS",
-                       description: "Transfer from account to " + scheme.SchemeName + " Ref " + transRef,
-                       amount1: 0.00M, amount2: transfer.TransferAmount, amount3: 0.00M,
-                       amount4: 0.00M, amount5: 0.00M, amount6: 0.00M);
+                        null, transRef, ActivityRef: "CCTS",
+                       Reference_Name: "Transfer from account to " + scheme.SchemeName + " Ref " + transRef,
+                       Share_Dr: 0.00M, Share_Cr: transfer.TransferAmount, Loan_Dr: 0.00M,
+                       Loan_Cr: 0.00M, Interest_Dr: 0.00M, Interest_Cr: 0.00M);
 
                     TransPosted = true;
                     transfer.ResponseDescription = successMsg;

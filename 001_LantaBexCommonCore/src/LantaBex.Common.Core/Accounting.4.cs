@@ -322,7 +322,7 @@ namespace LantaBex.Common.Core
                     {
                         strsql += "  LIMIT 1000 ";
                     }
-                    List<StandingOrder> OSTOList = new StandingOrder().GetRecords(_mDAL, strSQL: strsql);
+                    List<StandingOrder> OSTOList = new StandingOrder().GetRecords(_mDAL, null, null, null, strsql);
                     isFailedMonth = false;
                     string strSTOProcessing = "STO";
                     bool IsFuturePaymentRequired = false;
@@ -330,7 +330,7 @@ namespace LantaBex.Common.Core
                     foreach (StandingOrder sto in OSTOList)
                     {
                         toBePaid = 0.00M;
-                        CustomerAccount = new MemberAccount(_saccoSettings).GetRecords(_mDAL, accountNo: CustomerAccount.AccountNo, branchCode: Utils.MODULE_BOSA).SingleOrDefault();
+                        CustomerAccount = new MemberAccount(_saccoSettings).GetRecords(_mDAL, accountNo: CustomerAccount.AccountNo, classCode: Utils.MODULE_BOSA).SingleOrDefault();
 
                         if (sto.IsGoingBOSA)
                         {
@@ -339,7 +339,7 @@ namespace LantaBex.Common.Core
                         }
                         else
                         {
-                            CustomerAccount = new MemberAccount(_saccoSettings).GetRecords(_mDAL, accountNo: CustomerAccount.AccountNo, branchCode: Utils.MODULE_BOSA).SingleOrDefault();
+                            CustomerAccount = new MemberAccount(_saccoSettings).GetRecords(_mDAL, accountNo: CustomerAccount.AccountNo, classCode: Utils.MODULE_BOSA).SingleOrDefault();
                             if (CustomerAccount == null)
                             {
                                 throw new LantaBexException("STO Error. Invalid debit member account");

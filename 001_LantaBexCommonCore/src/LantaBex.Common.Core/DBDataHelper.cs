@@ -63,7 +63,7 @@ namespace LantaBex.Common.Core
             return null;
         }
 
-        public decimal GetTotalStandingOrdersPaidToAccount(string strDebitAccountSysCode, string strCreditAccountUserCode, string strDBName, string strPeriodCode, string strLoanSerialNo, string stoDocNum, bool considerSTODocNum, string WeekStartDate, string WeekEndDate)
+        public decimal GetTotalStandingOrdersPaidToAccount(string strDebitAccountSysCode, string strCreditAccountUserCode, string strDBName, string strPeriodCode, string strLoanSerialNo, string stoDocNum, bool considerSTODocNum, string WeekStartDate = null, string WeekEndDate = null)
         {
             strDBName = SqlObjectName(strDBName);
             strPeriodCode = SqlObjectName(strPeriodCode);
@@ -93,7 +93,7 @@ namespace LantaBex.Common.Core
             return (Convert.ToDecimal(dt));
         }
 
-        public decimal GetTotalStandingOrdersPaidToScheme(string SchemeCode, string DBName, string PeriodCode, string stoDocNum, string WeekStartDate, string WeekEndDate)
+        public decimal GetTotalStandingOrdersPaidToScheme(string SchemeCode, string DBName, string PeriodCode, string stoDocNum, string WeekStartDate = null, string WeekEndDate = null)
         {
             DBName = StringIsNullOrWhiteSpace(DBName) ? _saccoSettings.LatestDB : DBName;
             PeriodCode = StringIsNullOrWhiteSpace(PeriodCode) ? _saccoSettings.LatestPeriodCode : PeriodCode;
@@ -111,7 +111,7 @@ namespace LantaBex.Common.Core
             return dblAmntPaid;
         }
 
-        public decimal GetTotalStandingOrdersPaidToLoanAndInterest(string strLoanSerial, string strDBName, string strPeriodCode, string stoDocNum, string WeekStartDate, string WeekEndDate)
+        public decimal GetTotalStandingOrdersPaidToLoanAndInterest(string strLoanSerial, string strDBName, string strPeriodCode, string stoDocNum, string WeekStartDate = null, string WeekEndDate = null)
         {
             strDBName = SqlObjectName(strDBName);
             strPeriodCode = SqlObjectName(strPeriodCode);
@@ -445,7 +445,7 @@ namespace LantaBex.Common.Core
             }
             return lstAccounts;
         }
-        public decimal GetComplexChargeAmt(LantaBex.Common.Data.DAL _mDAL, string strModule, decimal dblAmtToDetermine, string strSubMode, string strSubMinorMode, decimal dblAMTForMonths)
+        public decimal GetComplexChargeAmt(LantaBex.Common.Data.DAL _mDAL, string strModule, decimal dblAmtToDetermine, string strSubMode, string strSubMinorMode, decimal dblAMTForMonths = 0)
         {
             decimal retVal = 0;
             if(StringIsNullOrWhiteSpace(strModule)) throw new ArgumentNullException(nameof(strModule));
@@ -1190,7 +1190,7 @@ namespace LantaBex.Common.Core
             return schList;
         }
 
-        public List<decimal> GetSalaryPreviousMonths(List<FinancialYearsAndMonths> allFinancialYearsAndMonths, int NoOfMonthsToConsider, bool IncludeCurrentMonth,string EmpCode, string PayNo, bool  IsStaff, string CustomerAcc)
+        public List<decimal> GetSalaryPreviousMonths(List<FinancialYearsAndMonths> allFinancialYearsAndMonths, int NoOfMonthsToConsider, bool IncludeCurrentMonth,string EmpCode, string PayNo, bool  IsStaff, string CustomerAcc = null)
         {
             List<decimal> retList = new List<decimal>();
             if (StringIsNullOrWhiteSpace(EmpCode) || StringIsNullOrWhiteSpace(PayNo)) return retList;

@@ -130,7 +130,7 @@ namespace LantaBex.Common.Core
         /// <param name="loanRefNo"></param>
         /// <param name="GuarantorResponse"></param>
         /// <returns></returns>
-        public MemberLoanApplicationDetails GetMemberLoanApplicationDetails(string DBName, string loanRefNo, string GuarantorResponse)
+        public MemberLoanApplicationDetails GetMemberLoanApplicationDetails(string DBName, string loanRefNo, string GuarantorResponse = null)
         {
             MemberLoanApplicationDetails mLoanDetails = new MemberLoanApplicationDetails();
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace LantaBex.Common.Core
 {
-    public class ShopManager
+    public partial class ShopManager
     {
         private SaccoSettings _saccoSettings;
         private ServerDateTime _serverDateTime;

@@ -30,7 +30,7 @@ namespace LantaBex.Common.Data
 		#endregion CONSTRUCTORS
 
 		#region SYSTEM GENERATED METHODS
-		public List<AppraisalGuarantors> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string guarantorMemberNo)
+		public List<AppraisalGuarantors> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string guarantorMemberNo = null)
 		{
 			string mSQLQuery = "SELECT " +
 							"CONCAT(B.Surname,' ',B.OtherNames) AS FullNames," +

@@ -29,6 +29,11 @@ namespace LantaBex.Common.Data
 
         public string Posted { get; set; }
 
+        /// <summary>
+        /// Every distribution of a loan is a credit (AccCr) taken from the loan amount.
+        /// </summary>
+        public string TransMaintype { get { return "CR"; } }
+
         public AutoLnDistribution()
         {
         }

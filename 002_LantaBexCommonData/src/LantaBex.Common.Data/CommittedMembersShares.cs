@@ -43,7 +43,7 @@ namespace LantaBex.Common.Data
         }
         public string SchemeUsed { get; private set; }
 
-        public List<CommittedMembersShares> GetRecords(DAL mDAL, string loanSerialNumber, string guarantorMemberNumber, string schemeUsed)
+        public List<CommittedMembersShares> GetRecords(DAL mDAL, string loanSerialNumber, string guarantorMemberNumber, string schemeUsed = null)
         {
             string SQLString = "SELECT CONCAT(C.Surname,' ',C.OtherNames) AS GuarantorName,C.PhoneNo AS GuarantorPhoneNo,B.SchemeUsed,A.LoanSerialNumber,A.GuarantorMemberNumber,A.AmountCommitted,A.PledgedAmt FROM Main.CommittedMembersShares A LEFT JOIN Main.LoanTypes B ON LEFT(A.LoanSerialNumber,1)=B.LoanSerialIdentifier LEFT JOIN Main.MembersMasterFile C ON A.GuarantorMemberNumber=C.MemberNo WHERE A.LoanSerialNumber IS NOT NULL ";
             if (!Utils.StringIsNullOrWhiteSpace(loanSerialNumber))

@@ -68,7 +68,7 @@ namespace LantaBex.Common.Data
 
         public LoanAppraisals() { }
 
-        public List<LoanAppraisals> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string onlineApplicationNo, 
+        public List<LoanAppraisals> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string onlineApplicationNo = null, 
             string lnPrefix = null, string lnStatus = null, string memberNo = "")
         {
             string strSQL = "";

@@ -19,7 +19,7 @@ namespace LantaBex.Common.Data
 
         public LoanCommitteeApproval() { }
 
-        public List<LoanCommitteeApproval> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string commiteeUserID)
+        public List<LoanCommitteeApproval> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string commiteeUserID = null)
         {
             if(LantaBex.Common.Utilities.Utils.bolIsSaccoIxberix == true) return null;
 

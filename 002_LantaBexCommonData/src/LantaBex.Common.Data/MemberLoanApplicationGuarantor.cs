@@ -40,7 +40,7 @@ namespace LantaBex.Common.Data
         #endregion
 
         #region "GetRecords"
-        public List<MemberLoanApplicationGuarantor> GetRecords(DAL mDAL,string DBName,string loanRefNo,string guarantorMemberNo,string guarantorResponse,string loaneeMemberNo,string loanProcessStatus="")
+        public List<MemberLoanApplicationGuarantor> GetRecords(DAL mDAL,string DBName,string loanRefNo,string guarantorMemberNo = null,string guarantorResponse = null,string loaneeMemberNo = null,string loanProcessStatus="")
         {
             String sqlSelect = "SELECT CAST(RequestTimeStamp AS CHAR) AS RequestTimeStamp,CAST(ResponseTimeStamp AS CHAR) AS ResponseTimeStamp,E.LoanTypeName,E.LoanSerialIdentifier,CONCAT(D.Surname,' ',D.OtherNames) AS LoaneeFullNames,D.EmployerCode AS LoaneeEmployerCode,D.PayrollNo AS LoaneePayrollNo,D.PhoneNo AS LoaneePhoneNo,C.ProcessStatus,C.LoanTypeCode,A.RequestedAmount,C.MemberNo AS LoaneeMemberNo,CAST(DATE_FORMAT(C.LoanDate,'%d/%m/%Y') AS CHAR) AS LoanDate,B.EmployerCode AS GuarantorEmployerCode,B.PayrollNo AS GuarantorPayrollNo,CONCAT(B.Surname,' ',B.OtherNames) AS GuarantorName,A.LoanRefNo,A.GuarantorMemberNo,A.RequestedAmount,A.GuarantorResponse,A.AcceptedAmount,CAST(DATE_FORMAT(A.ResponseDate,'%d/%m/%Y') AS CHAR) AS ResponseDate,A.GuarantorNotes FROM " + DBName + ".MemberLoanApplicationGuarantor A LEFT JOIN Main.MembersMasterFile B ON A.GuarantorMemberNo=B.MemberNo LEFT JOIN " + DBName + ".MemberLoanApplication C ON A.LoanRefNo=C.LoanRefNo LEFT JOIN Main.MembersMasterFile D ON C.MemberNo=D.MemberNo LEFT JOIN Main.LoanTypes E ON C.LoanTypeCode=E.LoanTypeCode WHERE A.LoanRefNo IS NOT NULL ";
 

@@ -34,7 +34,7 @@ namespace LantaBex.Common.Data
         #endregion
 
         #region"GetRecords"
-        public List<MemberLoanApplicationOffset> GetRecords(DAL mDAL,string DBName,string loanRefNo,string loanSerialNumber,string offsetType,string schemeCode)
+        public List<MemberLoanApplicationOffset> GetRecords(DAL mDAL,string DBName,string loanRefNo,string loanSerialNumber = null,string offsetType = null,string schemeCode = null)
         {
             String sqlSelect = "SELECT TIMESTAMPDIFF(MONTH,C.IssueDate,NOW()) AS ElapsedMonths,E.LoanTypeName,C.RepaymentPeriod,C.LoanAmount,CAST(DATE_FORMAT(C.IssueDate,'%d/%m/%Y') AS CHAR) AS IssueDate,C.LoanBalance,B.FullNames,A.LoanRefNo,A.OffsetType,A.SchemeCode,A.LoanSerialNo,A.OtherAccount,A.ClassCode,A.Amount,A.ApproverUserID,CAST(DATE_FORMAT(A.ApproverDate,'%d/%m/%Y') AS CHAR) AS ApproverDate,A.ApprovalStatus FROM " + DBName + ".MemberLoanApplicationOffset A LEFT JOIN Main.ExternalUsers B ON A.ApproverUserID=B.UserID LEFT JOIN Main.LoansInService C ON A.LoanSerialNo=C.LoanSerialNumber LEFT JOIN Main.LoansAdvise D ON A.LoanSerialNo=D.LoanSerialNumber LEFT JOIN Main.LoanTypes E ON LEFT(A.LoanSerialNo,1)=E.LoanSerialIdentifier WHERE A.LoanRefNo IS NOT NULL ";
 

@@ -44,7 +44,7 @@ namespace LantaBex.Common.Data
         {
         }
 
-        public List<PettyCash> GetRecords(DAL mDAL, string DBName, string periodCode, string docNo, string refID, string postedStatus, string posted, string payMode, string branchCode, bool GroupByDoc)
+        public List<PettyCash> GetRecords(DAL mDAL, string DBName, string periodCode, string docNo, string refID, string postedStatus, string posted, string payMode, string branchCode, bool GroupByDoc = false)
         {
             string strQry = "SELECT B.AccountName AS ExpenseAccName,C.AccountName AS CustomerAccName,D.AccountName AS OtherAccName,E.AccountName AS TellerAccName,";
             strQry += "A.RefID,A.DocNo,A.ExpenseAcc,A.ClassCode,A.CustomerAcc,A.PayMode,A.TellerAcc,CAST(DATE_FORMAT(A.TransDate,'%d/%m/%Y') AS CHAR) AS TransDate,";

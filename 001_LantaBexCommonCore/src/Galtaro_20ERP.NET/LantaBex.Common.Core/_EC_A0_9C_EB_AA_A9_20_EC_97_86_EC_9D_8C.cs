@@ -20,8 +20,8 @@ namespace LantaBex.Common.Core
             string strPP;
 
             ServerDateTime serverDateTime = mDAL.GetServerDateTime();
-            int intYear = serverDateTime.Year;
-            int intMonthID = serverDateTime.MonthID;
+            int intYear = Convert.ToInt32(serverDateTime.Year);
+            int intMonthID = Convert.ToInt32(serverDateTime.MonthID);
 
             MonthDate = "";
             MonthDateUserDate = "";

@@ -284,7 +284,7 @@ namespace LantaBex.Common.Core
                     , string strDocNum, string sysDocNo, string strActivityName, string strDebitAcc, string strDebitAccSysCode, string strMysqlDate
                     , string strSystemDate, string strSystemTime, string strThePeriod, out bool boolSTOHasFailed
                     , out bool boolHasOverDrawn, bool boolOverDrawAccount, string strRecoveryIsFromAutoOrSalary
-                    , string strPostUser, string strPostUserBranchCode, string strFrequency,string WeekStartDate,string WeekEndDate)
+                    , string strPostUser, string strPostUserBranchCode, string strFrequency,string WeekStartDate = null,string WeekEndDate = null)
         {
             decimal decRecovery = default(decimal);
             if (_mDAL.GetTransaction() == null)

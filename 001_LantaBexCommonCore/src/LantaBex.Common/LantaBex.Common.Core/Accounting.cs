@@ -14,10 +14,6 @@ namespace LantaBex.Common.Core
     public partial class Accounting
     {
 
-        private SaccoSettings _saccoSettings = null;
-        private ServerDateTime _serverDateTime = null;
-        DAL _mDAL = null;
-        private List<FinancialYearsAndMonths> _AllFinPeriods = null;
 
         /// <summary>
         /// these are the transaction types that result into posting to the sub ledger accounts,cash management transactions and also to the control account 

@@ -22,7 +22,7 @@ namespace LantaBex.Common.Core
             this._mDAL = _mDAL;
         }
 
-        public void AuditLog(DAL mDAL, SaccoSettings saccoSettings, string UserName, string Log_Type, string Log_Action, string DescriptionPrefix, List<AuditTrailParams> auditTrailParams, string ComputerName)
+        public void AuditLog(DAL mDAL, SaccoSettings saccoSettings, string UserName, string Log_Type, string Log_Action, string DescriptionPrefix, List<AuditTrailParams> auditTrailParams, string ComputerName = "")
         {
             ComputerName = (Utils.StringIsNullOrWhiteSpace(ComputerName)) ? Utils.CurrentComputerName : ComputerName;
 
@@ -61,7 +61,7 @@ namespace LantaBex.Common.Core
 
         public void AuditLog(string UserName, string Log_AccessType,
                              string Log_Action, string ActionDescription,
-                             string OldValue, string NewValue,
+                             string OldValue = "", string NewValue = "",
                              string ComputerName = "")
         {
             if (Utils.StringIsNullOrWhiteSpace(OldValue)) OldValue = "";

@@ -42,8 +42,8 @@ namespace LantaBex.Common.Core
         /// </param>
         public bool PostMemberTransaction(string DBName, string PeriodCode, string Employer_Code, string Payroll_No,
             string SchemeCode, string Reference_Code, string Document_Number, string ActivityRef, string Reference_Name,
-            decimal Share_Dr, decimal Share_Cr, decimal Loan_Dr, decimal Loan_Cr,
-            decimal Interest_Dr, decimal Interest_Cr, string DocDateInMySQL = "")
+            decimal Share_Dr, decimal Share_Cr, decimal Loan_Dr = 0, decimal Loan_Cr = 0,
+            decimal Interest_Dr = 0, decimal Interest_Cr = 0, string DocDateInMySQL = "")
         {
             //-----------------------------------------------------
             //check for some pre-conditions
@@ -280,8 +280,8 @@ namespace LantaBex.Common.Core
 
             //Validation to check whether the posting period is closed.. added 11-Jul-2014
             FinancialYearsAndMonths objFinancialYearsMonth = new FinancialYearsAndMonths();
-            List<FinancialYearsAndMonths> RemainingPeriods = objFinancialYearsMonth.GetRemainingPeriods(mDAL: _mDAL, strClassCode: _saccoSettings.ClassCode,
-                strDBName: DBName, strMonthId: PeriodCode, includeCurrentPeriod: true, includeUnOpenedYears: true);
+            List<FinancialYearsAndMonths> RemainingPeriods = objFinancialYearsMonth.GetRemainingPeriods(_mDAL, _saccoSettings.ClassCode,
+                DBName, PeriodCode, true, false);
 
             FinancialYearsAndMonths objActiveYearMonth = RemainingPeriods.Find((FinancialYearsAndMonths objFinPeriod) =>
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LantaBex.Common.Data;
-using LantaBex.Common.Data.TableDefinitions;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Core

@@ -17,7 +17,7 @@ namespace LantaBex.Common.Data
 
              }
 
-          public List< BOSACreditTypesLinkAdvances> GetRecords(DAL mDAL, String creditName)
+          public List< BOSACreditTypesLinkAdvances> GetRecords(DAL mDAL, String creditName = null)
           {
                     string sSQL = "SELECT CreditName,LoanTypeCode,ClassCode FROM Main.BOSACreditTypesLinkAdvances WHERE CreditName IS NOT NULL ";
                     if (!Utils.StringIsNullOrWhiteSpace(creditName))
