@@ -46,10 +46,25 @@ namespace LantaBex.Tests
                 if (!schemaCreated)
                 {
                     CreateSchema(dal);
+                    RunSql(dal, "005_LantaBexNET/App_Data/NewInstallation.sql");
                     schemaCreated = true;
                 }
             }
             return dal;
+        }
+
+        /// <summary>
+        /// Runs a SQL file of the repository, its {YEAR} and {YEARDB} filled in with this year's.
+        /// </summary>
+        public static void RunSql(DAL dal, string repositoryPath)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "LantaBex.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            string sql = File.ReadAllText(Path.Combine(dir, repositoryPath)).Replace("{YEARDB}", YearDB).Replace("{YEAR}", DateTime.Now.Year.ToString());
+            foreach (string statement in System.Text.RegularExpressions.Regex.Replace(sql, "^--.*$", "", System.Text.RegularExpressions.RegexOptions.Multiline).Split(';'))
+            {
+                if (statement.Trim().Length > 0) dal.ExecuteQuery(statement);
+            }
         }
 
         /// <summary>
