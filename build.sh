@@ -4,13 +4,15 @@ set -euo pipefail
 cd "$(dirname "$0")"
 
 DEB_PACKAGES="mono-complete mariadb-server unixodbc odbc-mariadb"
+# the offer letter is converted to PDF by LibreOffice; the tests read the PDFs back with pdftotext
+TEST_PACKAGES="libreoffice-writer-nogui poppler-utils"
 CONFIGURATION="${CONFIGURATION:-Release}"
 
 as_root() { if [ "$(id -u)" = 0 ]; then "$@"; else sudo "$@"; fi; }
 
 install_missing() {
     local missing=""
-    for p in $DEB_PACKAGES; do
+    for p in "$@"; do
         dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
     done
     if [ -n "$missing" ]; then
@@ -45,7 +47,7 @@ start_test_db() {
 }
 
 run_tests() {
-    install_missing
+    install_missing $DEB_PACKAGES $TEST_PACKAGES
     start_test_db
     rm -rf TestResults
     dotnet test LantaBex.sln -c "$CONFIGURATION" --logger "trx;LogFileName=results.trx" --results-directory TestResults

@@ -14,6 +14,8 @@ namespace LantaBex.Common.DocumentHandlers
 {
     public class OfferLetterGen
     {
+        // the template ships beside the assembly (PicsX/, the bin folder on the site); the letters are written to the temp folder
+        private static readonly string TemplatesFolder = Path.Combine(AppDomain.CurrentDomain.RelativeSearchPath ?? AppDomain.CurrentDomain.BaseDirectory, "PicsX");
         public OfferLetterGen()
         {
 
@@ -28,9 +30,9 @@ namespace LantaBex.Common.DocumentHandlers
         {
             Random rnd = new Random(321);
 
-            string fileOriginal = "C:\\PicsX\\BrilaRenOfferLetterTemplate.docx";
-            string fileNameNew = "C:\\PicsX\\OfferLetter" + Utils.GenerateRandomNumber() + loanDetails.LoanSerialNumber.Replace(":","").ToString() + ".docx";
-            string fileNamePDF = "C:\\PicsX\\OfferLetter" + loanDetails.LoanSerialNumber.Replace(":", "").ToString() + ".pdf";
+            string fileOriginal = Path.Combine(TemplatesFolder, "BrilaRenOfferLetterTemplate.docx");
+            string fileNameNew = Path.GetTempPath() + "OfferLetter" + Utils.GenerateRandomNumber() + loanDetails.LoanSerialNumber.Replace(":","").ToString() + ".docx";
+            string fileNamePDF = Path.GetTempPath() + "OfferLetter" + loanDetails.LoanSerialNumber.Replace(":", "").ToString() + ".pdf";
 
             if (System.IO.File.Exists(fileNameNew))
             {
@@ -92,7 +94,7 @@ namespace LantaBex.Common.DocumentHandlers
             }
 
             templateBody = templateBody.Replace("PLMemberNames", loanDetails.saccoMember.FullNames);
-            templateBody = templateBody.Replace("PLMemberNo", loanDetails.saccoMember.FullNames);
+            templateBody = templateBody.Replace("PLMemberNo", loanDetails.saccoMember.MemberNo);
             templateBody = templateBody.Replace("PLPayrollNo", loanDetails.saccoMember.PayrollNo);
             templateBody = templateBody.Replace("PLIDNumber", loanDetails.saccoMember.IDNumber);
             templateBody = templateBody.Replace("PLLoanRef", loanDetails.LoanSerialNumber);
