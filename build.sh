@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# LantaBex build, test and start script. Usage: ./build.sh test
+# LantaBex build, test and start script. Usage: ./build.sh test|start|stop
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -24,36 +24,121 @@ install_missing() {
 # The code was written for a MySQL server with case-insensitive table names and no strict mode.
 DB_SERVER_OPTIONS="--lower-case-table-names=1 --sql-mode=NO_ENGINE_SUBSTITUTION"
 
+stop_db() {
+    [ -f "$1/mysqld.pid" ] || return 0
+    local pid; pid="$(cat "$1/mysqld.pid")"
+    kill "$pid" 2>/dev/null || true
+    while kill -0 "$pid" 2>/dev/null; do sleep 0.5; done
+    rm -f "$1/mysqld.pid"
+}
+
+# A private MariaDB server: start_db <folder> <port> [fresh]; its data stays in <folder>/data unless "fresh" is given.
+start_db() {
+    local dir="$1" port="$2"
+    stop_db "$dir"
+    [ "${3:-}" = fresh ] && rm -rf "$dir"
+    mkdir -p "$dir"
+    local user_opt=""
+    [ "$(id -u)" = 0 ] && user_opt="--user=root"
+    [ -d "$dir/data" ] || mariadb-install-db --no-defaults --datadir="$dir/data" $user_opt --auth-root-authentication-method=socket $DB_SERVER_OPTIONS >"$dir/install.log" 2>&1
+    mariadbd --no-defaults --datadir="$dir/data" $DB_SERVER_OPTIONS --port="$port" --bind-address=127.0.0.1 \
+        --socket="$dir/mysqld.sock" --pid-file="$dir/mysqld.pid" --log-error="$dir/error.log" $user_opt </dev/null >/dev/null 2>&1 &
+    for _ in $(seq 1 60); do
+        mysqladmin --socket="$dir/mysqld.sock" ping >/dev/null 2>&1 && break
+        sleep 0.5
+    done
+}
+
 # The tests run on a MariaDB server of their own (port 3307, data under /tmp), made anew for each run.
 TEST_DB_DIR=/tmp/lantabex-testdb
 TEST_DB_PORT=3307
 
 start_test_db() {
-    if [ -f "$TEST_DB_DIR/mysqld.pid" ]; then
-        kill "$(cat "$TEST_DB_DIR/mysqld.pid")" 2>/dev/null || true
-        while [ -S "$TEST_DB_DIR/mysqld.sock" ] && mysqladmin --socket="$TEST_DB_DIR/mysqld.sock" ping >/dev/null 2>&1; do sleep 0.5; done
-    fi
-    rm -rf "$TEST_DB_DIR" && mkdir -p "$TEST_DB_DIR"
-    local user_opt=""
-    [ "$(id -u)" = 0 ] && user_opt="--user=root"
-    mariadb-install-db --no-defaults --datadir="$TEST_DB_DIR/data" $user_opt --auth-root-authentication-method=socket $DB_SERVER_OPTIONS >"$TEST_DB_DIR/install.log" 2>&1
-    mariadbd --no-defaults --datadir="$TEST_DB_DIR/data" $DB_SERVER_OPTIONS --port=$TEST_DB_PORT --bind-address=127.0.0.1 \
-        --socket="$TEST_DB_DIR/mysqld.sock" --pid-file="$TEST_DB_DIR/mysqld.pid" --log-error="$TEST_DB_DIR/error.log" $user_opt </dev/null >/dev/null 2>&1 &
-    for _ in $(seq 1 60); do
-        mysqladmin --socket="$TEST_DB_DIR/mysqld.sock" ping >/dev/null 2>&1 && break
-        sleep 0.5
-    done
+    start_db "$TEST_DB_DIR" $TEST_DB_PORT fresh
     mysql --socket="$TEST_DB_DIR/mysqld.sock" -e "CREATE USER 'lantabex'@'127.0.0.1' IDENTIFIED BY 'LantaBexTest1'; GRANT ALL PRIVILEGES ON *.* TO 'lantabex'@'127.0.0.1' WITH GRANT OPTION;"
 }
 
+# The site: its MariaDB (port 3308), fastcgi-mono-server4 running 005_LantaBexNET (127.0.0.1:9001) and nginx in front
+# (http://127.0.0.1 and https://127.0.0.1, a self-signed certificate). Its database, logs and certificate stay in SITE_DIR.
+SITE_PACKAGES="mono-fastcgi-server4 nginx-light openssl curl"
+SITE_DIR="${SITE_DIR:-/tmp/lantabex-site}"
+SITE_DB_PORT=3308
+WEB_DIR="$PWD/005_LantaBexNET"
+
+start_site() {
+    install_missing $DEB_PACKAGES $SITE_PACKAGES
+    stop_site
+    dotnet build 005_LantaBexNET/LantaBex.WEB.csproj -c "$CONFIGURATION"
+    dotnet build tools/LantaBex.Setup/LantaBex.Setup.csproj -c "$CONFIGURATION" -o "$SITE_DIR/setup"
+
+    start_db "$SITE_DIR/db" $SITE_DB_PORT
+    [ -f "$SITE_DIR/db-password" ] || openssl rand -hex 12 >"$SITE_DIR/db-password"
+    local pass; pass="$(cat "$SITE_DIR/db-password")"
+    mysql --socket="$SITE_DIR/db/mysqld.sock" -e "CREATE USER IF NOT EXISTS 'lantabex'@'127.0.0.1' IDENTIFIED BY '$pass'; GRANT ALL PRIVILEGES ON *.* TO 'lantabex'@'127.0.0.1' WITH GRANT OPTION;"
+    mono "$SITE_DIR/setup/LantaBex.Setup.exe" "$WEB_DIR" 127.0.0.1 $SITE_DB_PORT lantabex "$pass"
+
+    mkdir -p "$SITE_DIR/nginx/tmp" && chmod 1777 "$SITE_DIR/nginx/tmp"
+    [ -f "$SITE_DIR/site.crt" ] || openssl req -x509 -newkey rsa:2048 -nodes -days 825 -subj "/CN=127.0.0.1" \
+        -keyout "$SITE_DIR/site.key" -out "$SITE_DIR/site.crt" 2>/dev/null
+    cat >"$SITE_DIR/nginx/nginx.conf" <<NGINX
+pid $SITE_DIR/nginx/nginx.pid;
+error_log $SITE_DIR/nginx/error.log;
+events {}
+http {
+    access_log $SITE_DIR/nginx/access.log;
+    client_body_temp_path $SITE_DIR/nginx/tmp;
+    fastcgi_temp_path $SITE_DIR/nginx/tmp;
+    client_max_body_size 20m;
+    server {
+        listen 127.0.0.1:80;
+        listen 127.0.0.1:443 ssl;
+        ssl_certificate $SITE_DIR/site.crt;
+        ssl_certificate_key $SITE_DIR/site.key;
+        root $WEB_DIR;
+        location / {
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+            fastcgi_pass 127.0.0.1:9001;
+        }
+    }
+}
+NGINX
+    fastcgi-mono-server4 /applications=/:"$WEB_DIR" /socket=tcp:127.0.0.1:9001 </dev/null >"$SITE_DIR/fastcgi.log" 2>&1 &
+    echo $! >"$SITE_DIR/fastcgi.pid"
+    as_root nginx -c "$SITE_DIR/nginx/nginx.conf" -p "$SITE_DIR/nginx"
+    for _ in $(seq 1 120); do
+        curl -ks -o /dev/null https://127.0.0.1/Login/Login && break
+        sleep 1
+    done
+    echo "LantaBex is up: https://127.0.0.1/ (staff user root, password LantaBexRoot1); ./build.sh stop ends it"
+}
+
+stop_site() {
+    [ -f "$SITE_DIR/nginx/nginx.pid" ] && as_root kill "$(cat "$SITE_DIR/nginx/nginx.pid")" 2>/dev/null || true
+    if [ -f "$SITE_DIR/fastcgi.pid" ]; then
+        local pid; pid="$(cat "$SITE_DIR/fastcgi.pid")"
+        kill "$pid" 2>/dev/null || true
+        while kill -0 "$pid" 2>/dev/null; do sleep 0.5; done
+    fi
+    stop_db "$SITE_DIR/db"
+    rm -f "$SITE_DIR/nginx/nginx.pid" "$SITE_DIR/fastcgi.pid"
+}
+
+# The web tests use the started site: the solution is built before the site starts, so that the tests' build does not
+# replace the site's assemblies under it.
 run_tests() {
-    install_missing $DEB_PACKAGES $TEST_PACKAGES
-    start_test_db
     rm -rf TestResults
-    dotnet test LantaBex.sln -c "$CONFIGURATION" --logger "trx;LogFileName=results.trx" --results-directory TestResults
+    install_missing $DEB_PACKAGES $TEST_PACKAGES $SITE_PACKAGES
+    dotnet build LantaBex.sln -c "$CONFIGURATION"
+    start_test_db
+    start_site
+    dotnet test LantaBex.sln -c "$CONFIGURATION" --no-build --logger "trx;LogFileName=results.trx" --results-directory TestResults
 }
 
 case "${1:-}" in
     test) run_tests ;;
-    *) echo "usage: $0 test" >&2; exit 2 ;;
+    start) start_site ;;
+    stop) stop_site ;;
+    *) echo "usage: $0 test|start|stop" >&2; exit 2 ;;
 esac

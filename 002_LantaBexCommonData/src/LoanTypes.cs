@@ -93,7 +93,7 @@ namespace LantaBex.Common.Data
         {
         }
 
-        public List<LoanTypes> GetRecords(DAL mDAL, string loanTypeCode, string loanPrefix = null, string schemeUsed = "")
+        public List<LoanTypes> GetRecords(DAL mDAL, string loanTypeCode = null, string loanPrefix = null, string schemeUsed = "")
         {
             string sSQL = "";
             if (Utils.bolIsSaccoIxberix)

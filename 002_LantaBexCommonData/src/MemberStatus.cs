@@ -21,7 +21,7 @@ namespace LantaBex.Common.Data
 public MemberStatus()
 {
 }
-    public List<MemberStatus> GetRecords(DAL mDAL,string statusCode)
+    public List<MemberStatus> GetRecords(DAL mDAL,string statusCode = null)
     {
 string SqlString = "SELECT StatusCode,StatusName FROM Main.Status WHERE StatusCode IS NOT NULL ";
 if(!Utils.StringIsNullOrWhiteSpace(statusCode)){

@@ -28,7 +28,7 @@ namespace LantaBex.Common.Data
 public MemberTypes()
 {
 }
-    public List<MemberTypes> GetRecords(DAL mDAL,string typeCode)
+    public List<MemberTypes> GetRecords(DAL mDAL,string typeCode = null)
     {
 string SqlString = "SELECT TypeCode,TypeName,UsesPayrollNumber,UsesMemberNumber,GeneratedPayroll FROM Main.MemberTypes WHERE TypeCode IS NOT NULL ";
 if(!Utils.StringIsNullOrWhiteSpace(typeCode)){

@@ -39,7 +39,7 @@ namespace LantaBex.Tests
                     Assert.Contains(table, before.ToLower());
                 }
 
-                TestDatabase.CreateSchema(dal);
+                LantaBex.Setup.Program.CreateSchema(dal);
 
                 Assert.Equal(before, Snapshot(dal));
             }

@@ -110,7 +110,7 @@ namespace LantaBex.Common.Data
 
         #region Methods
 
-        public List<TypesOfMemberAccounts> GetRecords(DAL mDAL, string accType, string accountCode, string classCode)
+        public List<TypesOfMemberAccounts> GetRecords(DAL mDAL, string accType = null, string accountCode = null, string classCode = null)
         {
             string strSqlQuery = "SELECT B.AccountName,A.AccType,A.AccountCode,A.MinimumBalance,A.MinimumWithdrawal,A.MinimumDeposit,A.WithdrawalLimit,A.MinimumAmountToReceiveInterest,A.MinimumNumberofMembersPerAcc,A.MaximumNumberofMembersPerAcc,A.WithdrawalInterval,A.MinimumDaysBeforeWithdrawal,A.DaysOfNonOperationBeforeDeclaredDormant,A.Charges_WithdrawalBeforeMaturityDate_ChargeAmount,A.Charges_WithdrawalBeforeMaturityDate_GL_Account,A.Charges_WithdrawalOverLimit_ChargeAmount,A.Charges_WithdrawalOverLimit_GL_Account,A.Charges_ClosingAnAccount_ChargeAmount,A.Charges_ClosingAnAccount_GL_Account,A.Charges_LostPassBookReplacement_ChargeAmount,A.Charges_LostPassBookReplacement_GL_Account,A.Charges_WithdrawalBeforeCompleteWithdrawalInterval_ChargeAmount,A.Charges_WithdrawalBeforeCompleteWithdrawalInterval_GL_Account,A.Charges_InterestProcessingFees_ChargeAmount,A.Charges_InterestProcessingFees_GL_Account,A.TaxOnInterest_Rate,A.TaxOnInterest_GL_Account,A.InterestRecievable_Rate,A.InterestRecievable_GL_Account,A.ClassCode,A.Charges_Ledger_Fees_GLAccount,A.Charges_Ledger_Fees_Amount,A.Withdrawal_For_The_Same_Day,A.Withdrawal_Same_Day_GLAccount,A.OverWithdrawalCharge,A.OverWithdrawal_GLAccount, ";
             if (Utils.bolIsSaccoIxberix || Utils.bolIsSaccoSyvevio || Utils.bolIsSaccoZendavio || Utils.bolIsSaccoFenmeza)

@@ -12,7 +12,7 @@ using LantaBex.Common.Core;
 using LantaBex.Common.Data;
 using LantaBex.Common.Reports;
 using LantaBex.Common.Utilities;
-using LantaBex.WEB.ApplicationInfo;
+using static LantaBex.WEB.ApplicationInfo;
 
 namespace LantaBex.Controllers
 {
@@ -85,7 +85,7 @@ namespace LantaBex.Controllers
             UserManager uManager = new UserManager(mDAL, Utils.MODULE_BOSA, mDAL.GetServerDateTime());
             String strErr = "";
 
-            if (!uManager.ValidateStaffLogin(username, password, salt, null, Utils.MODULE_BOSA, ref strErr, true))
+            if (!uManager.ValidateStaffLogin(username, password, salt, null, Utils.MODULE_BOSA, out strErr, true))
                 return "Authorization Failed. " + strErr;
 
             if (!uManager.UserHasPrivilege(username, UserPrivilege.PRIV_Manage_System_Users_And_Groups))

@@ -7,8 +7,7 @@ using System.Web.Security;
 using LantaBex.Common.Core;
 using LantaBex.Common.Data;
 using LantaBex.Common.Utilities;
-using LantaBex.WEB.ApplicationInfo;
-using LantaBex.WEB.Models;
+using static LantaBex.WEB.ApplicationInfo;
 
 namespace LantaBex.Controllers
 {

@@ -27,7 +27,7 @@ namespace LantaBex.Common.Data
         public Employer() { }
         #endregion Constructors
         #region Getters 
-        public List<Employer> GetRecords(DAL mDAL, string employerCode) {
+        public List<Employer> GetRecords(DAL mDAL, string employerCode = null) {
             string strQry = "SELECT EmployerCode,EmployerName,EmployerAddress,RetirementAge,PrdAccount,ContactMan,Phone,Town,PhysicalAddress,EmailAddress,Salaried FROM Main.Employer WHERE EmployerCode IS NOT NULL ";
             if (!Utils.StringIsNullOrWhiteSpace(employerCode)) {
                 strQry += " AND EmployerCode='" + Utils.ReplaceChars(employerCode) + "'";

@@ -64,7 +64,7 @@ namespace LantaBex.Controllers
                     mDAL.BeginTrans();
                     if (Utils.EqualsIgnoreCase(rpc.LoginAs, "Staff"))
                     {
-                        bCompleted = UM.ProcessStaffPasswordRequest(rpc.UserName, saccoSettings, ref Message);
+                        bCompleted = UM.ProcessStaffPasswordRequest(rpc.UserName, saccoSettings, out Message);
                         bStaffChange = true;
                         if (bCompleted)
                         {
@@ -74,7 +74,7 @@ namespace LantaBex.Controllers
                     }
                     else if (Utils.EqualsIgnoreCase(rpc.LoginAs, "externaluser"))
                     {
-                        bCompleted = UM.ProcessExternalUserPasswordRequest(rpc.UserName, saccoSettings, ref user, ref Message);
+                        bCompleted = UM.ProcessExternalUserPasswordRequest(rpc.UserName, saccoSettings, out user, out Message);
                         bExternalUseChange = true;
                         if (bCompleted)
                         {

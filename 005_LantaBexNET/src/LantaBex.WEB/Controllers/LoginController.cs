@@ -114,7 +114,7 @@ namespace LantaBex.Controllers
                         throw new LantaBexException("Invalid Branch Code");
                     }
 
-                    validLogin = um.ValidateStaffLogin(lc.UserName, lc.NenoSiri, lc.Salt, lc.Branch, saccoSettings.ClassCode, ref errorMsg, false);
+                    validLogin = um.ValidateStaffLogin(lc.UserName, lc.NenoSiri, lc.Salt, lc.Branch, saccoSettings.ClassCode, out errorMsg, false);
 
                     //Check Privillidges
                     if (!Utils.EqualsIgnoreCase(lc.UserName, "root") && !um.UserHasPrivilege(lc.UserName, LantaBex.Common.Core.UserPrivilege.PRIV_Login_To_Web_System))

@@ -8,7 +8,6 @@ using System.Web.Security;
 using LantaBex.Common.Core;
 using LantaBex.Common.Data;
 using LantaBex.Common.Utilities;
-using LantaBex.WEB.AppResources;
 using LantaBex.WEB;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -43,7 +43,7 @@ namespace LantaBex.WEB.Helpers
                 string yr = DateTime.Now.Year.ToString();
                 mnth = mnth.Length == 1 ? "0" + mnth : mnth;
                 dy = dy.Length == 1 ? "0" + dy : dy;
-                QuickLogger.LogEventToFile(ApplicationInfo.AppData.ApplicationLogFolderPath + "\\EMailLogs" + yr + mnth + dy + ".log", strMessage);
+                QuickLogger.LogEventToFile(System.IO.Path.Combine(ApplicationInfo.AppData.ApplicationLogFolderPath, "EMailLogs") + yr + mnth + dy + ".log", strMessage);
             }
             catch (Exception) { }
         }

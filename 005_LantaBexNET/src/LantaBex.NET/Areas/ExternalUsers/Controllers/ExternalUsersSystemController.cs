@@ -9,7 +9,6 @@ using LantaBex.Common.Core;
 using LantaBex.Common.Utilities;
 using LantaBex.Common.Data;
 using Newtonsoft.Json;
-using LantaBex.WEB.HttpMethods;
 
 namespace LantaBex.WEB.Areas.ExternalUsers.Controllers
 {

@@ -187,7 +187,7 @@ namespace LantaBex.WEB.Areas.Payroll.Controllers
             string sNewPassword = (string)inData["NewPassword"];
             string sStaffSalt = (string)inData["Salt"];
             if (userManager.ChangeStaffPassword(saccoSettings, loginDetails.UserName, sOldPassword, sStaffSalt, loginDetails.BranchCode, saccoSettings.ClassCode,
-                        sNewPassword, ref strMessage))
+                        sNewPassword, out strMessage))
             {
                 return Request.CreateResponse<string>(HttpStatusCode.OK, "Password Changed successfully");
             }
