@@ -3,8 +3,8 @@
 -- the deletes let a second run on the same server start again
 SET FOREIGN_KEY_CHECKS=0;
 DELETE FROM {YEARDB}.MEM_STATEMENT01 WHERE Payroll_No IN ('P900','P901');
-DELETE FROM {YEARDB}.chartAccounts WHERE SubOf='S900';
-DELETE FROM {YEARDB}.Transactions01 WHERE SysCode='S900';
+DELETE FROM {YEARDB}.chartAccounts WHERE SubOf='1-01-001';
+DELETE FROM {YEARDB}.Transactions01 WHERE SysCode='1-01-001';
 DELETE FROM {YEARDB}.PettyCash WHERE DocNo='PC1';
 DELETE FROM {YEARDB}.TellerTransactions01 WHERE DocNo='TW1';
 DELETE FROM {YEARDB}.LoanAppraisals WHERE LoanSerialNumber='A0001';
@@ -17,14 +17,14 @@ DELETE FROM Main.MembersAccounts WHERE AccountNo='FA900';
 DELETE FROM Main.TypesOfMemberAccounts WHERE AccountCode='SAV';
 DELETE FROM Main.MembersMasterFile WHERE MemberNo IN ('M900','M901');
 DELETE FROM Main.SavingSchemes WHERE SchemeCode='SH';
-DELETE FROM Main.AccountsList WHERE sysCode IN ('S900','S901','S902','S903','S904');
+DELETE FROM Main.AccountsList WHERE sysCode IN ('1-01-001','2-01-001','1-01','2-02-001','4-01-001');
 SET FOREIGN_KEY_CHECKS=1;
 INSERT INTO Main.AccountsList (sysCode,AccountName,UserCode,ClassCode,LastTrxDate,LastTrxTime,Active,Transacting) VALUES
- ('S900','Jane Savings','FA900','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('S901','Cash At Bank','CB01','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('S902','Savings Accounts','SAV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('S903','Development Loans','L-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('S904','Development Loan Interest','I-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y');
+ ('1-01-001','Jane Savings','FA900','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('2-01-001','Cash At Bank','CB01','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('1-01','Savings Accounts','SAV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('2-02-001','Development Loans','L-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('4-01-001','Development Loan Interest','I-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y');
 INSERT IGNORE INTO Main.Employer (EmployerCode,EmployerName) VALUES ('E1','Ministry Of Works');
 INSERT INTO Main.MembersMasterFile (MemberNo,EmployerCode,PayrollNo,Surname,OtherNames,IDNumber,BranchCode,PhoneNo) VALUES
  ('M900','E1','P900','Otieno','Jane Akinyi','12345678','001','0700000900'),
@@ -44,10 +44,10 @@ INSERT INTO {YEARDB}.MEM_STATEMENT01 (Employer_Code,Payroll_No,Scheme,Reference_
 INSERT INTO Main.TypesOfMemberAccounts (AccType,AccountCode,ClassCode) VALUES ('Savings Accounts','SAV','BOSA');
 INSERT INTO Main.MembersAccounts (ClassCode,TypeOfAccountCode,Status,AccountNo,OpenningDate) VALUES ('BOSA','SAV','ACTIVE','FA900','{YEAR}-01-01');
 INSERT INTO Main.MembersAccountsRelationships (EmployerCode,PayrollNo,AccountNo,ClassCode) VALUES ('E1','P900','FA900','BOSA');
-INSERT INTO {YEARDB}.chartAccounts (SubOf,January) VALUES ('S900',4200);
+INSERT INTO {YEARDB}.chartAccounts (SubOf,January) VALUES ('1-01-001',4200);
 INSERT INTO {YEARDB}.Transactions01 (SysCode,Class_code,UserCode,Activity,Period,Emp_code,Payroll_No,Document_no,Document_Date,Debit,Credit,Description,BranchCD,CLERK,Day,currTIME) VALUES
- ('S900','BOSA','CB01','Cash Deposit','01','E1','P900','D1','{YEAR}-01-10',0,5000,'Cash deposit','001','root','{YEAR}-01-10','10:00:00'),
- ('S900','BOSA','CB01','Cash Withdrawal','01','E1','P900','TW1','{YEAR}-01-12',800,0,'Cash withdrawal','001','root','{YEAR}-01-12','11:00:00');
+ ('1-01-001','BOSA','CB01','Cash Deposit','01','E1','P900','D1','{YEAR}-01-10',0,5000,'Cash deposit','001','root','{YEAR}-01-10','10:00:00'),
+ ('1-01-001','BOSA','CB01','Cash Withdrawal','01','E1','P900','TW1','{YEAR}-01-12',800,0,'Cash withdrawal','001','root','{YEAR}-01-12','11:00:00');
 INSERT INTO {YEARDB}.PettyCash (DocNo,ExpenseAcc,ClassCode,PayMode,TellerAcc,TransDate,CaptureUser,ApprovalUser,Status,Posted,Description,Amount,PaidTo,IDNumber,BranchCode) VALUES
  ('PC1','EX01','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Office tea',150,'Mary Wanjiru','34567890','001'),
  ('PC1','EX02','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Stationery',350,'Mary Wanjiru','34567890','001');

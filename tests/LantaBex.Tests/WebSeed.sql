@@ -1,8 +1,9 @@
--- Who the web tests sign in as, on the started site's database: a member with a web password (memberpass), a staff
--- user with an e-mail address through that member (webteller), a payroll user (payclerk, paypass) and mail settings.
+-- Who the web tests sign in as, on the started site's database: a member with a web password (memberpass), staff
+-- users that may only sign in (webteller, with an e-mail address through that member; webclerk, clerkpass), payroll
+-- users (payclerk and the disabled payoff, paypass) and mail settings.
 SET FOREIGN_KEY_CHECKS=0;
 DELETE FROM Main.WebLoginOTP WHERE EmployerCode='E5';
-DELETE FROM Main.UManUsers WHERE UserName='webteller';
+DELETE FROM Main.UManUsers WHERE UserName IN ('webteller','webclerk');
 DELETE FROM Main.MembersMasterFile WHERE MemberNo='M500';
 DELETE FROM Payroll.UManUsers WHERE UserName IN ('payclerk','payoff');
 SET FOREIGN_KEY_CHECKS=1;
@@ -10,7 +11,40 @@ INSERT IGNORE INTO Main.Employer(EmployerCode,EmployerName) VALUES('E5','Ministr
 INSERT INTO Main.MembersMasterFile(MemberNo,EmployerCode,PayrollNo,Surname,OtherNames,IDNumber,BranchCode,PhoneNo,EMailAddress,WebPassword,WebPasswordChangeRequiered) VALUES
  ('M500','E5','P500','Wanjiru','Mary','55500500','001','0722500500','mary@lantabex.test',MD5('memberpass'),'N');
 INSERT INTO Main.UManUsers(ModuleName,UserName,UserFullNames,UserPassword,UserStatus,BranchCode,MemberNo,DateModified) VALUES
- ('BOSA','webteller','Mary Wanjiru',MD5('tellerpass'),'true','001','M500',CURRENT_DATE);
+ ('BOSA','webteller','Mary Wanjiru',MD5('tellerpass'),'true','001','M500',CURRENT_DATE),
+ ('BOSA','webclerk','Web Clerk',MD5('clerkpass'),'true','001',NULL,CURRENT_DATE);
 INSERT INTO Payroll.UManUsers(UserName,UserPassword,UserStatus) VALUES('payclerk',MD5('paypass'),'true'),('payoff',MD5('paypass'),'false');
 INSERT INTO Main.SMTPSettings(SMTPServer,SMTPPort,SenderEmail,DisplayName) SELECT '127.0.0.1',2525,'sacco@lantabex.test','LantaBex SACCO' FROM DUAL
  WHERE NOT EXISTS (SELECT 1 FROM Main.SMTPSettings);
+-- The Bank area's rows (with ReportsSeed.sql): root as a teller, and a salary batch captured by clerk1 for root to post,
+-- its control account, processing fee, excise duty and the standing order accounts a salary posting runs through.
+SET FOREIGN_KEY_CHECKS=0;
+DELETE FROM Main.Cashiers WHERE UserName='root';
+DELETE FROM Main.TreasuryAccounts WHERE TreasuryAcc='TR01';
+DELETE FROM Main.ControlAccountsConfiguration WHERE Activity='Salary';
+DELETE FROM Main.ExciseDutySettings WHERE ExciseDutyAccount='EXCISE';
+DELETE FROM Main.AccountsInterface WHERE UserCode='STOCOMM';
+DELETE FROM Main.MiscCharges WHERE ClassCode='BOSA';
+DELETE FROM Main.AccountsList WHERE sysCode IN ('2-03-001','4-02-001','1-02-001','2-04-001','4-03-001','4-04-001');
+DELETE FROM {YEARDB}.OtherCreditAdviceControl WHERE BatchNo='B1';
+DELETE FROM {YEARDB}.OtherCreditAdvice01 WHERE BatchNo='B1';
+DELETE FROM Main.UManPrivileges WHERE GroupName='WEBTELLERS';
+SET FOREIGN_KEY_CHECKS=1;
+INSERT INTO Main.AccountsList (sysCode,AccountName,UserCode,ClassCode,LastTrxDate,LastTrxTime,Active,Transacting) VALUES
+ ('2-03-001','Salaries Control','SALCTRL','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('4-02-001','Salary Processing Fees','SALFEE','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('1-02-001','Excise Duty','EXCISE','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('2-04-001','Treasury','TR01','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('4-03-001','Standing Order Commission','STOCOMM','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
+ ('4-04-001','Standing Order Penalties','STOPEN','BOSA','{YEAR}-01-01','00:00:00','Y','Y');
+INSERT INTO Main.AccountsInterface(InterfaceName,ModuleName,UserCode,SysCode) VALUES('Standing Order Commission Account','BOSA','STOCOMM','4-03-001');
+INSERT INTO Main.MiscCharges(ClassCode,SOPenaltyAccNo,SOPenalty) VALUES('BOSA','STOPEN',0);
+INSERT INTO Main.TreasuryAccounts(ClassCode,TreasuryAcc,BranchCode) VALUES('BOSA','TR01','001');
+INSERT INTO Main.Cashiers(UserName,ModuleName,AccountCode,TreasuryAccount) VALUES('root','BOSA','CB01','TR01');
+INSERT INTO Main.ControlAccountsConfiguration(Activity,ProcessingFeeAmount,ProcessingFeeAccount,ControlAccount,ModuleName) VALUES('Salary',50,'SALFEE','SALCTRL','BOSA');
+INSERT INTO Main.ExciseDutySettings(ExciseDutyAccount,ClassCode,ExciseDutyRate) VALUES('EXCISE','BOSA',20);
+INSERT INTO {YEARDB}.OtherCreditAdviceControl(BatchNo,Period,BatchDate,ChqNo,PaymentType,BranchCode) VALUES('B1','01','{YEAR}-01-28','CHQ77','Salary','001');
+INSERT INTO {YEARDB}.OtherCreditAdvice01(TransNo,BatchNo,Period,EmployerCode,PayrollNo,AccountNo,Amount,PaymentType,Posted,CaptureUser,CaptureDate) VALUES
+ (1,'B1','01','E1','P900','FA900',30000,'Salary','N','clerk1','{YEAR}-01-28');
+INSERT INTO Main.UManPrivileges(GroupName,ModuleName,Privilege) VALUES('WEBTELLERS','BOSA','Login To Web System');
+UPDATE Main.UManUsers SET UserGroup='WEBTELLERS' WHERE UserName IN ('webteller','webclerk');

@@ -20,19 +20,20 @@ namespace LantaBex.Tests
         /// <summary>
         /// The started site's own database, through the DBConfig.json the start wrote for it.
         /// </summary>
-        private static DAL SiteDatabase()
+        public static DAL SiteDatabase()
         {
             string appData = Path.Combine(TestDatabase.RepositoryRoot(), "005_LantaBexNET", "App_Data");
             DAL dal = new DAL(new DBSettingsManager(Path.Combine(appData, "DBSettings"), TestDatabase.ConfigDir).GetConnectionDetailsFromFile(ERPSystems.MAIN));
             if (!seeded)
             {
+                TestDatabase.RunSql(dal, "tests/LantaBex.Tests/ReportsSeed.sql");
                 TestDatabase.RunSql(dal, "tests/LantaBex.Tests/WebSeed.sql");
                 seeded = true;
             }
             return dal;
         }
 
-        private static HttpClient Browser()
+        public static HttpClient Browser()
         {
             SiteDatabase().Dispose();
             // the site's certificate is the self-signed one the start made
@@ -40,17 +41,17 @@ namespace LantaBex.Tests
                 { BaseAddress = new Uri("https://127.0.0.1") };
         }
 
-        private static string Page(HttpResponseMessage response)
+        public static string Page(HttpResponseMessage response)
         {
             return response.Content.ReadAsStringAsync().Result;
         }
 
-        private static string Message(HttpResponseMessage response)
+        public static string Message(HttpResponseMessage response)
         {
             return WebUtility.HtmlDecode(Regex.Match(Page(response), "class=\"message\">([^<]*)").Groups[1].Value);
         }
 
-        private static string Location(HttpResponseMessage response)
+        public static string Location(HttpResponseMessage response)
         {
             Assert.Equal(HttpStatusCode.Found, response.StatusCode);
             return response.Headers.Location.OriginalString;
@@ -59,7 +60,7 @@ namespace LantaBex.Tests
         /// <summary>
         /// Fills the sign-in form of page as its script does (NenoSiri from the password and the page's Salt) and posts it.
         /// </summary>
-        private static HttpResponseMessage SignIn(HttpClient browser, string page, string password, params string[] fields)
+        public static HttpResponseMessage SignIn(HttpClient browser, string page, string password, params string[] fields)
         {
             string html = Page(browser.GetAsync(page).Result);
             string salt = Regex.Match(html, "name=\"Salt\" value=\"([^\"]*)\"").Groups[1].Value;
@@ -69,7 +70,7 @@ namespace LantaBex.Tests
             return browser.PostAsync(Regex.Match(html, "<form method=\"post\" action=\"([^\"]*)\"").Groups[1].Value, new FormUrlEncodedContent(form)).Result;
         }
 
-        private static HttpResponseMessage Post(HttpClient browser, string path, params string[] fields)
+        public static HttpResponseMessage Post(HttpClient browser, string path, params string[] fields)
         {
             return browser.PostAsync(path, new FormUrlEncodedContent(fields.Select(f => f.Split(new[] { '=' }, 2)).Select(f => new KeyValuePair<string, string>(f[0], f[1])))).Result;
         }

@@ -34,7 +34,7 @@ namespace LantaBex.Common.Data
         {
             if (Utils.StringIsNullOrWhiteSpace(periodCode)) throw new LantaBexException("Invalid Period Code");
 
-            var SQL = "SELECT MMF.PhoneNo,B.AccountName,A.RefID,A.TransNo,A.BatchNo,A.Period,A.EmployerCode,A.PayrollNo,A.AccountNo,A.Amount,A.PaymentType,A.Posted,A.CaptureUser,CAST(DATE_FORMAT(A.CaptureDate,'%d/%m/%Y') AS CHAR) AS CaptureDate,A.PostUser,CAST(DATE_FORMAT(A.PostDate,'%d/%m/%Y') AS CHAR) AS PostDate FROM " + dBName + ".OtherCreditAdvice" + periodCode + " A LEFT JOIN Main.AccountsList B ON A.AccountNo=B.UserCode LEFT JOIN Main.MembersMasterFile MMF ON A.EmployerCode=MMF.EmployerCode WHERE B.ClassCode='BOSA' AND RefID IS NOT NULL ";
+            var SQL = "SELECT MMF.PhoneNo,B.AccountName,A.RefID,A.TransNo,A.BatchNo,A.Period,A.EmployerCode,A.PayrollNo,A.AccountNo,A.Amount,A.PaymentType,A.Posted,A.CaptureUser,CAST(DATE_FORMAT(A.CaptureDate,'%d/%m/%Y') AS CHAR) AS CaptureDate,A.PostUser,CAST(DATE_FORMAT(A.PostDate,'%d/%m/%Y') AS CHAR) AS PostDate FROM " + dBName + ".OtherCreditAdvice" + periodCode + " A LEFT JOIN Main.AccountsList B ON A.AccountNo=B.UserCode LEFT JOIN Main.MembersMasterFile MMF ON A.EmployerCode=MMF.EmployerCode AND A.PayrollNo=MMF.PayrollNo WHERE B.ClassCode='BOSA' AND RefID IS NOT NULL ";
             if (!Utils.StringIsNullOrWhiteSpace(paymentType))
                 SQL += " AND A.PaymentType='" + Utils.ReplaceChars(paymentType) + "'";
             if (!Utils.StringIsNullOrWhiteSpace(batchNo))

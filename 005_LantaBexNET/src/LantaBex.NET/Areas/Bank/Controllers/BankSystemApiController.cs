@@ -97,36 +97,65 @@ namespace LantaBex.WEB.Areas.Bank.Controllers
             base.Dispose(disposing);
         }
 
-        private dynamic Client()
-        {
-            if (Utils.StringIsNullOrWhiteSpace(signalR_ClientID))
-            {
-                throw new LantaBexException("signalR_ClientID is null");
-            }
-            return GlobalHost.DependencyResolver.Resolve<IConnectionManager>().GetHubContext<ProgressHub>().Clients.Client(signalR_ClientID);
-        }
-
         public void ProcessingComplete(object T)
         {
-            Client().processingComplete(T);
+            if (!Utils.StringIsNullOrWhiteSpace(signalR_ClientID))
+            {
+                var context = GlobalHost.DependencyResolver.Resolve<IConnectionManager>().GetHubContext<ProgressHub>();
+                context.Clients.Client(signalR_ClientID).processingComplete(T);
+            }
+            else
+            {
+                if (Utils.IsDebugMode())
+                    throw new LantaBexException("signalR_ClientID is null");
+            }
         }
 
         public void ProcessingStarting(object T)
         {
-            Client().processingStarting(T);
+            if (!Utils.StringIsNullOrWhiteSpace(signalR_ClientID))
+            {
+                var context = GlobalHost.DependencyResolver.Resolve<IConnectionManager>().GetHubContext<ProgressHub>();
+                context.Clients.Client(signalR_ClientID).processingStarting(T);
+            }
+            else
+            {
+                if (Utils.IsDebugMode())
+                    throw new LantaBexException("signalR_ClientID is null");
+            }
         }
 
         public void ShowProgress(int max, int current)
         {
             if (max <= 0)
                 return;
+
             int percentComplete = Convert.ToInt32(((double)current / (double)max) * 100);
-            Client().processingProgress("Processing " + percentComplete.ToString() + " % Complete " + current.ToString() + " of " + max.ToString(), percentComplete.ToString());
+
+            if (!Utils.StringIsNullOrWhiteSpace(signalR_ClientID))
+            {
+                var context = GlobalHost.DependencyResolver.Resolve<IConnectionManager>().GetHubContext<ProgressHub>();
+                context.Clients.Client(signalR_ClientID).processingProgress("Processing " + percentComplete.ToString() + " % Complete " + current.ToString() + " of " + max.ToString(), percentComplete.ToString());
+            }
+            else
+            {
+                if (Utils.IsDebugMode())
+                    throw new LantaBexException("signalR_ClientID is null");
+            }
         }
 
-        public void ShowProgressMessage(string strMessage)
+        public void ShowProgressMessage(String strMessage)
         {
-            Client().processingProgressMessage(strMessage);
+            if (!Utils.StringIsNullOrWhiteSpace(signalR_ClientID))
+            {
+                var context = GlobalHost.DependencyResolver.Resolve<IConnectionManager>().GetHubContext<ProgressHub>();
+                context.Clients.Client(signalR_ClientID).processingProgressMessage(strMessage);
+            }
+            else
+            {
+                if (Utils.IsDebugMode())
+                    throw new LantaBexException("signalR_ClientID is null");
+            }
         }
     }
 }
