@@ -60,7 +60,7 @@ start_test_db() {
 
 # The site: its MariaDB (port 3308), fastcgi-mono-server4 running 005_LantaBexNET (127.0.0.1:9001) and nginx in front
 # (http://127.0.0.1 and https://127.0.0.1, a self-signed certificate). Its database, logs and certificate stay in SITE_DIR.
-SITE_PACKAGES="mono-fastcgi-server4 nginx-light openssl curl"
+SITE_PACKAGES="mono-fastcgi-server4 nginx-light openssl curl libreoffice-writer-nogui"
 SITE_DIR="${SITE_DIR:-/tmp/lantabex-site}"
 SITE_DB_PORT=3308
 WEB_DIR="$PWD/005_LantaBexNET"

@@ -11,6 +11,7 @@ INSERT IGNORE INTO {YEARDB}.BOSAFinancialMonths(MonthID,MonthName,Status,Calenda
   ('10','October','OPENED',{YEAR},'{YEARDB}'),('11','November','OPENED',{YEAR},'{YEARDB}'),('12','December','OPENED',{YEAR},'{YEARDB}');
 INSERT IGNORE INTO {YEARDB}.Settings(Parameter,Setting) VALUES('LoanFormNumber','0');
 INSERT IGNORE INTO Main.OtherParams(ParamName,StrValue) VALUES('EnableWebPortalLoginForStaff','Y'),('EnableMembersPortal','Y'),
-  ('MinimumPasswordLength','6'),('OTP2PhaseLoginValidityInMins','10'),('LoansAndInterestAreCombinedInSystem','N'),('Require2StepVerification','Y');
+  ('MinimumPasswordLength','6'),('OTP2PhaseLoginValidityInMins','10'),('LoansAndInterestAreCombinedInSystem','N'),('Require2StepVerification','Y'),
+  ('ShowSimpleLoanCalculator','Y'),('ShowAdvancedLoanCalculator','Y'),('ShowGuanrantorshipCalculator','Y'),('ShowBeneficiaries','Y'),('ShowNextOfKins','Y');
 -- The root staff user that CreateTables inserts signs in with the password LantaBexRoot1 until it is changed.
 UPDATE Main.UManUsers SET UserPassword=MD5('LantaBexRoot1') WHERE UserName='root' AND UserPassword='<ROOT_PASSWORD_HASH>';

@@ -30,7 +30,7 @@ INSERT INTO Main.MembersMasterFile (MemberNo,EmployerCode,PayrollNo,Surname,Othe
  ('M900','E1','P900','Otieno','Jane Akinyi','12345678','001','0700000900'),
  ('M901','E1','P901','Kamau','Peter','23456789','001','0700000901');
 INSERT INTO Main.SavingSchemes (SchemeCode,SchemeName) VALUES ('SH','Share Capital');
-INSERT INTO Main.LoanTypes (LoanTypeCode,LoanSerialIdentifier,LoanTypeName,Percentage,LoanMaxAmount,LoanAccount,InterestAccount,ClassCode) VALUES ('DEV','A','Development Loan',1,'500000','L-DEV','I-DEV','BOSA');
+INSERT INTO Main.LoanTypes (LoanTypeCode,LoanSerialIdentifier,LoanTypeName,Percentage,LoanMaxAmount,LoanMaxDuration,LoanAccount,InterestAccount,ClassCode) VALUES ('DEV','A','Development Loan',1,'500000','36','L-DEV','I-DEV','BOSA');
 INSERT INTO Main.LoansInService (LoanSerialNumber,LoanCycle,MemberNumber,LoanAmount,InstallmentAmount,RepaymentPeriod,InterestType,StartMonthName,LoanStatus,LoanBalance,PostDb,StartDate,IssueDate) VALUES
  ('A0001',1,'M900',10000,1000,10,'R','January','ACTIVE',7500,'{YEARDB}','{YEAR}-01-15','{YEAR}-01-15');
 INSERT INTO Main.CommittedMembersShares (LoanSerialNumber,GuarantorMemberNumber,AmountCommitted,PledgedAmt) VALUES ('A0001','M901',3000,3000);

@@ -48,3 +48,23 @@ INSERT INTO {YEARDB}.OtherCreditAdvice01(TransNo,BatchNo,Period,EmployerCode,Pay
  (1,'B1','01','E1','P900','FA900',30000,'Salary','N','clerk1','{YEAR}-01-28');
 INSERT INTO Main.UManPrivileges(GroupName,ModuleName,Privilege) VALUES('WEBTELLERS','BOSA','Login To Web System');
 UPDATE Main.UManUsers SET UserGroup='WEBTELLERS' WHERE UserName IN ('webteller','webclerk');
+-- The members portal's rows: Jane (M900, janepass) signs in; Peter (M901) asks her to guarantee and witness his loan
+-- application WEB1; Jane's own application WEB2 carries her payslip; Jane is a manager; a loan may take half of a salary.
+UPDATE Main.MembersMasterFile SET WebPassword=MD5('janepass'),WebPasswordChangeRequiered='N' WHERE MemberNo='M900';
+SET FOREIGN_KEY_CHECKS=0;
+DELETE FROM {YEARDB}.MemberLoanApplicationGuarantor WHERE LoanRefNo='WEB1';
+DELETE FROM {YEARDB}.MemberLoanApplicationWitnesses WHERE LoanRefNo='WEB1';
+DELETE FROM {YEARDB}.MemberLoanApplication WHERE LoanRefNo IN ('WEB1','WEB2');
+DELETE FROM MOLA{YEAR}.MemberLoanApplicationDocs WHERE LoanRefNo='WEB2';
+DELETE FROM Main.DirectorsAndStaff WHERE MemberNo='M900';
+DELETE FROM Main.LoanPolicyParameters WHERE ParamCode=4;
+DELETE FROM Main.WebLoginOTP WHERE EmployerCode='E1';
+SET FOREIGN_KEY_CHECKS=1;
+INSERT INTO {YEARDB}.MemberLoanApplication(LoanRefNo,LoanTypeCode,MemberNo,LoanDate,RequestedAmount,RepaymentPeriod,RepaymentAmount,ProcessStatus,ProcessedBy,ManagerApprovalStatus,SubmissionDate) VALUES
+ ('WEB1','DEV','M901','{YEAR}-01-20',20000,10,2200,'Pending','','Pending',NOW()),
+ ('WEB2','DEV','M900','{YEAR}-01-22',8000,8,1080,'Pending','','Pending',NOW());
+INSERT INTO MOLA{YEAR}.MemberLoanApplicationDocs(LoanRefNo,DocID,DocDate,DocType,FileName,DocData,FileExtension) VALUES('WEB2','D1','{YEAR}-01-22','Payslip','payslip.txt','Payslip for January','txt');
+INSERT INTO {YEARDB}.MemberLoanApplicationGuarantor(LoanRefNo,GuarantorMemberNo,RequestedAmount) VALUES('WEB1','M900',5000);
+INSERT INTO {YEARDB}.MemberLoanApplicationWitnesses(LoanRefNo,WitnessMemberNo,RequestDate) VALUES('WEB1','M900',NOW());
+INSERT INTO Main.DirectorsAndStaff(MemberNo,Category,Position) VALUES('M900','MANAGERS','Branch Manager');
+INSERT INTO Main.LoanPolicyParameters(Parameter,ParamCode,ParamValue) VALUES('Percentage of salary a loan may take',4,'50');

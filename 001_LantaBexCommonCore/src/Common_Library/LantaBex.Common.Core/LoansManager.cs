@@ -276,9 +276,9 @@ namespace LantaBex.Common.Core
             using (IDbCommand cmd = tx.Connection.CreateCommand())
             {
                 cmd.Transaction = tx;
-                cmd.CommandText = "UPDATE `" + DBName.Replace("`", "``") + "`.MemberLoanApplicationWitnesses SET WitnessResponse=@response"
-                    + ",ResponseDate=CURRENT_DATE(),WitnessNotes=@notes"
-                    + " WHERE LoanRefNo=@loanRefNo AND WitnessMemberNo=@witnessMemberNo";
+                cmd.CommandText = "UPDATE `" + DBName.Replace("`", "``") + "`.MemberLoanApplicationWitnesses SET WitnessResponse=?"
+                    + ",ResponseDate=CURRENT_DATE(),WitnessNotes=?"
+                    + " WHERE LoanRefNo=? AND WitnessMemberNo=?";
                 AddCommandParameter(cmd, "@response", response);
                 AddCommandParameter(cmd, "@notes", notes ?? "");
                 AddCommandParameter(cmd, "@loanRefNo", loanRefNo);

@@ -23,7 +23,7 @@ namespace LantaBex.WEB.Areas.Members.Controllers
 {
     [Authorize]
     [RequireHttps]
-    public class MembersSystemController : Controller, IShowProgress
+    public partial class MembersSystemController : Controller, IShowProgress
     {
         private LoginDetails loginDetails;
         private SaccoMember saccoMember;
