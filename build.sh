@@ -60,7 +60,7 @@ start_test_db() {
 
 # The site: its MariaDB (port 3308), fastcgi-mono-server4 running 005_LantaBexNET (127.0.0.1:9001) and nginx in front
 # (http://127.0.0.1 and https://127.0.0.1, a self-signed certificate). Its database, logs and certificate stay in SITE_DIR.
-SITE_PACKAGES="mono-fastcgi-server4 nginx-light openssl curl libreoffice-writer-nogui"
+SITE_PACKAGES="mono-fastcgi-server4 nginx-light openssl curl libreoffice-writer-nogui python3"
 SITE_DIR="${SITE_DIR:-/tmp/lantabex-site}"
 SITE_DB_PORT=3308
 WEB_DIR="$PWD/005_LantaBexNET"
@@ -76,6 +76,11 @@ start_site() {
     local pass; pass="$(cat "$SITE_DIR/db-password")"
     mysql --socket="$SITE_DIR/db/mysqld.sock" -e "CREATE USER IF NOT EXISTS 'lantabex'@'127.0.0.1' IDENTIFIED BY '$pass'; GRANT ALL PRIVILEGES ON *.* TO 'lantabex'@'127.0.0.1' WITH GRANT OPTION;"
     mono "$SITE_DIR/setup/LantaBex.Setup.exe" "$WEB_DIR" 127.0.0.1 $SITE_DB_PORT lantabex "$pass"
+
+    # the SACCO's mail goes to a local SMTP server (Python's smtpd, 127.0.0.1:2525) that writes each message to mail.log
+    /usr/bin/python3 -u -m smtpd -n -c DebuggingServer 127.0.0.1:2525 </dev/null >>"$SITE_DIR/mail.log" 2>&1 &
+    echo $! >"$SITE_DIR/smtpd.pid"
+    mysql --socket="$SITE_DIR/db/mysqld.sock" -e "INSERT INTO Main.SMTPSettings(SMTPServer,SMTPPort,SenderEmail,DisplayName) SELECT '127.0.0.1',2525,'sacco@lantabex.test','LantaBex SACCO' FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM Main.SMTPSettings)"
 
     mkdir -p "$SITE_DIR/nginx/tmp" && chmod 1777 "$SITE_DIR/nginx/tmp"
     [ -f "$SITE_DIR/site.crt" ] || openssl req -x509 -newkey rsa:2048 -nodes -days 825 -subj "/CN=127.0.0.1" \
@@ -108,7 +113,7 @@ NGINX
     echo $! >"$SITE_DIR/fastcgi.pid"
     as_root nginx -c "$SITE_DIR/nginx/nginx.conf" -p "$SITE_DIR/nginx"
     for _ in $(seq 1 120); do
-        curl -ks -o /dev/null https://127.0.0.1/Login/Login && break
+        curl -ksf -o /dev/null https://127.0.0.1/Login/Login && break
         sleep 1
     done
     echo "LantaBex is up: https://127.0.0.1/ (staff user root, password LantaBexRoot1); ./build.sh stop ends it"
@@ -121,8 +126,9 @@ stop_site() {
         kill "$pid" 2>/dev/null || true
         while kill -0 "$pid" 2>/dev/null; do sleep 0.5; done
     fi
+    [ -f "$SITE_DIR/smtpd.pid" ] && kill "$(cat "$SITE_DIR/smtpd.pid")" 2>/dev/null || true
     stop_db "$SITE_DIR/db"
-    rm -f "$SITE_DIR/nginx/nginx.pid" "$SITE_DIR/fastcgi.pid"
+    rm -f "$SITE_DIR/nginx/nginx.pid" "$SITE_DIR/fastcgi.pid" "$SITE_DIR/smtpd.pid"
 }
 
 # The web tests use the started site: the solution is built before the site starts, so that the tests' build does not

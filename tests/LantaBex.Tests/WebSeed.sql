@@ -1,9 +1,10 @@
 -- Who the web tests sign in as, on the started site's database: a member with a web password (memberpass), staff
 -- users that may only sign in (webteller, with an e-mail address through that member; webclerk, clerkpass), payroll
--- users (payclerk and the disabled payoff, paypass) and mail settings.
+-- users (payclerk and the disabled payoff, paypass; payclerk is also a staff user, staffpass); the start set the mail
+-- settings.
 SET FOREIGN_KEY_CHECKS=0;
 DELETE FROM Main.WebLoginOTP WHERE EmployerCode='E5';
-DELETE FROM Main.UManUsers WHERE UserName IN ('webteller','webclerk');
+DELETE FROM Main.UManUsers WHERE UserName IN ('webteller','webclerk','payclerk');
 DELETE FROM Main.MembersMasterFile WHERE MemberNo='M500';
 DELETE FROM Payroll.UManUsers WHERE UserName IN ('payclerk','payoff');
 SET FOREIGN_KEY_CHECKS=1;
@@ -12,10 +13,9 @@ INSERT INTO Main.MembersMasterFile(MemberNo,EmployerCode,PayrollNo,Surname,Other
  ('M500','E5','P500','Wanjiru','Mary','55500500','001','0722500500','mary@lantabex.test',MD5('memberpass'),'N');
 INSERT INTO Main.UManUsers(ModuleName,UserName,UserFullNames,UserPassword,UserStatus,BranchCode,MemberNo,DateModified) VALUES
  ('BOSA','webteller','Mary Wanjiru',MD5('tellerpass'),'true','001','M500',CURRENT_DATE),
- ('BOSA','webclerk','Web Clerk',MD5('clerkpass'),'true','001',NULL,CURRENT_DATE);
+ ('BOSA','webclerk','Web Clerk',MD5('clerkpass'),'true','001',NULL,CURRENT_DATE),
+ ('BOSA','payclerk','Pay Clerk',MD5('staffpass'),'true','001',NULL,CURRENT_DATE);
 INSERT INTO Payroll.UManUsers(UserName,UserPassword,UserStatus) VALUES('payclerk',MD5('paypass'),'true'),('payoff',MD5('paypass'),'false');
-INSERT INTO Main.SMTPSettings(SMTPServer,SMTPPort,SenderEmail,DisplayName) SELECT '127.0.0.1',2525,'sacco@lantabex.test','LantaBex SACCO' FROM DUAL
- WHERE NOT EXISTS (SELECT 1 FROM Main.SMTPSettings);
 -- The Bank area's rows (with ReportsSeed.sql): root as a teller, and a salary batch captured by clerk1 for root to post,
 -- its control account, processing fee, excise duty and the standing order accounts a salary posting runs through.
 SET FOREIGN_KEY_CHECKS=0;
@@ -68,3 +68,10 @@ INSERT INTO {YEARDB}.MemberLoanApplicationGuarantor(LoanRefNo,GuarantorMemberNo,
 INSERT INTO {YEARDB}.MemberLoanApplicationWitnesses(LoanRefNo,WitnessMemberNo,RequestDate) VALUES('WEB1','M900',NOW());
 INSERT INTO Main.DirectorsAndStaff(MemberNo,Category,Position) VALUES('M900','MANAGERS','Branch Manager');
 INSERT INTO Main.LoanPolicyParameters(Parameter,ParamCode,ParamValue) VALUES('Percentage of salary a loan may take',4,'50');
+-- The payroll system's rows for the pension statement: employee P900's brought-forward pension and two months of it.
+DELETE FROM Payroll.Employees WHERE PayrollNo='P900';
+DELETE FROM Pay{YEAR}.ProcessedPension01 WHERE PayrollNo='P900';
+DELETE FROM Pay{YEAR}.ProcessedPension02 WHERE PayrollNo='P900';
+INSERT INTO Payroll.Employees(PayrollNo,IDNo,Surname,OtherNames,PensionSelfBF,PensionCompanyBF) VALUES('P900','12345678','Otieno','Jane Akinyi',1000,2000);
+INSERT INTO Pay{YEAR}.ProcessedPension01(PayrollNo,PensionSelf,PensionCompany) VALUES('P900',500,1000);
+INSERT INTO Pay{YEAR}.ProcessedPension02(PayrollNo,PensionSelf,PensionCompany) VALUES('P900',500,1000);

@@ -30,15 +30,15 @@ namespace LantaBex.WEB
     }
 
     /// <summary>
-    /// Checks the anti-forgery token that a page's script sends in the __RequestVerificationToken header against its cookie.
+    /// Checks the anti-forgery token that a page's script sends in the RequestVerificationToken header against its cookie.
     /// </summary>
     public class ValidateAjaxAntiForgeryTokenAttribute : System.Web.Http.Filters.ActionFilterAttribute
     {
         public override void OnActionExecuting(HttpActionContext actionContext)
         {
             HttpCookie cookie = HttpContext.Current.Request.Cookies[AntiForgeryConfig.CookieName];
-            string headerToken = actionContext.Request.Headers.Contains("__RequestVerificationToken")
-                ? actionContext.Request.Headers.GetValues("__RequestVerificationToken").FirstOrDefault() : null;
+            string headerToken = actionContext.Request.Headers.Contains("RequestVerificationToken")
+                ? actionContext.Request.Headers.GetValues("RequestVerificationToken").FirstOrDefault() : null;
             try
             {
                 AntiForgery.Validate(cookie == null ? null : cookie.Value, headerToken);

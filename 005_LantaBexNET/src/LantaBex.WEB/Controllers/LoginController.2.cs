@@ -191,7 +191,8 @@ namespace LantaBex.Controllers
                 return View("Payroll");
             }
 
-            LoginDetails ld = new LoginDetails { UserName = UserName.Trim(), ModuleName = Utils.MODULE_BOSA, SessionID = Utils.GenerateGuid(), LoginIsPayroll = true };
+            // payroll users work at the SACCO's own branch
+            LoginDetails ld = new LoginDetails { UserName = UserName.Trim(), ModuleName = Utils.MODULE_BOSA, BranchCode = saccoSettings.CompanyBranchCode, SessionID = Utils.GenerateGuid(), LoginIsPayroll = true };
             Response.SetAuthCookie(ld.UserName, false, ld);
             HttpHelpers.HttpLoggedInUsers.Add(ld.SessionID, ld);
             return RedirectToAction("PayrollHome", "PayrollSystem", new Message<string>("Payroll"));
