@@ -20,11 +20,11 @@ DELETE FROM Main.SavingSchemes WHERE SchemeCode='SH';
 DELETE FROM Main.AccountsList WHERE sysCode IN ('1-01-001','2-01-001','1-01','2-02-001','4-01-001');
 SET FOREIGN_KEY_CHECKS=1;
 INSERT INTO Main.AccountsList (sysCode,AccountName,UserCode,ClassCode,LastTrxDate,LastTrxTime,Active,Transacting) VALUES
- ('1-01-001','Jane Savings','FA900','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('2-01-001','Cash At Bank','CB01','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('1-01','Savings Accounts','SAV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('2-02-001','Development Loans','L-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('4-01-001','Development Loan Interest','I-DEV','BOSA','{YEAR}-01-01','00:00:00','Y','Y');
+ ('1-01-001','Jane Savings','FA900','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('2-01-001','Cash At Bank','CB01','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('1-01','Savings Accounts','SAV','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('2-02-001','Development Loans','L-DEV','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('4-01-001','Development Loan Interest','I-DEV','BOSA','{YEAR}-01-01','00:00:00','YES','YES');
 INSERT IGNORE INTO Main.Employer (EmployerCode,EmployerName) VALUES ('E1','Ministry Of Works');
 INSERT INTO Main.MembersMasterFile (MemberNo,EmployerCode,PayrollNo,Surname,OtherNames,IDNumber,BranchCode,PhoneNo) VALUES
  ('M900','E1','P900','Otieno','Jane Akinyi','12345678','001','0700000900'),

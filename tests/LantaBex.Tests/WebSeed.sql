@@ -31,12 +31,12 @@ DELETE FROM {YEARDB}.OtherCreditAdvice01 WHERE BatchNo='B1';
 DELETE FROM Main.UManPrivileges WHERE GroupName='WEBTELLERS';
 SET FOREIGN_KEY_CHECKS=1;
 INSERT INTO Main.AccountsList (sysCode,AccountName,UserCode,ClassCode,LastTrxDate,LastTrxTime,Active,Transacting) VALUES
- ('2-03-001','Salaries Control','SALCTRL','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('4-02-001','Salary Processing Fees','SALFEE','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('1-02-001','Excise Duty','EXCISE','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('2-04-001','Treasury','TR01','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('4-03-001','Standing Order Commission','STOCOMM','BOSA','{YEAR}-01-01','00:00:00','Y','Y'),
- ('4-04-001','Standing Order Penalties','STOPEN','BOSA','{YEAR}-01-01','00:00:00','Y','Y');
+ ('2-03-001','Salaries Control','SALCTRL','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('4-02-001','Salary Processing Fees','SALFEE','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('1-02-001','Excise Duty','EXCISE','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('2-04-001','Treasury','TR01','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('4-03-001','Standing Order Commission','STOCOMM','BOSA','{YEAR}-01-01','00:00:00','YES','YES'),
+ ('4-04-001','Standing Order Penalties','STOPEN','BOSA','{YEAR}-01-01','00:00:00','YES','YES');
 INSERT INTO Main.AccountsInterface(InterfaceName,ModuleName,UserCode,SysCode) VALUES('Standing Order Commission Account','BOSA','STOCOMM','4-03-001');
 INSERT INTO Main.MiscCharges(ClassCode,SOPenaltyAccNo,SOPenalty) VALUES('BOSA','STOPEN',0);
 INSERT INTO Main.TreasuryAccounts(ClassCode,TreasuryAcc,BranchCode) VALUES('BOSA','TR01','001');

@@ -15,7 +15,7 @@ namespace LantaBex.Common.Core
         public bool AccountIsHeader(string UserCode)
         
         {
-            string strSQL = "SELECT SysCode from Main." + _saccoSettings.ClassCode+ "Headers WHERE UserCode = '" + Utils.ReplaceChars(UserCode) + "' AND ClassCode = '" + Utils.ReplaceChars(_saccoSettings.ClassCode) + "'";
+            string strSQL = "SELECT SysCode from Main.AccountsList A WHERE EXISTS (SELECT 1 FROM Main.AccountsList B WHERE B.sysCode LIKE CONCAT(A.sysCode,'-%')) AND UserCode = '" + Utils.ReplaceChars(UserCode) + "' AND ClassCode = '" + Utils.ReplaceChars(_saccoSettings.ClassCode) + "'";
 
             using (DataTable strDT = _mDAL.GetRecordsAsDataTable(strSQL))
             {
@@ -35,7 +35,7 @@ namespace LantaBex.Common.Core
 
                 //purge table
                 _mDAL.DisableSanityCheck = true;
-                _mDAL.ExecuteQuery("DROP TABLE IF EXISTS " + tableName);
+                _mDAL.ExecuteQuery("DROP TABLE IF EXISTS Main." + tableName);
                 _mDAL.DisableSanityCheck = false;
 
                 //create primary table
