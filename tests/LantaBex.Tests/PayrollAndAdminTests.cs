@@ -96,7 +96,7 @@ namespace LantaBex.Tests
                 Assert.Equal("\"Permission Denied\"", update("webclerk", "clerkpass"));
 
                 dal.DisableSanityCheck = true;
-                dal.ExecuteQuery("DROP TABLE " + TestDatabase.YearDB + ".PettyCash");
+                dal.ExecuteQuery("DROP TABLE " + TestDatabase.YearDB + ".Coinage");
                 dal.ExecuteQuery("DROP TABLE Main.StatementInfor");
                 Assert.NotEqual(before, dal.GetTableCellValue(tables));
                 Assert.Equal("\"DB Update Started\"", update("root", "LantaBexRoot1"));

@@ -443,7 +443,7 @@ namespace LantaBex.Common.Core
 
                         if (_mDAL.ExecuteQuery("UPDATE " + DBName + ".PettyCash SET Status='" + Utils.ReplaceChars(pCash.Status) + "'," +
                             "ApprovalDate='" + Utils.ReplaceChars(pCash.ApprovalDate) + "'," +
-                            "ApprovalUser='" + Utils.ReplaceChars(pCash.ApprovalUser) + "' " +
+                            "ApprovalUser='" + Utils.ReplaceChars(pCash.ApprovalUser) + "',RejectionReason='" + Utils.ReplaceChars(pCash.RejectionReason) + "' " +
                             "WHERE Posted<>'Y' AND (Status='Appraised' OR Status='Approved' OR Status='Rejected') AND RefID='" + Utils.ReplaceChars(pCash.RefID) + "'") != 1)
                             throw new LantaBexException("Failed to Change Petty Cash  Status for DocNo " + pCash.DocNo + ", Ref ID " + pCash.RefID + ". Transaction might be already posted");
                     }//end rejected

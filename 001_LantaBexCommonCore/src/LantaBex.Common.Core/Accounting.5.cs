@@ -161,7 +161,7 @@ namespace LantaBex.Common.Core
                 return "";
             }
 
-            DateTime today = Convert.ToDateTime(_mDAL.GetServerDateTime().DateInUserFormat);
+            DateTime today = DateTime.ParseExact(_mDAL.GetServerDateTime().DateInUserFormat, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             DateTime tommorrow;
 
             ChequeTypes ct = new Data.ChequeTypes().GetRecords(_mDAL, ChequeTypeCode).SingleOrDefault();
@@ -233,7 +233,7 @@ namespace LantaBex.Common.Core
 
             string UnClearedChequesCtrlAccount;
 
-            using (DataTable dt = _mDAL.GetRecordsAsDataTable("SELECT MAX(TransactionNum) AS LastNum FROM " + DBName + ".ChequeTransactions"))
+            using (DataTable dt = _mDAL.GetRecordsAsDataTable("SELECT MAX(CAST(TransactionNum AS UNSIGNED)) AS LastNum FROM " + DBName + ".ChequeTransactions"))
             {
                 if (dt.Rows.Count > 0)
                 {
