@@ -100,10 +100,10 @@ namespace LantaBex.Tests
         {
             using (HttpClient browser = SignedIn())
             {
-                string text = PdfOf(browser.GetAsync("/Bank/BankSystem/PettyCashVoucherDoc?DBName=" + YearDB + "&DocNo=PC1").Result);
+                string text = PdfOf(browser.GetAsync("/Bank/BankSystem/PettyCashVoucherDoc?DBName=" + YearDB + "&DocNo=PT000001").Result);
                 Assert.Contains("Paid To: Mary Wanjiru", text);
                 Assert.Contains("Total 500.00", text);
-                Assert.Contains("Invalid Database Name", Page(browser.GetAsync("/Bank/BankSystem/PettyCashVoucherDoc?DBName=Main&DocNo=PC1").Result));
+                Assert.Contains("Invalid Database Name", Page(browser.GetAsync("/Bank/BankSystem/PettyCashVoucherDoc?DBName=Main&DocNo=PT000001").Result));
             }
         }
 

@@ -21,7 +21,7 @@ namespace LantaBex.Tests
         /// Three tellers of one treasury (their tills, shortage and surplus accounts), the banks and uncleared cheques
         /// accounts the interface names, a cheque type, a cheque sale type and a bank, made once on the BOSA chart.
         /// </summary>
-        private static DAL OpenWithTills()
+        internal static DAL OpenWithTills()
         {
             DAL dal = AccountingTests.OpenWithChart();
             Accounting ledger = AccountingTests.Ledger(dal);

@@ -5,7 +5,7 @@ SET FOREIGN_KEY_CHECKS=0;
 DELETE FROM {YEARDB}.MEM_STATEMENT01 WHERE Payroll_No IN ('P900','P901');
 DELETE FROM {YEARDB}.chartAccounts WHERE SubOf='1-01-001';
 DELETE FROM {YEARDB}.Transactions01 WHERE SysCode='1-01-001';
-DELETE FROM {YEARDB}.PettyCash WHERE DocNo='PC1';
+DELETE FROM {YEARDB}.PettyCash WHERE DocNo='PT000001';
 DELETE FROM {YEARDB}.TellerTransactions01 WHERE DocNo='TW1';
 DELETE FROM {YEARDB}.LoanAppraisals WHERE LoanSerialNumber='A0001';
 DELETE FROM {YEARDB}.ApprovedLoans WHERE LoanSerialNumber='A0001';
@@ -49,8 +49,8 @@ INSERT INTO {YEARDB}.Transactions01 (SysCode,Class_code,UserCode,Activity,Period
  ('1-01-001','BOSA','CB01','Cash Deposit','01','E1','P900','D1','{YEAR}-01-10',0,5000,'Cash deposit','001','root','{YEAR}-01-10','10:00:00'),
  ('1-01-001','BOSA','CB01','Cash Withdrawal','01','E1','P900','TW1','{YEAR}-01-12',800,0,'Cash withdrawal','001','root','{YEAR}-01-12','11:00:00');
 INSERT INTO {YEARDB}.PettyCash (DocNo,ExpenseAcc,ClassCode,PayMode,TellerAcc,TransDate,CaptureUser,ApprovalUser,Status,Posted,Description,Amount,PaidTo,IDNumber,BranchCode) VALUES
- ('PC1','EX01','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Office tea',150,'Mary Wanjiru','34567890','001'),
- ('PC1','EX02','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Stationery',350,'Mary Wanjiru','34567890','001');
+ ('PT000001','EX01','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Office tea',150,'Mary Wanjiru','34567890','001'),
+ ('PT000001','EX02','BOSA','Cash','CB01','{YEAR}-01-08','root','root','APPROVED','N','Stationery',350,'Mary Wanjiru','34567890','001');
 INSERT INTO {YEARDB}.TellerTransactions01 (TransName,Details,TellerName,TellerAccountCode,TransDate,TransTime,DebitAccount,CreditAccount,Amount,DocNo,ModuleName,OldBal,NewBal,Narration) VALUES
  ('Cash Withdrawal','Cash withdrawal','root','CB01','{YEAR}-01-12','11:00:00','FA900','CB01',800,'TW1','BOSA',5000,4200,'Withdrawal at the counter'),
  ('Cash Withdrawal','Withdrawal charge','root','CB01','{YEAR}-01-12','11:00:00','FA900','CHG01',50,'TW1','BOSA',5000,4200,'Withdrawal at the counter');

@@ -129,7 +129,7 @@ namespace LantaBex.Tests
             using (DAL dal = Open())
             using (ReportsGenerator reports = Generator(dal))
             {
-                string text = PdfText(reports.GetPettyCashVoucher(YearDB, "PC1", false, true, false, false, false, true, false));
+                string text = PdfText(reports.GetPettyCashVoucher(YearDB, "PT000001", false, true, false, false, false, true, false));
                 Assert.Contains("Paid To: Mary Wanjiru", text);
                 Assert.Matches("EX01 Office tea 150.00", text);
                 Assert.Matches("EX02 Stationery 350.00", text);

@@ -764,6 +764,30 @@ namespace LantaBex.Common.Core
         /// <param name="progressHandler"></param>
         public void ProcessAutomaticSTOBackDated(string stoDBName, string stoPeriodCode, string stoRefDateInUser, string strPostUser, string strPostUserBranch, IShowProgress progressHandler = null)
         {
+            this.progressHandler = progressHandler;
+            DBDataHelper dbHelper = new DBDataHelper(_mDAL, _saccoSettings);
+            string stoRefDateInMySQL = Utils.ConvertUserDateToMySQL(stoRefDateInUser);
+            dynamic mPenAcDynamic = dbHelper.getSTOPenalty();
+            string strPenAmt = mPenAcDynamic.STOPenaltyAmount, strPenAc = mPenAcDynamic.STOPenaltyAccUserCode;
+            string strRefNum = " Ref " + Utils.GenerateRandomSecureNumber(6);
+
+            //the monthly AUTO standing orders that fell due by the reference date
+            string strSQL = "SELECT A.*,B.SysCode as DebitAccSysCode,C.SysCode as CreditAccSysCode," +
+                  "B.AccountName AS DebitAccountName,C.AccountName AS CreditAccountName " +
+                  "FROM Main.StandingOrder A " +
+                  "LEFT JOIN Main.AccountsList B on A.DebitAcc = B.UserCode and A.ClassCode=B.ClassCode " +
+                  "LEFT JOIN Main.AccountsList C on A.ClassCode = C.ClassCode and A.CreditAcc = C.UserCode " +
+                  "WHERE IsStopped='N' AND RecoveryPoint = 'AUTO' AND A.Frequency='MONTHLY' AND A.WhichDayOf<=DAY('" + Utils.ReplaceChars(stoRefDateInMySQL) + "') " +
+                  "AND A.DocNum IS NOT NULL AND LENGTH(A.DocNum)>0 ";
+
+            foreach (StandingOrder mStandingOrder in new StandingOrder().GetRecords(_mDAL, null, null, null, strSQL))
+            {
+                ProcessAutoSTORecordBackDated(stoDBName, stoPeriodCode, GetPeriodNameFromDB(stoDBName, stoPeriodCode, _saccoSettings.ClassCode),
+                    stoRefDateInUser, stoRefDateInMySQL, mStandingOrder, strRefNum,
+                    dbHelper.GetAIAccount(Utils.AI_Standing_Order_Commission_Account), new Account().GetAccount(_mDAL, strPenAc, Utils.MODULE_BOSA),
+                    Utils.IsPositiveDecimal(strPenAmt) ? Convert.ToDecimal(strPenAmt) : 0.0m, new ExciseDutySettings().GetRecords(_mDAL).SingleOrDefault(),
+                    dbHelper.ExciseDutyChargeableOnComms(Utils.strExciseDutyCommsName_StandingOrderComms), strPostUser, strPostUserBranch);
+            }
         }
         #endregion
     }
