@@ -9,9 +9,11 @@ INSERT IGNORE INTO {YEARDB}.BOSAFinancialMonths(MonthID,MonthName,Status,Calenda
   ('04','April','OPENED',{YEAR},'{YEARDB}'),('05','May','OPENED',{YEAR},'{YEARDB}'),('06','June','OPENED',{YEAR},'{YEARDB}'),
   ('07','July','OPENED',{YEAR},'{YEARDB}'),('08','August','OPENED',{YEAR},'{YEARDB}'),('09','September','OPENED',{YEAR},'{YEARDB}'),
   ('10','October','OPENED',{YEAR},'{YEARDB}'),('11','November','OPENED',{YEAR},'{YEARDB}'),('12','December','OPENED',{YEAR},'{YEARDB}');
-INSERT IGNORE INTO {YEARDB}.Settings(Parameter,Setting) VALUES('LoanFormNumber','0');
+INSERT IGNORE INTO {YEARDB}.Settings(Parameter,Setting) VALUES('LoanFormNumber','1');
 INSERT IGNORE INTO Main.OtherParams(ParamName,StrValue) VALUES('EnableWebPortalLoginForStaff','Y'),('EnableMembersPortal','Y'),
   ('MinimumPasswordLength','6'),('OTP2PhaseLoginValidityInMins','10'),('LoansAndInterestAreCombinedInSystem','N'),('Require2StepVerification','Y'),
   ('ShowSimpleLoanCalculator','Y'),('ShowAdvancedLoanCalculator','Y'),('ShowGuanrantorshipCalculator','Y'),('ShowBeneficiaries','Y'),('ShowNextOfKins','Y');
 -- The root staff user that CreateTables inserts signs in with the password LantaBexRoot1 until it is changed.
 UPDATE Main.UManUsers SET UserPassword=MD5('LantaBexRoot1') WHERE UserName='root' AND UserPassword='<ROOT_PASSWORD_HASH>';
+-- SASRA loan classification: the days in arrears each band ends at and its provision (%), under the names the classification reads.
+INSERT IGNORE INTO Main.LoanProvisioningRates(RangeName,CeilDays,HRate) VALUES('Perfoming',30,1),('Watch',90,5),('Substandard',180,25),('Doubtful',360,50),('Loss',360,100);

@@ -31,8 +31,8 @@ INSERT INTO Main.MembersMasterFile (MemberNo,EmployerCode,PayrollNo,Surname,Othe
  ('M901','E1','P901','Kamau','Peter','23456789','001','0700000901');
 INSERT INTO Main.SavingSchemes (SchemeCode,SchemeName) VALUES ('SH','Share Capital');
 INSERT INTO Main.LoanTypes (LoanTypeCode,LoanSerialIdentifier,LoanTypeName,Percentage,LoanMaxAmount,LoanMaxDuration,LoanAccount,InterestAccount,ClassCode) VALUES ('DEV','A','Development Loan',1,'500000','36','L-DEV','I-DEV','BOSA');
-INSERT INTO Main.LoansInService (LoanSerialNumber,LoanCycle,MemberNumber,LoanAmount,InstallmentAmount,RepaymentPeriod,InterestType,StartMonthName,LoanStatus,LoanBalance,PostDb,StartDate,IssueDate) VALUES
- ('A0001',1,'M900',10000,1000,10,'R','January','ACTIVE',7500,'{YEARDB}','{YEAR}-01-15','{YEAR}-01-15');
+INSERT INTO Main.LoansInService (LoanSerialNumber,LoanCycle,MemberNumber,LoanAmount,InstallmentAmount,RepaymentPeriod,InterestType,StartMonthName,LoanStatus,LoanBalance,PostDb,StartDate,IssueDate,CrAccount) VALUES
+ ('A0001',1,'M900',10000,1000,10,'R','January','ACTIVE',7500,'{YEARDB}','{YEAR}-01-15','{YEAR}-01-15','FA900');
 INSERT INTO Main.CommittedMembersShares (LoanSerialNumber,GuarantorMemberNumber,AmountCommitted,PledgedAmt) VALUES ('A0001','M901',3000,3000);
 INSERT INTO {YEARDB}.MEM_STATEMENT01 (Employer_Code,Payroll_No,Scheme,Reference_Code,Document_Number,Document_Date,Reference_Name,Period,Trans_Date,Share_Dr,Share_Cr,Loan_Dr,Loan_Cr,Interest_Dr,Interest_Cr) VALUES
  ('E1','P900','SH',NULL,'R1','{YEAR}-01-05','Shares deposit','01','{YEAR}-01-05',0,1000,0,0,0,0),

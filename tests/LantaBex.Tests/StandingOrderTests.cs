@@ -52,9 +52,9 @@ namespace LantaBex.Tests
             dal.ExecuteQuery("INSERT INTO Main.MembersMasterFile(MemberNo,EmployerCode,PayrollNo,Surname,OtherNames,IDNumber,BranchCode,BOSAStatusCode,BOSAStatusDate) VALUES" +
                 "('M701','E7','P701','Wafula','Tom','70170170','001',NULL,NULL),('M702','E7','P702','Njeri','Rose','70270270','001','" + Utils.MemberBOSAStatus_Withdrawn + "','" + DateTime.Now.Year + "-06-01')");
             // loans issued in January: Ann's 12,000 with 300 interest owing, Tom's reducing 10,000 (2,000 repaid in February) and flat 5,000, Rose's 5,000
-            dal.ExecuteQuery(string.Format("INSERT INTO Main.LoansInService(LoanSerialNumber,LoanCycle,MemberNumber,LoanAmount,Interest,InterestType,StartMonthName,LoanStatus,LoanBalance,PostDb,StartDate,IssueDate) VALUES" +
-                "('D0001',1,'M700',12000,1,'Reducing Balance','January','ACTIVE',12000,'{1}','{0}-01-10','{0}-01-10'),('D0002',1,'M701',10000,1,'Reducing Balance','January','ACTIVE',8000,'{1}','{0}-01-10','{0}-01-10')," +
-                "('D0003',2,'M701',5000,2,'Flat Rate','January','ACTIVE',5000,'{1}','{0}-01-10','{0}-01-10'),('D0004',1,'M702',5000,1,'Reducing Balance','January','ACTIVE',5000,'{1}','{0}-01-10','{0}-01-10')", DateTime.Now.Year, YearDB));
+            dal.ExecuteQuery(string.Format("INSERT INTO Main.LoansInService(LoanSerialNumber,LoanCycle,MemberNumber,LoanAmount,Interest,InterestType,StartMonthName,LoanStatus,LoanBalance,PostDb,StartDate,IssueDate,CrAccount) VALUES" +
+                "('D0001',1,'M700',12000,1,'Reducing Balance','January','ACTIVE',12000,'{1}','{0}-01-10','{0}-01-10','240-00002'),('D0002',1,'M701',10000,1,'Reducing Balance','January','ACTIVE',8000,'{1}','{0}-01-10','{0}-01-10','240-00002')," +
+                "('D0003',2,'M701',5000,2,'Flat Rate','January','ACTIVE',5000,'{1}','{0}-01-10','{0}-01-10','240-00002'),('D0004',1,'M702',5000,1,'Reducing Balance','January','ACTIVE',5000,'{1}','{0}-01-10','{0}-01-10','240-00002')", DateTime.Now.Year, YearDB));
             string statement = "INSERT INTO " + YearDB + ".MEM_STATEMENT{1}(Employer_Code,Payroll_No,Reference_Code,Document_Number,Document_Date,Reference_Name,Period,Trans_Date,Loan_Dr,Loan_Cr,Interest_Dr) VALUES('E7','{2}','{3}','{4}','{0}-{1}-10','{5}','{1}','{0}-{1}-10',{6},{7},{8})";
             foreach (object[] row in new[] {
                 new object[] { "01", "P700", "D0001", "LN1", "Loan issued", 12000, 0, 300 }, new object[] { "01", "P701", "D0002", "LN2", "Loan issued", 10000, 0, 0 },
