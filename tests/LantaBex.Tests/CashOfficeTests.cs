@@ -19,7 +19,8 @@ namespace LantaBex.Tests
 
         /// <summary>
         /// Three tellers of one treasury (their tills, shortage and surplus accounts), the banks and uncleared cheques
-        /// accounts the interface names, a cheque type, a cheque sale type and a bank, made once on the BOSA chart.
+        /// accounts the interface names, a cheque type, a cheque sale type, a bank and the standing order settings, made once on
+        /// the BOSA chart.
         /// </summary>
         internal static DAL OpenWithTills()
         {
@@ -42,7 +43,13 @@ namespace LantaBex.Tests
                 ledger.CreateAccount("BOSA", "200-00000", "230-00002", "withholding tax", "", "YES", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "200-00000", "240-00000", "current accounts", "", "NO", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "240-00000", "240-00001", "ann mutua current", "", "YES", "YES", "", "tester");
+                ledger.CreateAccount("BOSA", "300-00000", "310-00022", "standing order commission", "", "YES", "YES", "", "tester");
+                ledger.CreateAccount("BOSA", "300-00000", "310-00023", "standing order penalties", "", "YES", "YES", "", "tester");
                 dal.CommitTrans();
+                // the standing order settings that a salary posting also runs through: commission account, a 50 penalty, duty on the commission
+                dal.ExecuteQuery("INSERT INTO Main.AccountsInterface(InterfaceName,ModuleName,UserCode) VALUES('Standing Order Commission Account','BOSA','310-00022')");
+                dal.ExecuteQuery("INSERT INTO Main.MiscCharges(ClassCode,SOPenaltyAccNo,SOPenalty) VALUES('BOSA','310-00023',50)");
+                dal.ExecuteQuery("INSERT INTO Main.ExciseDutyComms(CommsName,Chargable) VALUES('Standing Order Comms','Y')");
             }
             if (!tillsMade)
             {

@@ -18,7 +18,7 @@ namespace LantaBex.Tests
 
         /// <summary>
         /// Ann Mutua's savings accounts that pay the standing orders, her development loan, two more members with loans
-        /// (one since withdrawn), the loan, interest, commission and penalty accounts, and the standing orders themselves.
+        /// (one since withdrawn), the loan and interest accounts, and the standing orders themselves.
         /// </summary>
         private static DAL OpenWithOrders()
         {
@@ -33,8 +33,6 @@ namespace LantaBex.Tests
             ledger.CreateAccount("BOSA", "100-00000", "150-00000", "loans to members", "", "NO", "YES", "", "tester");
             ledger.CreateAccount("BOSA", "150-00000", "150-00001", "development loans", "", "YES", "YES", "", "tester");
             ledger.CreateAccount("BOSA", "300-00000", "310-00021", "loan interest", "", "YES", "YES", "", "tester");
-            ledger.CreateAccount("BOSA", "300-00000", "310-00022", "standing order commission", "", "YES", "YES", "", "tester");
-            ledger.CreateAccount("BOSA", "300-00000", "310-00023", "standing order penalties", "", "YES", "YES", "", "tester");
             string[] purposes = { "sto", "small", "small bosa", "old", "salary" };
             for (int i = 0; i < purposes.Length; i++)
             {
@@ -45,9 +43,6 @@ namespace LantaBex.Tests
             }
             dal.CommitTrans();
 
-            dal.ExecuteQuery("INSERT INTO Main.AccountsInterface(InterfaceName,ModuleName,UserCode) VALUES('Standing Order Commission Account','BOSA','310-00022')");
-            dal.ExecuteQuery("INSERT INTO Main.MiscCharges(ClassCode,SOPenaltyAccNo,SOPenalty) VALUES('BOSA','310-00023',50)");
-            dal.ExecuteQuery("INSERT INTO Main.ExciseDutyComms(CommsName,Chargable) VALUES('Standing Order Comms','Y')");
             dal.ExecuteQuery("INSERT INTO Main.LoanTypes(LoanTypeCode,LoanSerialIdentifier,LoanTypeName,Percentage,LoanAccount,InterestAccount,ClassCode) VALUES('DL','D','Development Loan',1,'150-00001','310-00021','BOSA')");
             dal.ExecuteQuery("INSERT INTO Main.MembersMasterFile(MemberNo,EmployerCode,PayrollNo,Surname,OtherNames,IDNumber,BranchCode,BOSAStatusCode,BOSAStatusDate) VALUES" +
                 "('M701','E7','P701','Wafula','Tom','70170170','001',NULL,NULL),('M702','E7','P702','Njeri','Rose','70270270','001','" + Utils.MemberBOSAStatus_Withdrawn + "','" + DateTime.Now.Year + "-06-01')");

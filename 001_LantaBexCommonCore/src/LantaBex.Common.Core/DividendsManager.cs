@@ -35,12 +35,12 @@ namespace LantaBex.Common.Core
             bool IsProRataDeposits = Utils.EqualsIgnoreCase(divDepositsParameters_0001.CalculateUsingMonthlyShares, "Y");
             bool IsProRataShares = Utils.EqualsIgnoreCase(divSharesParameters_0002.CalculateUsingMonthlyShares, "Y");
 
-            report.DivOnSharesIsProrata = IsProRataDeposits;
+            report.DivOnSharesIsProrata = IsProRataShares;
             report.DivOnSharesProcessingFees = Convert.ToDecimal(divSharesParameters_0002.ProcessingFees);
             report.DivOnSharesRate = Convert.ToDecimal(divSharesParameters_0002.RateForDeposits);
             report.DivOnSharesTaxRate = Convert.ToDecimal(divSharesParameters_0002.TaxRate);
 
-            report.lntOnDepositsIsProrata = IsProRataShares;
+            report.lntOnDepositsIsProrata = IsProRataDeposits;
             report.lntOnDepositsProcessingFees = Convert.ToDecimal(divDepositsParameters_0001.ProcessingFees);
             report.lntOnDepositsRate = Convert.ToDecimal(divDepositsParameters_0001.RateForDeposits);
             report.lntOnDepositsTaxRate = Convert.ToDecimal(divDepositsParameters_0001.TaxRate);
@@ -97,8 +97,8 @@ namespace LantaBex.Common.Core
             else
             {
                 A = 13; Adj = 0;
-                DepositsProRataMonth = 13;
-                SharesProRataMonth = 13;
+                DepositsProRataMonth = IsProRataDeposits ? 13 : 12;
+                SharesProRataMonth = IsProRataShares ? 13 : 12;
             }
 
             foreach (BOSAFinancialMonths item in allMonths)
