@@ -410,13 +410,21 @@ namespace LantaBex.Tests
                 int before = warnings();
                 bool daytime = dal.GetTableCellValue("SELECT CURRENT_TIME()>='06:00:00' AND CURRENT_TIME()<= '19:00:00'") == "1";
                 dal.ExecuteQuery("REPLACE INTO Main.OtherParams(ParamName,StrValue) VALUES('SMSEngineVersion','V3'),('SMS_SENDER_ID','LANTABEX'),('SMS_PRODUCT_ID','1')");
-                loans.AutoSendDefaultersSMS();
-                Assert.Equal(before + (daytime ? 1 : 0), warnings());
-                for (int run = 0; run < 2; run++)
+                try
                 {
-                    loans.GetAllLoansSASRAClassifications(YearDB, period, "auditor", years, "", "", "", true, true);
+                    loans.AutoSendDefaultersSMS();
+                    Assert.Equal(before + (daytime ? 1 : 0), warnings());
+                    for (int run = 0; run < 2; run++)
+                    {
+                        loans.GetAllLoansSASRAClassifications(YearDB, period, "auditor", years, "", "", "", true, true);
+                    }
+                    Assert.Equal(before + 1, warnings());
                 }
-                Assert.Equal(before + 1, warnings());
+                finally
+                {
+                    // other tests read the default SMS engine's queue
+                    dal.ExecuteQuery("UPDATE Main.OtherParams SET StrValue='V1' WHERE ParamName='SMSEngineVersion'");
+                }
                 Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), dal.GetTableCellValue("SELECT CAST(LastDefaultedNotificationDate AS CHAR) FROM Main.LoansInService WHERE LoanSerialNumber='E0001'"));
             }
         }
