@@ -4,8 +4,9 @@ set -euo pipefail
 cd "$(dirname "$0")"
 
 DEB_PACKAGES="mono-complete mariadb-server unixodbc odbc-mariadb"
-# the offer letter is converted to PDF by LibreOffice; the tests read the PDFs back with pdftotext
-TEST_PACKAGES="libreoffice-writer-nogui poppler-utils"
+# the offer letter is converted to PDF by LibreOffice; the tests read the PDFs back with pdftotext; EMail.CheckServerIsOnline
+# pings, which Mono hands to ping when not run as root
+TEST_PACKAGES="libreoffice-writer-nogui poppler-utils iputils-ping"
 CONFIGURATION="${CONFIGURATION:-Release}"
 
 as_root() { if [ "$(id -u)" = 0 ]; then "$@"; else sudo "$@"; fi; }

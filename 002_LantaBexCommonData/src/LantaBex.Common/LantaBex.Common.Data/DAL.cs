@@ -102,7 +102,7 @@ namespace LantaBex.Common.Data
         }
 
         /// <summary>
-        /// The rows as objects whose members are the columns (NULL as null).
+        /// The rows as objects whose members are the columns, as text as the callers read them (NULL as null).
         /// </summary>
         public List<dynamic> GetRecordsAsList(string sql, string callerName = "")
         {
@@ -114,7 +114,7 @@ namespace LantaBex.Common.Data
                     IDictionary<string, object> item = new ExpandoObject();
                     foreach (DataColumn column in table.Columns)
                     {
-                        item[column.ColumnName] = row[column] == DBNull.Value ? null : row[column];
+                        item[column.ColumnName] = row[column] == DBNull.Value ? null : Convert.ToString(row[column], CultureInfo.InvariantCulture);
                     }
                     rows.Add(item);
                 }

@@ -101,7 +101,7 @@ namespace LantaBex.Common.Data
             SQL += ") ENGINE = InnoDB ";
             pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
 
-            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".BOSAFinancialMonths(MonthID VARCHAR(2) NOT NULL PRIMARY KEY,MonthName VARCHAR(20) NOT NULL,Status ENUM('OPENED','CLOSED') NOT NULL DEFAULT 'OPENED',CalendarYear INT NOT NULL,DB_Extension VARCHAR(20)) ENGINE = InnoDB ";
+            SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".BOSAFinancialMonths(MonthID VARCHAR(2) NOT NULL PRIMARY KEY,MonthName VARCHAR(20) NOT NULL,Status ENUM('OPENED','CLOSED','NOT OPENED') NOT NULL DEFAULT 'OPENED',CalendarYear INT NOT NULL,DB_Extension VARCHAR(20)) ENGINE = InnoDB ";
             pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
             SQL = "CREATE TABLE IF NOT EXISTS " + DBName + ".Settings(Parameter VARCHAR(100) NOT NULL PRIMARY KEY,Setting VARCHAR(100)) ENGINE = InnoDB ";
             pDDLList.Add(new SQLDDL() { Description = "Creating System Tables", SQL = SQL });
