@@ -74,7 +74,12 @@ namespace LantaBex.Tests
                 Assert.Contains("001 HQ", PdfOf(GeneralReport(browser, "BranchListReport", "pdf")));
                 Assert.Contains("Total 2,000.00", PdfOf(GeneralReport(browser, "SharesBalancesReport", "pdf", "SchemeType=SH")));
                 Assert.Contains("Total 7,500.00 200.00", PdfOf(GeneralReport(browser, "LoanAndInterestBalancesReport", "pdf", "LoanType=DEV", "GroupLoansBy=loanserialnumber")));
-                Assert.Contains("FA900 Jane Savings", PdfOf(GeneralReport(browser, "FosaAccountBalancesReport", "pdf", "FosaAccountType=SAV")));
+                string fosa = PdfOf(Post(browser, "/Bank/BankSystem/GetGeneralReport", "ReportType=FosaAccountBalancesReport", "ReportFormat=pdf", "FinancialYear=" + YearDB, "FinancialPeriod=12", "FosaAccountType=SAV"));
+                Assert.Contains("as at December " + DateTime.Now.Year, fosa);
+                using (DAL dal = SiteDatabase())
+                {
+                    Assert.Contains("FA900 Jane Savings Savings Accounts " + Convert.ToDecimal(dal.GetTableCellValue("SELECT December FROM " + YearDB + ".chartAccounts WHERE SubOf='1-01-001'")).ToString("N2"), fosa);
+                }
 
                 HttpResponseMessage excel = GeneralReport(browser, "SharesBalancesReport", "Excel", "SchemeType=SH");
                 Assert.Equal("application/vnd.ms-excel", excel.Content.Headers.ContentType.MediaType);
@@ -166,7 +171,19 @@ namespace LantaBex.Tests
                 Assert.Equal(HttpStatusCode.OK, browser.GetAsync("/Bank/BankSystem/TellerCashTransactions").Result.StatusCode);
                 Assert.Equal("NO", dal.GetTableCellValue("SELECT Posted FROM " + YearDB + ".EODTellerReconciliation WHERE TellerName='root' AND TellerAccount='CB01' AND EOD_Date=CURRENT_DATE()"));
 
-                Assert.Equal("/Staff", Location(browser.GetAsync("/Bank/BankSystem/RestartApplication").Result));
+                // a restart reads the cached lists, such as the employers on the member sign-in page, anew
+                string employer = "Restart " + DateTime.Now.Ticks;
+                dal.ExecuteQuery("REPLACE INTO Main.Employer(EmployerCode,EmployerName) VALUES('ER','" + employer + "')");
+                using (HttpClient anonymous = Browser())
+                {
+                    Assert.DoesNotContain(employer, Page(anonymous.GetAsync("/Login/Member").Result));
+                    Assert.Equal("/Staff", Location(browser.GetAsync("/Bank/BankSystem/RestartApplication").Result));
+                    // fastcgi-mono-server4 drops a request that comes while the old application unloads (nginx then waits 60 s)
+                    Thread.Sleep(2000);
+                    for (int i = 0; i < 20 && !Page(anonymous.GetAsync("/Login/Member").Result).Contains(employer); i++) Thread.Sleep(500);
+                    Assert.Contains(employer, Page(anonymous.GetAsync("/Login/Member").Result));
+                }
+                dal.ExecuteQuery("DELETE FROM Main.Employer WHERE EmployerCode='ER'");
             }
         }
 

@@ -44,7 +44,7 @@ INSERT INTO {YEARDB}.MEM_STATEMENT01 (Employer_Code,Payroll_No,Scheme,Reference_
 INSERT INTO Main.TypesOfMemberAccounts (AccType,AccountCode,ClassCode) VALUES ('Savings Accounts','SAV','BOSA');
 INSERT INTO Main.MembersAccounts (ClassCode,TypeOfAccountCode,Status,AccountNo,OpenningDate) VALUES ('BOSA','SAV','ACTIVE','FA900','{YEAR}-01-01');
 INSERT INTO Main.MembersAccountsRelationships (EmployerCode,PayrollNo,AccountNo,ClassCode) VALUES ('E1','P900','FA900','BOSA');
-INSERT INTO {YEARDB}.chartAccounts (SubOf,January) VALUES ('1-01-001',4200);
+INSERT INTO {YEARDB}.chartAccounts (SubOf,January,December) VALUES ('1-01-001',4200,9100);
 INSERT INTO {YEARDB}.Transactions01 (SysCode,Class_code,UserCode,Activity,Period,Emp_code,Payroll_No,Document_no,Document_Date,Debit,Credit,Description,BranchCD,CLERK,Day,currTIME) VALUES
  ('1-01-001','BOSA','CB01','Cash Deposit','01','E1','P900','D1','{YEAR}-01-10',0,5000,'Cash deposit','001','root','{YEAR}-01-10','10:00:00'),
  ('1-01-001','BOSA','CB01','Cash Withdrawal','01','E1','P900','TW1','{YEAR}-01-12',800,0,'Cash withdrawal','001','root','{YEAR}-01-12','11:00:00');

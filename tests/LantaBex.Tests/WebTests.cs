@@ -164,6 +164,25 @@ namespace LantaBex.Tests
         }
 
         [Fact]
+        public void MemberRequestPassword_SendsANewPasswordToTheMembersPhone_ThatSignsInAndMustBeChanged()
+        {
+            using (HttpClient browser = Browser())
+            using (DAL dal = SiteDatabase())
+            {
+                Assert.Contains("href=\"/Login/MemberRequestPassword\"", Page(browser.GetAsync("/Login/Member").Result));
+                Assert.Equal("Password successfully reset and sent to your phone / mail inbox",
+                    Message(Post(browser, "/Login/MemberRequestPassword", "LoginUsing=memberno", "SearchValue=M901", "PhoneNo=0700 000 901", "EMailAddress=")));
+                string sms = dal.GetTableCellValue("SELECT sms_detail FROM SMS.SMSOUTNEW WHERE msisdn='254700000901' AND sms_detail LIKE '%MemberNo:M901,%' ORDER BY trans_id DESC LIMIT 1");
+                string password = Regex.Match(sms, "\\) is (\\S+)").Groups[1].Value;
+
+                Assert.Equal("Error Processing Password Reset Request: Failed to verify your Phone Number or Email address",
+                    Message(Post(browser, "/Login/MemberRequestPassword", "LoginUsing=memberno", "SearchValue=M901", "PhoneNo=0700000902", "EMailAddress=")));
+                Assert.Equal("/Login/MemberLoginVerification", Location(SignIn(browser, "/Login/Member", password, "LoginUsing=memberno", "EmployerCode=", "SearchValue=M901")));
+                Assert.Equal("/Members/MembersSystem/MemberChangePassword", Location(browser.GetAsync("/Members/MembersSystem/Home").Result));
+            }
+        }
+
+        [Fact]
         public void AjaxAndExternalUserSignIn_AnswerThatTheyAreNotAllowed()
         {
             using (HttpClient browser = Browser())

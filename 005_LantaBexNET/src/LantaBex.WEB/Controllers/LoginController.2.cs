@@ -11,7 +11,7 @@ using LantaBex.WEB;
 namespace LantaBex.Controllers
 {
     /// <summary>
-    /// The set-up every sign-in page runs on, and the member and payroll sign-in pages.
+    /// The set-up every sign-in page runs on, the member and payroll sign-in pages, and the member's password request.
     /// </summary>
     public partial class LoginController : Controller
     {
@@ -163,6 +163,59 @@ namespace LantaBex.Controllers
             };
             ViewBag.saccoSettings = saccoSettings;
             return View("Member");
+        }
+
+        // GET: /Login/MemberRequestPassword
+        [HttpGet]
+        [AllowAnonymous]
+        public ActionResult MemberRequestPassword()
+        {
+            FormsAuthentication.SignOut();
+            return MemberRequestPasswordPage();
+        }
+
+        // POST: /Login/MemberRequestPassword
+        [HttpPost]
+        [AllowAnonymous]
+        [ValidateInput(true)]
+        public ActionResult MemberRequestPassword(string LoginUsing, string SearchValue, string PhoneNo, string EMailAddress)
+        {
+            FormsAuthentication.SignOut();
+            try
+            {
+                SaccoMember member;
+                string failReason;
+                mDAL.BeginTrans();
+                if (!new UserManager(mDAL, saccoSettings.ClassCode, serverDateTime).ProcessMemberPasswordRequest(LoginUsing, SearchValue, EMailAddress, PhoneNo, saccoSettings, out member, out failReason))
+                {
+                    mDAL.RollBackTrans();
+                    ViewBag.Message = "Error Processing Password Reset Request: " + failReason;
+                    return MemberRequestPasswordPage();
+                }
+                mDAL.CommitTrans();
+                ViewBag.saccoSettings = saccoSettings;
+                ViewBag.UserInfoRPC = "Member Web Password Changed";
+                ViewBag.Message = "Password successfully reset and sent to your phone / mail inbox";
+                return View("RequestPasswordInfo");
+            }
+            catch (LantaBexException ex)
+            {
+                ViewBag.Message = ex.Message;
+                return MemberRequestPasswordPage();
+            }
+        }
+
+        private ActionResult MemberRequestPasswordPage()
+        {
+            ViewBag.select_login_using = new List<SelectListItem>
+            {
+                new SelectListItem { Text = "Member No", Value = "memberno", Selected = true },
+                new SelectListItem { Text = "Payroll No", Value = "payrollno" },
+                new SelectListItem { Text = "ID Number", Value = "idnumber" },
+                new SelectListItem { Text = "FOSA Account No", Value = "fosaaccount" }
+            };
+            ViewBag.saccoSettings = saccoSettings;
+            return View("MemberRequestPassword");
         }
 
         // GET: /Login/Payroll

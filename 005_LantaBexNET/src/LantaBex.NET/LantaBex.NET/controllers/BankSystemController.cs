@@ -295,7 +295,7 @@ namespace LantaBex.WEB.Areas.Bank.Controllers
 
                     case "FosaAccountBalancesReport":
                         CONTENT_TYPE = _ReportsGenerator.GetFosaBalancesReport(rptParams.FinancialYear,
-                             "January", rptParams.FosaAccountType, CurrUser, "Fosa Accounts Balances Report as at",
+                             PeriodManager.GetMonthNameFromID(mDAL, rptParams.FinancialPeriod, rptParams.FinancialYear), rptParams.FosaAccountType, CurrUser, "Fosa Accounts Balances Report as at",
                                     false, BoolIsPDF, BoolIsExcel, false, false, true, true);
                         break;
 
@@ -861,13 +861,13 @@ namespace LantaBex.WEB.Areas.Bank.Controllers
 
             try
             {
-                System.IO.File.SetLastAccessTimeUtc(Server.MapPath("~/web.config"), DateTime.UtcNow);
+                System.IO.File.SetLastWriteTimeUtc(Server.MapPath("~/Web.config"), DateTime.UtcNow);
             }
             catch (Exception) { }
 
             try
             {
-                System.IO.File.SetLastAccessTimeUtc(Server.MapPath("~/global.asax"), DateTime.UtcNow);
+                System.IO.File.SetLastWriteTimeUtc(Server.MapPath("~/Global.asax"), DateTime.UtcNow);
             }
             catch (Exception) { }
 
