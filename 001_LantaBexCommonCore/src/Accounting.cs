@@ -77,7 +77,7 @@ namespace LantaBex.Common.Core
 
                     _mDAL.ExecuteQuery("CREATE TABLE Main.MainAccountBacKUp engine=innodb SELECT * FROM  Main.MainAccount");
 
-                    _mDAL.ExecuteQuery("ALTER TABLE Main.MainAccount ADD COLUMN " + ModuleName + " VARCHAR(20) NOT NULL");
+                    _mDAL.ExecuteQuery("ALTER TABLE Main.MainAccount ADD COLUMN " + QuoteIdentifier(ModuleName) + " VARCHAR(20) NOT NULL");
 
                     _mDAL.ExecuteQuery("INSERT INTO Main.TransStatus(ClassCode)values('" + Utils.ReplaceChars(ModuleName) + "')");
                 }
@@ -111,13 +111,13 @@ namespace LantaBex.Common.Core
 
                 string strNewMajorExpeditureAccountNo = GenerateMajorAccSysCode(ModuleName, AccountTypeName.ACCOUNT_TYPE_EXPENDITURE_NAME);
 
-                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + ModuleName + " = '" + strNewMajorAssetAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_ASSETS_SYSID + "'");
+                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + QuoteIdentifier(ModuleName) + " = '" + strNewMajorAssetAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_ASSETS_SYSID + "'");
 
-                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + ModuleName + " = '" + strNewMajorLiabilityAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_LIABILITY_SYSID + "'");
+                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + QuoteIdentifier(ModuleName) + " = '" + strNewMajorLiabilityAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_LIABILITY_SYSID + "'");
 
-                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + ModuleName + " = '" + strNewMajorIncomeAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_INCOME_SYSID + "'");
+                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + QuoteIdentifier(ModuleName) + " = '" + strNewMajorIncomeAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_INCOME_SYSID + "'");
 
-                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + ModuleName + " = '" + strNewMajorExpeditureAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_EXPENDITURE_SYSID + "'");
+                _mDAL.ExecuteQuery("UPDATE Main.MainAccount SET " + QuoteIdentifier(ModuleName) + " = '" + strNewMajorExpeditureAccountNo + "' WHERE code = '" + AccountTypeSysID.ACCOUNT_TYPE_EXPENDITURE_SYSID + "'");
 
                 string strLastValTmp0 = "";
                 strLastValTmp0 = Utils.Right(strNewMajorAssetAccountNo, strNewMajorAssetAccountNo.Length - (strNewMajorAssetAccountNo.IndexOf("-") + 1));
@@ -203,6 +203,11 @@ namespace LantaBex.Common.Core
             }
 
             return strNewMajorAccNo;
+        }
+
+        private static string QuoteIdentifier(string name)
+        {
+            return "`" + name.Replace("`", "``") + "`";
         }
 
         public Account CreateAccount(String ClassCode,
@@ -365,7 +370,7 @@ namespace LantaBex.Common.Core
         */
 
         {
-            string strSQLTmp0 = "SELECT " + ClassCode + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_EXPENDITURE_SYSID + "'";
+            string strSQLTmp0 = "SELECT " + QuoteIdentifier(ClassCode) + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_EXPENDITURE_SYSID + "'";
             string strMajorCode = "";
 
             using (System.Data.DataTable dtbTrxRecords = _mDAL.GetRecordsAsDataTable(strSQLTmp0))
@@ -385,7 +390,7 @@ namespace LantaBex.Common.Core
         */
         {
 
-            string strSQLTmp1 = "SELECT " + ClassCode + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_INCOME_SYSID + "'";
+            string strSQLTmp1 = "SELECT " + QuoteIdentifier(ClassCode) + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_INCOME_SYSID + "'";
 
             string strMajorCode = "";
 
@@ -405,7 +410,7 @@ namespace LantaBex.Common.Core
         @param ClassCode - module Name e.g SACCO,PAYROLL,FACTORY etc
         */
         {
-            string strSQLTmp0 = "SELECT " + ClassCode + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_ASSETS_SYSID + "'";
+            string strSQLTmp0 = "SELECT " + QuoteIdentifier(ClassCode) + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_ASSETS_SYSID + "'";
 
             string strMajorCode = "";
 
@@ -426,7 +431,7 @@ namespace LantaBex.Common.Core
         */
         {
 
-            string strSQLTmp0 = "SELECT " + ClassCode + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_LIABILITY_SYSID + "'";
+            string strSQLTmp0 = "SELECT " + QuoteIdentifier(ClassCode) + " FROM " + "Main.MainAccount WHERE code= '" + AccountTypeSysID.ACCOUNT_TYPE_LIABILITY_SYSID + "'";
 
             string strMajorCode = "";
 
