@@ -100,7 +100,7 @@ namespace LantaBex.Common.Core
                 strPostQuery += SchemeCode == "" ? "NULL," : "'" + Utils.ReplaceChars(SchemeCode) + "',";
                 strPostQuery += Reference_Code == "" ? "NULL," : "'" + Utils.ReplaceChars(Reference_Code) + "',";
                 strPostQuery += "'" + Utils.ReplaceChars(Document_Number) + "',"; 
-                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateInMySQL) ? "CURRENT_DATE()," : "'" + DocDateInMySQL + "',";
+                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateInMySQL) ? "CURRENT_DATE()," : "'" + Utils.ReplaceChars(DocDateInMySQL) + "',";
                 strPostQuery += "'" + Utils.ReplaceChars(ActivityRef) + "',"; 
                 strPostQuery += "'" + Utils.ReplaceChars(Reference_Name) + "',";
                 strPostQuery += "'" + Utils.ReplaceChars(PeriodCode) + "',";
@@ -321,7 +321,7 @@ namespace LantaBex.Common.Core
                 strPostQuery += String.IsNullOrWhiteSpace(ChequeNo) ? "NULL," : "'" + Utils.ReplaceChars(ChequeNo) + "',";
                 strPostQuery += String.IsNullOrWhiteSpace(DebitDocument_Ref_no) ? "NULL," : "'" + Utils.ReplaceChars(DebitDocument_Ref_no) + "',";
                 strPostQuery += String.IsNullOrWhiteSpace(foreignDocNo) ? "NULL," : "'" + Utils.ReplaceChars(foreignDocNo) + "',";
-                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateinMySQL) ? "CURRENT_DATE()," : "'" + DocDateinMySQL + "',";
+                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateinMySQL) ? "CURRENT_DATE()," : "'" + Utils.ReplaceChars(DocDateinMySQL) + "',";
                 strPostQuery += "'" + Convert.ToString(Amount) + "',";
                 strPostQuery += "'0',";
                 strPostQuery += "'" + Utils.ReplaceChars(Description) + "',";
@@ -357,7 +357,7 @@ namespace LantaBex.Common.Core
                 strPostQuery += String.IsNullOrWhiteSpace(ChequeNo) ? "NULL," : "'" + Utils.ReplaceChars(ChequeNo) + "',";
                 strPostQuery += String.IsNullOrWhiteSpace(CreditDocument_Ref_no) ? "NULL," : "'" + Utils.ReplaceChars(CreditDocument_Ref_no) + "',";
                 strPostQuery += String.IsNullOrWhiteSpace(foreignDocNo) ? "NULL," : "'" + Utils.ReplaceChars(foreignDocNo) + "',";
-                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateinMySQL) ? "CURRENT_DATE()," : "'" + DocDateinMySQL + "',";
+                strPostQuery += Utils.StringIsNullOrWhiteSpace(DocDateinMySQL) ? "CURRENT_DATE()," : "'" + Utils.ReplaceChars(DocDateinMySQL) + "',";
                 strPostQuery += "'0',";
                 strPostQuery += "'" + Convert.ToString(Amount) + "',";
                 strPostQuery += "'" + Utils.ReplaceChars(Description) + "',";
