@@ -62,12 +62,12 @@ namespace LantaBex.Common.Core
             pvb1.SupplierCode = SupplierCode;
             pvb1.Description = TransactionType;
             pvb1.DestinationBranchCode = "";
-            pvb1.DiscountAllowed = dblDiscount;
+            pvb1.DiscountAllowed = shopPaymentDetails.Where(p => Utils.EqualsIgnoreCase(p.PaymentType, ShopPaymentMode.DiscountAllowedPayment)).Sum(p => p.Amount);
             pvb1.DiscountReceived = 0;
             pvb1.DocNo = PostTransNo;
             pvb1.DocStatus = "Posted";
             pvb1.InvoiceNo = "";
-            pvb1.NetAmount = dblTotalAmount + dblExcessPayment;
+            pvb1.NetAmount = dblTotalAmount;
             pvb1.PeriodCode = PostPeriod;
             pvb1.PostDate = newTransDate;
             pvb1.Posted = "Y";
@@ -85,7 +85,7 @@ namespace LantaBex.Common.Core
             pvb1.TransactionType = TransactionType;
             pvb1.TransDate = serverDateTime.DateInMySQLFormat;
             pvb1.TransTime = serverDateTime.TimeInMySQLFormat;
-            pvb1.TransTotalAmount = dblTotalAmount + dblExcessPayment;
+            pvb1.TransTotalAmount = dblTotalAmount;
             pvb1.UnclearedBalance = 0;
             pvb1.PrepaidAmount = dblExcessPayment;
             pvb1.SaveAsNew(_mDAL, saccoSetting.LatestDB);
