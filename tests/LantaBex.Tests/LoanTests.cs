@@ -148,6 +148,7 @@ namespace LantaBex.Tests
                 Assert.Equal("Invalid Guarator records. No member exists with member number M799", refused(() => Apply(loans, dal, "M712", 6000, "M799", 1000, null)));
                 Assert.Equal("Member cannot be part of the guarantors", refused(() => Apply(loans, dal, "M712", 6000, "M712", 1000, null)));
                 Assert.Equal("Guarantor Member No M711 cannot be a witness to the loan application", refused(() => Apply(loans, dal, "M712", 6000, "M711", 1000, "M711")));
+                Assert.Equal("Invalid Guarator records. No member exists with member number M799", Assert.Throws<LantaBexException>(() => Apply(loans, dal, "M712", 6000, "M799", 1000, null)).Message);
                 Assert.Empty(new MemberLoanApplication().GetRecords(dal, YearDB, null, "M712", null, null, null, null, null, "BIZ"));
 
                 string no = Apply(loans, dal, "M712", 6000, null, 0, null);

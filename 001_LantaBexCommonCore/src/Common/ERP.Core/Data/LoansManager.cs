@@ -387,6 +387,91 @@ namespace LantaBex.Common.Core
             objNewLoan.ManagerApprovalStatus = "Pending";
             objNewLoan.SubSector2Code = SasraReason2Code;
 
+            var GuarantorDuplicates = FindDuplicates<AppraisalGuarantors, string>(appraisalGuarantors, y => y.GuarantorMemberNumber.ToString());
+            if (GuarantorDuplicates?.Count > 0)
+            {
+                throw new LantaBexException("Duplicate values specified for guarantorship. Member No " + string.Join(Environment.NewLine, GuarantorDuplicates));
+            }
+
+            foreach (var Guarantor in appraisalGuarantors)
+            {
+                if (StringIsNullOrWhiteSpace(Guarantor.GuarantorMemberNumber))
+                {
+                    throw new LantaBexException("Invalid Guarantor MemberNo");
+                }
+
+                var objGuarantorMember = new SaccoMember().GetRecords(mDAL, Guarantor.GuarantorMemberNumber).SingleOrDefault();
+                if (objGuarantorMember == null)
+                {
+                    throw new LantaBexException("Invalid Guarator records. No member exists with member number " + Guarantor.GuarantorMemberNumber);
+                }
+
+                if (!Guarantor.SharesToCommit.ToString().IsPositiveDecimal())
+                {
+                    throw new LantaBexException("Invalid Guarantor Amount for MemberNo " + Guarantor.GuarantorMemberNumber);
+                }
+
+                if (Loanee.MemberNo.EqualsIgnoreCase(Guarantor.GuarantorMemberNumber))
+                {
+                    throw new LantaBexException("Cannot guarantee own loan");
+                }
+
+                if (objGuarantorMember.BOSAStatusCode == "005")
+                {
+                    throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'WITHDRAWN'");
+                }
+
+                if (objGuarantorMember.BOSAStatusCode == "006")
+                {
+                    throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'DECEASED'");
+                }
+
+                if (GetNumberOfTimesGuaranteed(Guarantor.GuarantorMemberNumber) > mnMaxNoOfTimesForGuarantorship && !IsSaccoFenmeza && !IsDebugMode())
+                {
+                    throw new LantaBexException("Guarantor MNo " + Guarantor.GuarantorMemberNumber + " has guaranteed more than " + mnMaxNoOfTimesForGuarantorship + " times");
+                }
+            }
+
+            var WitnessDuplicates = FindDuplicates(witnesses, x => x.ToString());
+            if (WitnessDuplicates?.Count > 1)
+            {
+                throw new LantaBexException("Duplicate values specified for witnesses. Member No" + string.Join(Environment.NewLine, WitnessDuplicates));
+            }
+
+            foreach (var Witness in witnesses)
+            {
+                if (StringIsNullOrWhiteSpace(Witness))
+                {
+                    throw new LantaBexException("Invalid Witness MemberNo");
+                }
+
+                var objWitnessMember = new SaccoMember().GetRecords(mDAL, Witness).SingleOrDefault();
+                if (objWitnessMember == null)
+                {
+                    throw new LantaBexException("Invalid Witness record. No member exists with member number " + Witness);
+                }
+
+                if (Loanee.MemberNo.EqualsIgnoreCase(objWitnessMember.MemberNo))
+                {
+                    throw new LantaBexException("Cannot witness own loan");
+                }
+
+                if (objWitnessMember.BOSAStatusCode == "005")
+                {
+                    throw new LantaBexException("Witness Member No " + objWitnessMember.MemberNo + " Status is 'WITHDRAWN'");
+                }
+
+                if (objWitnessMember.BOSAStatusCode == "006")
+                {
+                    throw new LantaBexException("Witness Member No " + objWitnessMember.MemberNo + " Status is 'DECEASED'");
+                }
+            }
+
+            if (offSets.Sum(o => o.TransAmount) > RequestedAmount)
+            {
+                throw new LantaBexException("Total Offsets must not exceed requested amount");
+            }
+
             objNewLoan.SaveAsNew(mDAL, _saccoSettings.LatestDB);
 
             CommsManager mCommsMngr = new CommsManager(mDAL, _saccoSettings, mDAL.GetServerDateTime(), "", "", "");
