@@ -604,7 +604,7 @@ namespace LantaBex.Common.Core
                "WHERE IsStopped='N' AND RecoveryPoint = 'AUTO' " +
                " AND A.DocNum IS NOT NULL AND LENGTH(A.DocNum)>0 ";
 
-                strSQL += " AND A.Frequency='WEEKLY' AND (DAY(NOW())>=A.STODayOfWeek) ";
+                strSQL += " AND A.Frequency='WEEKLY' AND (DAYOFWEEK(NOW())>=A.STODayOfWeek) ";
 
                 strSQL = strSQL + " UNION ALL " + Environment.NewLine;
 
