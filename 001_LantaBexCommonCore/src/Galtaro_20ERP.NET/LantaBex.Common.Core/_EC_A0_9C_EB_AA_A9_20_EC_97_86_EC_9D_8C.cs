@@ -153,14 +153,14 @@ namespace LantaBex.Common.Core
 
             string strYear = "";
             string strPeriodCode = "";
-            strYear = PeriodManager.GetCalenderYearFromPeriodAndDB(mDAL, PeriodCode, strDBName);
+            strYear = PeriodManager.GetCalenderYearFromPeriodAndDB(mDAL, PeriodCode, DBName);
             strPeriodCode = PeriodCode;
 
             //---CHARGING INTEREST ON INCURRED MONTH IN THE CASE THERE IS SOME AMOUNT LEFT TO BE CHARGED
 
             sql = "SELECT M.EmployerCode,M.PayrollNo,M.MemberNo,InterestType,A.IssueDate,A.StartDate,A.LoanAmount,LoanBalance,Interest,(LoanAmount*(Interest/100)) AS InterestCharged,LoanSerialNumber FROM Main.LoansInService A LEFT JOIN Main.MembersMasterFile M ON A.MemberNumber=M.MemberNo WHERE " +
             " (YEAR(StartDate)=YEAR(IssueDate)) AND (MONTH(StartDate)=MONTH(IssueDate)) AND (TO_DAYS(CURRENT_DATE())>=TO_DAYS(StartDate))  AND (TO_DAYS(StartDate)>=TO_DAYS(IssueDate)) AND MONTH(StartDate)='" +
-            strPeriodCode + "' AND YEAR(StartDate)='" + strYear + "' AND LoanAmount>1 " + (saccoMember == null ? " " : " AND A.MemberNumber='" + Utils.ReplaceChars(saccoMember.MemberNo) + "' ");
+            strPeriodCode + "' AND YEAR(StartDate)='" + strYear + "' AND LoanAmount>1 " + (Utils.StringIsNullOrWhiteSpace(MemberNo) ? " " : " AND A.MemberNumber='" + Utils.ReplaceChars(saccoMember == null ? MemberNo : saccoMember.MemberNo) + "' ");
 
             if (Utils.bolIsSaccoMeltabex)
             {
