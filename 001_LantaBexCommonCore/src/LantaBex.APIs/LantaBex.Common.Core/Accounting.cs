@@ -295,7 +295,7 @@ namespace LantaBex.Common.Core
             {
                 throw new LantaBexException("RecoverBOSASTO. Error:Doc num is missng");
             }
-            boolSTOHasFailed = false;
+            boolSTOHasFailed = true;
             boolHasOverDrawn = false;
             string strSQL = "";
             SaccoMember caller = null;
