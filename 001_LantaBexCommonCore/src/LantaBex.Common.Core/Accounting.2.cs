@@ -392,7 +392,7 @@ namespace LantaBex.Common.Core
                            "\nYour Account " + destAcc.AccountNo + " has received " + Utils.FormatPesa(transfer.TransferAmount) + " from Account " + sourceAcc.AccountNo +
                            " " + member.FullNames +
                            ". Reference No. " + transRef;
-                        if (destMember.PhoneNo.Length > 6)
+                        if (!Utils.StringIsNullOrWhiteSpace(destMember.PhoneNo) && destMember.PhoneNo.Length > 6)
                         {
                             commsMgr.SendSMS(destMember.PhoneNo, destMemberSms,
                                  null, "CUSTOMER TRANSFER ALERT", "200", destAcc.AccountSysCode);
