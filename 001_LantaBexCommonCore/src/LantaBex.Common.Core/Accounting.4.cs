@@ -330,6 +330,7 @@ namespace LantaBex.Common.Core
                     foreach (StandingOrder sto in OSTOList)
                     {
                         toBePaid = 0.00M;
+                        isFailedMonth = false;
                         CustomerAccount = new MemberAccount(_saccoSettings).GetRecords(_mDAL, accountNo: CustomerAccount.AccountNo, classCode: Utils.MODULE_BOSA).SingleOrDefault();
 
                         if (sto.IsGoingBOSA)
