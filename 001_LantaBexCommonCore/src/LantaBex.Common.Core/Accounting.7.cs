@@ -440,7 +440,7 @@ namespace LantaBex.Common.Core
                         Detail.DrLoanSerialNumber, Detail.DocumentNo, Detail.DocumentType, Detail.Description,
                         0.0M, 0.0M, 0.0M, 0.0M, TransAmount, 0.0M, "");
                 }
-                else if (Utils.EqualsIgnoreCase(Detail.CrTransType, "S"))
+                if (Utils.EqualsIgnoreCase(Detail.CrTransType, "S"))
                 {
                     PostMemberTransaction(DBName, PeriodCode, Detail.CrEmpCode, Detail.CrPayrollNo, Detail.CrSchemeCode,
                             null, Detail.DocumentNo, Detail.DocumentType, Detail.Description,
@@ -460,7 +460,7 @@ namespace LantaBex.Common.Core
                 }
 
                 //Mark Post Date and Post User
-                if (_mDAL.ExecuteQuery("UPDATE " + DBName + ".GeneralTransactions SET Posted='Y',PostDate=CURRENT_DATE() WHERE Posted='N' AND RefID='" 
+                if (_mDAL.ExecuteQuery("UPDATE " + DBName + ".GeneralTransactions SET Posted='Y',PostDate=CURRENT_DATE(),PostUser='" + Utils.ReplaceChars(PostUser) + "' WHERE Posted='N' AND RefID='" 
                     + Detail.RefID + "' AND PostUser IS NULL AND ((ApprovalUser<>'" + Utils.ReplaceChars(PostUser) + "') OR (ApprovalUser IS NULL AND AppraisalUser<>'" + Utils.ReplaceChars(PostUser) + "'))") == 0)
                 {
                     throw new LantaBexException("Transaction with ID " + Detail.RefID + " might be already posted or Check Post User/Appraisal User/Approve User ");
