@@ -1210,6 +1210,7 @@ namespace LantaBex.Common.Core
             {
 
                 FinancialYearsAndMonths desiredMonth = fnyrs.Where(m => m.CummulativePeriodNo == endMonthCummulativeNo).SingleOrDefault();
+                if (desiredMonth == null) break;
                 SqlObjectName(desiredMonth.DBName);
                 SqlObjectName(desiredMonth.MonthID);
                 if (IsStaff)
@@ -1227,7 +1228,7 @@ namespace LantaBex.Common.Core
                         strSQL = strSQL + "SELECT '" + desiredMonth.MonthID + "' AS PeriodCode,Amount FROM " + desiredMonth.DBName + ".PayoutBatchDetails WHERE CustomerAcc='" + ReplaceChars(CustomerAcc) + "' AND PeriodCode='" + ReplaceChars(desiredMonth.MonthID) + "' AND Posted='Y' AND Amount>0 ";
                     }
                 }
-                if (j < NoOfMonthsToConsider)
+                if (j < NoOfMonthsToConsider && fnyrs.Any(m => m.CummulativePeriodNo == endMonthCummulativeNo - 1))
                 {
                     strSQL += " UNION ALL ";
                 }
@@ -1236,6 +1237,7 @@ namespace LantaBex.Common.Core
             }
 
             //combine query
+            if (StringIsNullOrWhiteSpace(strSQL)) return retList;
             strSQL = "SELECT PeriodCode,SUM(Amount) AS Amount FROM (" + strSQL + ") V GROUP BY PeriodCode";
 
             //query results
@@ -1419,7 +1421,7 @@ namespace LantaBex.Common.Core
         public void SyncCustomerAccountBalancesSingle(string AccountNo, string ClassCode)
         {
             if (StringIsNullOrWhiteSpace(ClassCode) || StringIsNullOrWhiteSpace(AccountNo)) throw new LantaBexException("Function SyncCustomerAccountBalancesSingle,ClassCode or AccountNo is null");
-            string AccSysCode = GetAccountSysCode(mDAL, AccountNo, MODULE_BOSA);
+            string AccSysCode = GetAccountSysCode(mDAL, AccountNo, ClassCode);
             SyncCustomerAccountBalancesSingle(AccSysCode);
         }
         public void SyncCustomerAccountBalancesSingle(MemberAccount memAcc)
