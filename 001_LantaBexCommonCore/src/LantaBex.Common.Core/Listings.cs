@@ -36,7 +36,12 @@ namespace LantaBex.Common.Core
 
             if (showMaturedOnly)
             {
-                extraWhereCauses += " AND A.ClassCode='" + Utils.ReplaceChars(classCode) + "'";
+                extraWhereCauses += " AND A.MaturityDate IS NOT NULL AND DATE(A.MaturityDate)<=CURDATE()";
+
+                if (!Utils.StringIsNullOrWhiteSpace(classCode))
+                {
+                    extraWhereCauses += " AND A.ClassCode='" + Utils.ReplaceChars(classCode) + "'";
+                }
             }
 
             extraWhereCauses += " GROUP BY A.AccountNo ";
