@@ -127,7 +127,7 @@ namespace LantaBex.Common.Core
                             }
                             else
                             {
-                                MonthlyInstallment = (((loan.Percentage / 100 * RequestedAmount) + RequestedAmount) / (RepaymentPeriod / 2));
+                                MonthlyInstallment = (((loan.Percentage / 100 * RequestedAmount) + RequestedAmount) / (RepaymentPeriod / 2m));
                             }
                         }
                         else
