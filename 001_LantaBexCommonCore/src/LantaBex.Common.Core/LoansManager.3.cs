@@ -186,6 +186,7 @@ namespace LantaBex.Common.Core
 
 
             string loanRefNo = "";
+            List<Action> pendingSaves = new List<Action>();
 
             foreach (MemberLoanApplicationOffset offset in OffsetList)
             {
@@ -211,7 +212,7 @@ namespace LantaBex.Common.Core
                 existing.ApproverUserID = ApprvUserID;
                 existing.ApproverDate = _serverDateTime.DateInMySQLFormat;
                 existing.ApprovalStatus = offset.ApprovalStatus;
-                existing.SaveAsEdit(mDAL, DBName, offset.LoanRefNo, offset.SchemeCode, offset.LoanSerialNo, offset.OtherAccount, offset.OffsetType);
+                pendingSaves.Add(() => existing.SaveAsEdit(mDAL, DBName, offset.LoanRefNo, offset.SchemeCode, offset.LoanSerialNo, offset.OtherAccount, offset.OffsetType));
 
 
             }
@@ -238,6 +239,12 @@ namespace LantaBex.Common.Core
             {
                 throw new LantaBexException("Loan Application must be approved by Unit Head prior to approving offsets");
             }
+
+            foreach (Action save in pendingSaves)
+            {
+                save();
+            }
+            fullDetails = GetMemberLoanApplicationDetails(DBName, loanRefNo);
 
 
 
