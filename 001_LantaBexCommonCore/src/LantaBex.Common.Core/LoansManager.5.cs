@@ -656,7 +656,7 @@ namespace LantaBex.Common.Core
                 strCmd += "'" + Utils.ReplaceChars(mNewInstalmentAmount.ToString()) + "',";
                 strCmd += "'" + mStartDate.YearNo + "-" + mStartDate.MonthNo + "-01'";
                 strCmd += ",'" + mLoanDetails.mApprovedLoans.RepaymentPeriod + "',";
-                strCmd += "'" + mNewInstalmentAmount + "',";
+                strCmd += "'" + ProcessingAmount + "',";
                 strCmd += "'FRESHLOAN')";
                 strCmd += " ON DUPLICATE KEY UPDATE OldAdvice = Advice,";
                 strCmd += "Advice = '" + mNewInstalmentAmount + "',";
