@@ -143,7 +143,7 @@ namespace LantaBex.Common.Core
             int i = 0;
             string startDate_user = StartDateInUser;
             string strPeriodName = "";
-            strPeriodName = Utils.ConvertUserDateToCustomFormat(startDate_user, _saccoSettings.DateFormat, "MMM-yyyy");
+            strPeriodName = Utils.ConvertUserDateToCustomFormat(startDate_user, UserDateFormat, "MMM-yyyy");
             while (balance > 0 && i < MaxLoanTerm)
             {
                 LoanRepaymentScheduleModel scheduleModel = new LoanRepaymentScheduleModel();
@@ -200,7 +200,7 @@ namespace LantaBex.Common.Core
                 scheduleModel.LoanBalanceAfter = balance;
                 loanRepaymentSchedule.Add(scheduleModel);
                 startDate_user = Utils.GetFutureDate(UserDateFormat, startDate_user, "1", "MONTH");
-                strPeriodName = Utils.ConvertUserDateToCustomFormat(startDate_user, _saccoSettings.DateFormat, "MMM-yyyy");
+                strPeriodName = Utils.ConvertUserDateToCustomFormat(startDate_user, UserDateFormat, "MMM-yyyy");
              }
             return loanRepaymentSchedule;
         }
