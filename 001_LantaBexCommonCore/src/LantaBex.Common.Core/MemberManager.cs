@@ -140,6 +140,7 @@ namespace LantaBex.Common.Core
             member.JoinDate = Utils.ConvertUserDateToMySQL(member.JoinDate);
             member.EmployDate = Utils.ConvertUserDateToMySQL(member.EmployDate);
             member.CompanyRegDate = Utils.ConvertUserDateToMySQL(member.CompanyRegDate);
+            if (Utils.EqualsIgnoreCase(member.EntityType, "COMPANY") && CompanyDirectors == null) throw new LantaBexException("Provide atleast 1 director/member");
             member.SaveAsNew(_mDAL);
 
             if (Utils.EqualsIgnoreCase(member.EntityType, "COMPANY"))
@@ -228,8 +229,6 @@ namespace LantaBex.Common.Core
                 NewMember.BOSAStatusLogUser = AuditName;
             }
 
-            new CompanyMembers().Delete(_mDAL, OldMember.EmployerCode, OldMember.PayrollNo);
-
             if (Utils.EqualsIgnoreCase(NewMember.EntityType, "COMPANY"))
             {
                 if (CompanyDirectors == null) throw new LantaBexException("Provide atleast 1 director/member");
@@ -237,6 +236,8 @@ namespace LantaBex.Common.Core
             }
             else
                 NewMember.CompanyType = "N/A";
+
+            new CompanyMembers().Delete(_mDAL, OldMember.EmployerCode, OldMember.PayrollNo);
 
             NewMember.SaveAsEdit(_mDAL, EditEmployerCode, EditPayrollNo);
             NewMember = new SaccoMember().GetRecords(_mDAL, NewMember.EmployerCode, NewMember.PayrollNo).SingleOrDefault();
