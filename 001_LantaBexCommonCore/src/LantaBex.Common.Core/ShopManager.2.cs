@@ -45,7 +45,7 @@ namespace LantaBex.Common.Core
             string DocNoReversal = "REV_" + shopTrans.SysTransNo;
 
 
-            Accounting acc = new Accounting(_mDAL, _saccoSettings, _serverDateTime, this._AllFinPeriods, null);
+            Accounting acc = new Accounting(mDAL, _saccoSettings, _serverDateTime, this._AllFinPeriods, null);
 
             var transactions = new Transactions().GetRecords(mDAL, DBName, periodCode, SysTransNo, null);
 
@@ -93,7 +93,7 @@ namespace LantaBex.Common.Core
                 UnclearedBalance = 0
             };
 
-            withdrawalTrans.SaveAsNew(_mDAL, this._saccoSettings.LatestDB);
+            withdrawalTrans.SaveAsNew(mDAL, this._saccoSettings.LatestDB);
 
             foreach (var trans in creditTransactions)
             {
@@ -322,7 +322,7 @@ namespace LantaBex.Common.Core
                             AuditUser = PostUser,
                             DocDate = refDate,
                             TransDate = postDate,
-                            PeriodCode = this._saccoSettings.LatestPeriodCode
+                            PeriodCode = periodCode
                         };
 
                         shopInventoryMovement.SaveAsNew(_mDAL, DBName);
@@ -393,7 +393,7 @@ namespace LantaBex.Common.Core
                 throw new LantaBexException("Invalid username");
             }
 
-            string userDocNo = Utils.GenerateRandomNumber();
+            string userDocNo = strUserDocNo;
             int lineNo = 0;
 
 
@@ -427,7 +427,7 @@ namespace LantaBex.Common.Core
                         AuditUser = PostUser,
                         DocDate = Utils.ConvertUserDateToMySQL(RefDateInUser),
                         TransDate = Utils.ConvertUserDateToMySQL(TransDateInUser),
-                        PeriodCode = this._saccoSettings.LatestPeriodCode,
+                        PeriodCode = PeriodCode,
 
                     };
 
@@ -483,7 +483,7 @@ namespace LantaBex.Common.Core
                         AuditUser = PostUser,
                         DocDate = Utils.ConvertUserDateToMySQL(RefDateInUser),
                         TransDate = Utils.ConvertUserDateToMySQL(TransDateInUser),
-                        PeriodCode = this._saccoSettings.LatestPeriodCode
+                        PeriodCode = PeriodCode
                     };
 
                     shopInventoryMovement.SaveAsNew(_mDAL, DBName);
