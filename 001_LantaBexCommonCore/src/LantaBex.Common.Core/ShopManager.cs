@@ -437,7 +437,7 @@ namespace LantaBex.Common.Core
         public string GenerateShopDrCrNotesSysTranNo(string DBName)
         {
             string NewTranNo = "";
-            string SQLString = "SELECT MAX(REPLACE(SysTransNo,'SDCN','')) AS LastVal FROM " + DBName + ".ShopDrCrNotes";
+            string SQLString = "SELECT MAX(REPLACE(SysTransNo,'SDCN" + _serverDateTime.MonthID + "','')) AS LastVal FROM " + DBName + ".ShopDrCrNotes WHERE SysTransNo LIKE 'SDCN" + _serverDateTime.MonthID + "%'";
             string LastVal = _mDAL.GetTableCellValue(SQLString);
             if (LastVal == "")
             {
