@@ -218,6 +218,8 @@ namespace LantaBex.Tests
                 Assert.Equal(fees + 50, ledger.GetAccountBalance("310-00001"));
                 Assert.Equal(excise + 10, ledger.GetAccountBalance("230-00001"));
                 Assert.Equal(3, TellerRows(dal, withdrawal.DocNo));
+                Func<string, int> entryNo = docNo => Convert.ToInt32(dal.GetTableCellValue("SELECT MAX(CAST(EntryNumber AS UNSIGNED)) FROM " + YearDB + ".TellerTransactions" + GlobalVariables.saccoSetting.LatestPeriodCode + " WHERE DocNo='" + docNo + "'"));
+                Assert.Equal(entryNo(deposit.DocNo) + 1, entryNo(withdrawal.DocNo));
 
                 decimal payments, receipts;
                 tellers.GetTellerTotalPaymentsAndReceipts(YearDB, GlobalVariables.saccoSetting.LatestPeriodCode, Till(dal, "teller7"), dal.GetServerDateTime().DateInUserFormat, out payments, out receipts);

@@ -111,10 +111,10 @@ namespace LantaBex.Common.Core
 
             if (mTable.Rows.Count > 0)
             {
-                NewEntryNum = Convert.ToString(Convert.ToInt32(mTable.Rows[0]["LastNum"] == DBNull.Value ? "1" : mTable.Rows[0]["LastNum"]) + 1);
+                NewEntryNum = Convert.ToString(Convert.ToInt32(mTable.Rows[0]["LastNum"] == DBNull.Value ? "0" : mTable.Rows[0]["LastNum"]) + 1);
             }
 
-            return Convert.ToString(Convert.ToInt32(NewEntryNum) + 1);
+            return NewEntryNum;
         }
 
         public string GenerateNewTreasuryEntryNo(string DBName)
@@ -128,10 +128,10 @@ namespace LantaBex.Common.Core
 
             if (mTable.Rows.Count > 0)
             {
-                NewEntryNum = Convert.ToString(Convert.ToInt32(mTable.Rows[0]["LastNum"] == DBNull.Value ? "1" : mTable.Rows[0]["LastNum"]) + 1);
+                NewEntryNum = Convert.ToString(Convert.ToInt32(mTable.Rows[0]["LastNum"] == DBNull.Value ? "0" : mTable.Rows[0]["LastNum"]) + 1);
             }
 
-            return Convert.ToString(Convert.ToInt32(NewEntryNum) + 1);
+            return NewEntryNum;
         }
 
         public TellerTransactionCharges GetTellerTransactionCharges(string CustomerAccout, string TransactionType, decimal TransAmount,Teller teller)
