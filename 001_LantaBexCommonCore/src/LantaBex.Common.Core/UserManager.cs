@@ -530,8 +530,6 @@ namespace LantaBex.Common.Core
 
                     string pass = Utils.GeneratePassword();
 
-                    _mDAL.ExecuteQuery("UPDATE Main.UManUsers SET UserPassword=MD5('" + Utils.ReplaceChars(pass) + "') WHERE UserName='" + Utils.ReplaceChars(UserName) + "' AND ModuleName='" + Utils.ReplaceChars(ClassCode) + "'");
-
                     StringBuilder eb = new StringBuilder();
                     eb.Append("Dear " + fullNames).AppendLine().Append(Environment.NewLine);
                     eb.Append("Your new password (Sacco UserName: " + UserName + ") is " + pass);
@@ -543,6 +541,8 @@ namespace LantaBex.Common.Core
                         FailReason = "Invalid Email Settings";
                         return false;
                     }
+
+                    _mDAL.ExecuteQuery("UPDATE Main.UManUsers SET UserPassword=MD5('" + Utils.ReplaceChars(pass) + "') WHERE UserName='" + Utils.ReplaceChars(UserName) + "' AND ModuleName='" + Utils.ReplaceChars(ClassCode) + "'");
 
                     new EMailOut()
                     {
@@ -778,8 +778,6 @@ namespace LantaBex.Common.Core
 
             string pass = Utils.GeneratePassword();
 
-            _mDAL.ExecuteQuery("UPDATE Main.ExternalUsers SET UserPassword=MD5('" + Utils.ReplaceChars(pass) + "') WHERE UserID='" + Utils.ReplaceChars(foundUser.UserID) + "'");
-
             StringBuilder eb = new StringBuilder();
             eb.Append("Dear " + foundUser.FullNames).AppendLine().Append(Environment.NewLine);
             eb.Append("Your new password (Sacco External Login ID: MemberNo:" + foundUser.UserID + ") is " + pass);
@@ -791,6 +789,8 @@ namespace LantaBex.Common.Core
                 FailReason = "Invalid Email Settings";
                 return false;
             }
+
+            _mDAL.ExecuteQuery("UPDATE Main.ExternalUsers SET UserPassword=MD5('" + Utils.ReplaceChars(pass) + "') WHERE UserID='" + Utils.ReplaceChars(foundUser.UserID) + "'");
 
             new EMailOut()
             {
@@ -899,8 +899,8 @@ namespace LantaBex.Common.Core
                 _mDAL.BeginTrans();
 
                 _mDAL.ExecuteQuery("UPDATE Main.MembersMasterFile SET WebPassword='" + Utils.ReplaceChars(NewPassword) + "'" +
-                        ",WebPasswordLastChange=NOW(),WebPasswordChangeRequiered='N' WHERE EmployerCode='" + Utils.ReplaceChars(EmployerCode)
-                        + "' AND PayrollNo='" + Utils.ReplaceChars(PayrollNo) + "'");
+                        ",WebPasswordLastChange=NOW(),WebPasswordChangeRequiered='N' WHERE EmployerCode='" + Utils.ReplaceChars(saccomember.EmployerCode)
+                        + "' AND PayrollNo='" + Utils.ReplaceChars(saccomember.PayrollNo) + "'");
 
                 var auditManager = new AuditManager(_mDAL, saccoSettings);
                 auditManager.AuditLog("SYSTEM", "EditRecs", "User Manager", "WebLogin: Member Changed Password", "MemId = " + saccomember.MemId + ";MemberNo:" + saccomember.MemberNo + ";PayrollNo:" + saccomember.PayrollNo, "", "");
