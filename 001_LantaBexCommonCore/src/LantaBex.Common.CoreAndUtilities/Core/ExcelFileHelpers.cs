@@ -76,7 +76,9 @@ namespace LantaBex.Common.Core
 
                     foreach (PropertyInfo prop in properties)
                     {
-                        var columnIndex = heading.SingleOrDefault(c => Utils.EqualsIgnoreCase(c.Value.ToString(), prop.Name.ToString())).Index;
+                        var columnIndex = heading.Where(c => Utils.EqualsIgnoreCase(c.Value.ToString(), prop.Name.ToString())).Select(c => c.Index).SingleOrDefault();
+                        if (columnIndex == 0)
+                            continue;
                         var value = row.Cell(columnIndex).Value;
 
                         var propType = prop.PropertyType;
