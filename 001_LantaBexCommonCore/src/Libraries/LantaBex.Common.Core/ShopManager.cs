@@ -106,7 +106,7 @@ namespace LantaBex.Common.Core
             trans.CustomerCode = strCustomerCode;
             trans.Description = TransactionType;
             trans.DestinationBranchCode = "";
-            trans.DiscountAllowed = dblDiscountAmt;
+            trans.DiscountAllowed = shopPaymentDetails.Where(p => Utils.EqualsIgnoreCase(p.PaymentType, ShopPaymentMode.DiscountAllowedPayment)).Sum(p => p.Amount);
             trans.DiscountReceived = Decimal.Zero;
             trans.DocNo = SysTranNo;
             trans.DocStatus = "Posted";
