@@ -82,6 +82,7 @@ namespace LantaBex.Common.Core
             string InvoiceNo = "";
             decimal TotalCashierPayment = shopPaymentDetails.Where(paymentItem => Utils.EqualsIgnoreCase(paymentItem.PaymentType, ShopPaymentMode.CashierPayment)).Sum(pItem => pItem.Amount);
             TotalCashPayment= shopPaymentDetails.Where(paymentItem => Utils.EqualsIgnoreCase(paymentItem.PaymentType, ShopPaymentMode.CashPayment)).Sum(pItem => pItem.Amount);
+            TotalDiscount = shopPaymentDetails.Where(paymentItem => Utils.EqualsIgnoreCase(paymentItem.PaymentType, ShopPaymentMode.DiscountAllowedPayment)).Sum(pItem => pItem.Amount);
 
             if(TotalCashierPayment>decimal.Zero && TotalCashPayment > decimal.Zero)
             {
