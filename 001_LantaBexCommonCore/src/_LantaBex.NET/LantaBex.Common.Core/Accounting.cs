@@ -139,7 +139,7 @@ namespace LantaBex.Common.Core
                 strSQL += " WHEN '" + AccountTypeSysID.ACCOUNT_TYPE_EXPENDITURE_SYSID + "' THEN '" + AccountTypeName.ACCOUNT_TYPE_EXPENDITURE_NAME + "' ";
                 strSQL += " WHEN '" + AccountTypeSysID.ACCOUNT_TYPE_INCOME_SYSID + "' THEN '" + AccountTypeName.ACCOUNT_TYPE_INCOME_NAME + "' ";
                 strSQL += " ELSE 'ACCOUNTTYPEUNKNOWN' END) AS AccountType ";
-                strSQL += " FROM Main.AccountsList A LEFT JOIN Main.MembersAccounts B ON A.UserCode=B.AccountNo AND A.ClassCode=B.ClassCode WHERE B.AccountNo IS NULL " + " AND A.ClassCode='" + Utils.ReplaceChars(_saccoSettings.ClassCode) + "' ";
+                strSQL += " FROM Main.AccountsList A LEFT JOIN Main.MembersAccounts B ON A.UserCode=B.AccountNo AND A.ClassCode=B.ClassCode WHERE B.AccountNo IS NULL " + " AND A.ClassCode='" + Utils.ReplaceChars(ClassCode) + "' ";
                 strSQL += TransactingOnly ? " AND A.Transacting='YES' " : "";
 
                 if (!Utils.StringIsNullOrWhiteSpace(AccTypeName))
