@@ -51,6 +51,7 @@ namespace LantaBex.Common.Core
                 progress.ProcessingStarting(null);
             }
             int errorCount = 0;
+            DAL callerDAL = mDAL;
 
             try
             {
@@ -160,7 +161,7 @@ namespace LantaBex.Common.Core
                                             batch.PaymentType + " Processing Fee", refTypeOtherType, controlAccountConfig.ProcessingFeeAmount, UserName, null, null, narration + " Processing Fee", null, null, null, null, transdatetime, BranchCode, batchControl.ChqNo,"");
 
                                         //excise on processing fee
-                                        if (exciseGlobal.ExciseDutyRate > 0)
+                                        if (exciseGlobal != null && exciseGlobal.ExciseDutyRate > 0)
                                         {
                                             decimal entryFees = exciseGlobal.ExciseDutyRate * controlAccountConfig.ProcessingFeeAmount / 100;
                                             if (entryFees > 0)
@@ -235,6 +236,7 @@ namespace LantaBex.Common.Core
                 {
                     progress.ShowProgressMessage("ERROR: " + e.Message);
                 }
+                throw;
             }
             finally
             {
@@ -243,6 +245,7 @@ namespace LantaBex.Common.Core
                     mDAL.Dispose();
                 }
                 catch (Exception) { }
+                mDAL = callerDAL;
             }
             
 
@@ -275,6 +278,9 @@ namespace LantaBex.Common.Core
 
             int errorCount = 0;
 
+            DAL callerDAL = mDAL;
+            try
+            {
             using (mDAL = new DAL(dalSettings))
             {
                 List<OtherCreditAdviceControl> theControl = new OtherCreditAdviceControl().GetRecords(mDAL, dbName, batchNo, creditType, periodCode);
@@ -334,6 +340,11 @@ namespace LantaBex.Common.Core
                     }
                 }
             }
+            }
+            finally
+            {
+                mDAL = callerDAL;
+            }
 
             if (showFinishedStatus)
             {
@@ -355,6 +366,7 @@ namespace LantaBex.Common.Core
             if (dalSettings==null ) throw new LantaBexException("DAL Settings is missing");
             if (Utils.StringIsNullOrWhiteSpace(workSheetName)) throw new LantaBexException("WorkSheet Name is missing");
 
+            DAL callerDAL = mDAL;
             try
             {
                 List<SalaryFileReadResults> results = new List<SalaryFileReadResults>();
@@ -868,6 +880,10 @@ namespace LantaBex.Common.Core
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                mDAL = callerDAL;
             }
 
 
