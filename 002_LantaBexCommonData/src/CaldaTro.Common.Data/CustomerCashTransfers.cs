@@ -161,10 +161,10 @@ namespace LantaBex.Common.Data
             strSQL += String.IsNullOrWhiteSpace(DestAccNo) ? "NULL," : "'" + Utils.ReplaceChars(DestAccNo) + "',";
             strSQL += String.IsNullOrWhiteSpace(RequestDate) ? "NULL," : "'" + Utils.ReplaceChars(RequestDate) + "',";
             strSQL += String.IsNullOrWhiteSpace(RequestTime) ? "NULL," : "'" + Utils.ReplaceChars(RequestTime) + "',";
-            strSQL += TransferAmount.ToString() + ",";
-            strSQL += CommsAmt.ToString() + ",";
-            strSQL += ExiseDuty.ToString() + ",";
-            strSQL += VendorComms.ToString() + ",";
+            strSQL += TransferAmount.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+            strSQL += CommsAmt.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+            strSQL += ExiseDuty.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+            strSQL += VendorComms.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             strSQL += String.IsNullOrWhiteSpace(DocNo) ? "NULL," : "'" + Utils.ReplaceChars(DocNo) + "',";
             strSQL += String.IsNullOrWhiteSpace(RefNo) ? "NULL," : "'" + Utils.ReplaceChars(RefNo) + "',";
             strSQL += String.IsNullOrWhiteSpace(RejectedBy) ? "NULL," : "'" + Utils.ReplaceChars(RejectedBy) + "',";
