@@ -108,7 +108,8 @@ namespace LantaBex.Common.Data
                 throw new Exception("MAR A/C no cannot be empty/null");
             }
             string delQry = " DELETE FROM Main.MembersAccountsRelationships WHERE " +
-                " EmployerCode='" + Utils.ReplaceChars(employerCode) + "' AND PayrollNo='" + Utils.ReplaceChars(payrollNo) + "'";
+                " ClassCode='" + Utils.ReplaceChars(classCode) + "' AND AccountNo='" + Utils.ReplaceChars(AccountNo) +
+                "' AND EmployerCode='" + Utils.ReplaceChars(employerCode) + "' AND PayrollNo='" + Utils.ReplaceChars(payrollNo) + "'";
 
             return mDAL.ExecuteQuery(delQry, "Delete");
         }
