@@ -37,7 +37,7 @@ namespace LantaBex.Common.Data
                 sSQLCmd = sSQLCmd + " AND A.SysTransNo='" + Utils.ReplaceChars(sysTransNo) + "'";
             }
 
-            sSQLCmd = sSQLCmd + " GROUP BY A.RowNo ORDER BY A.RowNo ";            
+            sSQLCmd = sSQLCmd + " GROUP BY A.SysTransNo,A.RowNo ORDER BY A.RowNo ";            
             
             using (DataTable dtbl = mDAL.GetRecordsAsDataTable(sSQLCmd))
             {
