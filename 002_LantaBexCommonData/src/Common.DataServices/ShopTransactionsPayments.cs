@@ -73,7 +73,7 @@ namespace LantaBex.Common.Data
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(PaymentType) ? "NULL," : "'" + Utils.ReplaceChars(PaymentType) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(PaymentDate) ? "NULL," : "'" + Utils.ReplaceChars(PaymentDate) + "'" + ",");
-            sSQLCmd = sSQLCmd + "'" + Amount.ToString() + "'" + ",";
+            sSQLCmd = sSQLCmd + "'" + Amount.ToString(System.Globalization.CultureInfo.InvariantCulture) + "'" + ",";
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(DebitAccount) ? "NULL," : "'" + Utils.ReplaceChars(DebitAccount) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(CreditAccount) ? "NULL," : "'" + Utils.ReplaceChars(CreditAccount) + "'" + ",");
@@ -92,7 +92,7 @@ namespace LantaBex.Common.Data
             sSQLCmd = sSQLCmd + "PaymentType=" + (string.IsNullOrWhiteSpace(PaymentType) ? "NULL," : "'" + Utils.ReplaceChars(PaymentType) + "'" + ",");
             sSQLCmd = sSQLCmd + "Description=" + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "'" + ",");
             sSQLCmd = sSQLCmd + "PaymentDate=" + (string.IsNullOrWhiteSpace(PaymentDate) ? "NULL," : "'" + Utils.ReplaceChars(PaymentDate) + "'" + ",");
-            sSQLCmd = sSQLCmd + "Amount='" + Amount.ToString() + "',";
+            sSQLCmd = sSQLCmd + "Amount='" + Amount.ToString(System.Globalization.CultureInfo.InvariantCulture) + "',";
             sSQLCmd = sSQLCmd + "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "'" + ",");
             sSQLCmd = sSQLCmd + "DebitAccount=" + (string.IsNullOrWhiteSpace(DebitAccount) ? "NULL," : "'" + Utils.ReplaceChars(DebitAccount) + "'" + ",");
             sSQLCmd = sSQLCmd + "CreditAccount=" + (string.IsNullOrWhiteSpace(CreditAccount) ? "NULL," : "'" + Utils.ReplaceChars(CreditAccount) + "'" + ",");
