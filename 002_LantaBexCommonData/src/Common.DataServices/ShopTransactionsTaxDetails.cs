@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -84,10 +85,10 @@ namespace LantaBex.Common.Data
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(SysTransNo) ? "NULL," : "'" + Utils.ReplaceChars(SysTransNo) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(ItemSysCode) ? "NULL," : "'" + Utils.ReplaceChars(ItemSysCode) + "'" + ",");
             sSQLCmd = sSQLCmd + (string.IsNullOrWhiteSpace(TaxCode) ? "NULL," : "'" + Utils.ReplaceChars(TaxCode) + "'" + ",");
-            sSQLCmd = sSQLCmd + "'" + TaxPercentage.ToString() + "'" + ",";
-            sSQLCmd = sSQLCmd + "'" + Price.ToString() + "'" + ",";
-            sSQLCmd = sSQLCmd + "'" + TaxAmount.ToString() + "'" + ",";
-            sSQLCmd = sSQLCmd + "'" + PriceLessTax.ToString() + "'" + ")";
+            sSQLCmd = sSQLCmd + "'" + TaxPercentage.ToString(CultureInfo.InvariantCulture) + "'" + ",";
+            sSQLCmd = sSQLCmd + "'" + Price.ToString(CultureInfo.InvariantCulture) + "'" + ",";
+            sSQLCmd = sSQLCmd + "'" + TaxAmount.ToString(CultureInfo.InvariantCulture) + "'" + ",";
+            sSQLCmd = sSQLCmd + "'" + PriceLessTax.ToString(CultureInfo.InvariantCulture) + "'" + ")";
 
             return mDAL.ExecuteQuery(sSQLCmd);
         }
@@ -100,10 +101,10 @@ namespace LantaBex.Common.Data
             sSQLCmd = sSQLCmd + "SysTransNo=" + (string.IsNullOrWhiteSpace(SysTransNo) ? "NULL," : "'" + Utils.ReplaceChars(SysTransNo) + "'" + ",");
             sSQLCmd = sSQLCmd + "ItemSysCode=" + (string.IsNullOrWhiteSpace(ItemSysCode) ? "NULL," : "'" + Utils.ReplaceChars(ItemSysCode) + "'" + ",");
             sSQLCmd = sSQLCmd + "TaxCode=" + (string.IsNullOrWhiteSpace(TaxCode) ? "NULL," : "'" + Utils.ReplaceChars(TaxCode) + "'" + ",");
-            sSQLCmd = sSQLCmd + "TaxPercentage='" + TaxPercentage.ToString() + "',";
-            sSQLCmd = sSQLCmd + "Price='" + Price.ToString() + "',";
-            sSQLCmd = sSQLCmd + "TaxAmount='" + TaxAmount.ToString() + "',";
-            sSQLCmd = sSQLCmd + "PriceLessTax='" + PriceLessTax.ToString() + "'";
+            sSQLCmd = sSQLCmd + "TaxPercentage='" + TaxPercentage.ToString(CultureInfo.InvariantCulture) + "',";
+            sSQLCmd = sSQLCmd + "Price='" + Price.ToString(CultureInfo.InvariantCulture) + "',";
+            sSQLCmd = sSQLCmd + "TaxAmount='" + TaxAmount.ToString(CultureInfo.InvariantCulture) + "',";
+            sSQLCmd = sSQLCmd + "PriceLessTax='" + PriceLessTax.ToString(CultureInfo.InvariantCulture) + "'";
             sSQLCmd = sSQLCmd + " WHERE RefID ='" + Utils.ReplaceChars(RefRefID) + "'";
 
             return mDAL.ExecuteQuery(sSQLCmd);
