@@ -44,7 +44,7 @@ namespace LantaBex.Common.Data
             string strQry = "INSERT INTO Main.ExciseDutySettings(ExciseDutyAccount,ClassCode,ExciseDutyRate)VALUES(";
             strQry += string.IsNullOrWhiteSpace(ExciseDutyAccount) ? "NULL," : "'" + Utils.ReplaceChars(ExciseDutyAccount) + "',";
             strQry += string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',";
-            strQry += "'" + ExciseDutyRate.ToString() + "')";
+            strQry += "'" + ExciseDutyRate.ToString(System.Globalization.CultureInfo.InvariantCulture) + "')";
             return mDAL.ExecuteQuery(strQry);
         }
 
@@ -52,7 +52,7 @@ namespace LantaBex.Common.Data
             string strQry = " UPDATE Main.ExciseDutySettings SET ";
             strQry += "ExciseDutyAccount=" + (string.IsNullOrWhiteSpace(ExciseDutyAccount) ? "NULL," : "'" + Utils.ReplaceChars(ExciseDutyAccount) + "',");
             strQry += "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',");
-            strQry += "ExciseDutyRate='" + ExciseDutyRate.ToString() + "'";
+            strQry += "ExciseDutyRate='" + ExciseDutyRate.ToString(System.Globalization.CultureInfo.InvariantCulture) + "'";
             strQry += " WHERE ExciseDutyAccount ='" + Utils.ReplaceChars(RefExciseDutyAccount) + "'";
             return mDAL.ExecuteQuery(strQry);
         }
