@@ -1637,6 +1637,7 @@ namespace LantaBex.Common.Data
                 SQLStr += "INDEX(ChargedAtValue),INDEX(ChargedAtCost),INDEX(AssetDepreciates)";
                 SQLStr += ")ENGINE=INNODB";
                 tmpItems.Add(new SQLDDL { Description = "Creating Assets tables", SQL = SQLStr });
+                string AssetGroupsSQL = SQLStr;
 
 
                 SQLStr = "CREATE TABLE IF NOT EXISTS Main.AssetManufacturers(ManufacturerCode VARCHAR(20) NOT NULL PRIMARY KEY,ManufacturerName VARCHAR(50) NOT NULL,Address VARCHAR(100),PhoneNo VARCHAR(50),Email VARCHAR(50)";
@@ -1739,6 +1740,7 @@ namespace LantaBex.Common.Data
 
                 SQLStr = "DROP TABLE IF EXISTS Main.AssetGroups";
                 tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating Assets tables", SQL = AssetGroupsSQL });
                 }
                 #endregion
 
@@ -1887,7 +1889,7 @@ namespace LantaBex.Common.Data
             SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffAllowed ENUM('Y','N') DEFAULT 'Y'";
             tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
 
-            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffOnly ENUM('Y','N') DEFAULT 'Y' ";
+            SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN IsStaffOnly ENUM('Y','N') DEFAULT 'N' ";
             tmpItems.Add(new SQLDDL { Description = "Updating Tables", SQL = SQLStr });
 
             SQLStr = "ALTER TABLE Main.`LoanTypes` ADD COLUMN CheckAverageSalary ENUM('Y','N') DEFAULT 'Y' ";
