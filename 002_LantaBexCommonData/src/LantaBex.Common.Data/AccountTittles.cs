@@ -55,7 +55,7 @@ namespace LantaBex.Common.Data
             CommandText += "Tittle=" + ((string.IsNullOrWhiteSpace(Tittle)) ? "NULL," : "'" + Utils.ReplaceChars(Tittle) + "',");
             CommandText += "ClassCode=" + ((string.IsNullOrWhiteSpace(ClassCode)) ? "NULL" : "'" + Utils.ReplaceChars(ClassCode) + "'");
 
-            CommandText += " WHERE  ='" + Utils.ReplaceChars(Ref) + "'";
+            CommandText += " WHERE sysCode='" + Utils.ReplaceChars(Ref) + "'";
             
             return mDAL.ExecuteQuery(CommandText, nameof(SaveAsEdit), @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\AccountTittles.cs", 52);
         }
