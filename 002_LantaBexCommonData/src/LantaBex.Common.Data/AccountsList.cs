@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -121,15 +122,23 @@ namespace LantaBex.Common.Data
             CommandText += "MemEffect=" + ((string.IsNullOrWhiteSpace(MemEffect)) ? "NULL," : "'" + Utils.ReplaceChars(MemEffect) + "',");
             CommandText += "RptCode=" + ((string.IsNullOrWhiteSpace(RptCode)) ? "NULL," : "'" + Utils.ReplaceChars(RptCode) + "',");
             CommandText += "Clerk=" + ((string.IsNullOrWhiteSpace(Clerk)) ? "NULL," : "'" + Utils.ReplaceChars(Clerk) + "',");
-            CommandText += "CreationDate=" + ((string.IsNullOrWhiteSpace(CreationDate)) ? "NULL," : "'" + Utils.ReplaceChars(CreationDate) + "',");
+            CommandText += "CreationDate=" + ((string.IsNullOrWhiteSpace(CreationDate)) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(CreationDate)) + "',");
             CommandText += "CreationHour=" + ((string.IsNullOrWhiteSpace(CreationHour)) ? "NULL," : "'" + Utils.ReplaceChars(CreationHour) + "',");
-            CommandText += "LastTrxDate=" + ((string.IsNullOrWhiteSpace(LastTrxDate)) ? "NULL," : "'" + Utils.ReplaceChars(LastTrxDate) + "',");
+            CommandText += "LastTrxDate=" + ((string.IsNullOrWhiteSpace(LastTrxDate)) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(LastTrxDate)) + "',");
             CommandText += "LastTrxTime=" + ((string.IsNullOrWhiteSpace(LastTrxTime)) ? "NULL," : "'" + Utils.ReplaceChars(LastTrxTime) + "',");
             CommandText += "ActivityName=" + ((string.IsNullOrWhiteSpace(ActivityName)) ? "NULL" : "'" + Utils.ReplaceChars(ActivityName) + "'");
 
             CommandText += " WHERE sysCode ='" + Utils.ReplaceChars(AccSysCode) + "'";
 
             return mDAL.ExecuteQuery(CommandText, nameof(SaveAsEdit), @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\AccountsList.cs", 124);
+        }
+
+        private static string ToDbDate(string value)
+        {
+            DateTime parsed;
+            return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed)
+                ? parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                : value;
         }
     }
 }
