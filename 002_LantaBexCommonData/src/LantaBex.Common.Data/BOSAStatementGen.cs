@@ -186,7 +186,7 @@ namespace LantaBex.Common.Data
             sqlComm = "SELECT ActivityRef,TrxID,SKWDFMT,transaction_date_time,BalType,EntryTime,RptPeriodCode,StatPriority, CONCAT('S',S.SchemeCode) AS StatRef,Document_Date,Trans_Date,Document_Number,Period,S.SchemeCode AS RefCode,S.SchemeName AS RefName,Debit,Credit,(Credit-Debit) AS Balance,IntDebit,IntCredit,0 AS IntBalance,Reference_Name FROM (" + sqlComm + ") T LEFT JOIN Main.SavingSchemes S ON T.Scheme=S.SchemeCode";
             if (StatementFormat == "groupbyloantype")
             {
-                sqlComm2 = "SELECT ActivityRef,TrxID,SKWDFMT,transaction_date_time,BalType,EntryTime,RptPeriodCode,StatPriority,CONCAT('L',L.LoanTypeCode) AS StatRef,Document_Date,Trans_Date,Document_Number,Period,L.LoanTypeCode AS RefCode,L.LoanTypeName AS RefName,Debit,Credit,(Debit-Credit) AS Balance,IntDebit,IntCredit,(IntDebit-IntCredit) AS IntBalance,Reference_Name FROM (" + sqlComm2 + ") K LEFT JOIN Main.LoanTypes L ON LEFT(Reference_Code,1)= L.LoanSerialIdentifier  "+ (Utils.StringIsNullOrWhiteSpace(LnTypeCode)?"":" WHERE L.LoanTypeCode='"+Utils.ReplaceChars(LnTypeCode)+"' GROUP BY L.LoanTypeCode");
+                sqlComm2 = "SELECT ActivityRef,TrxID,SKWDFMT,transaction_date_time,BalType,EntryTime,RptPeriodCode,StatPriority,CONCAT('L',L.LoanTypeCode) AS StatRef,Document_Date,Trans_Date,Document_Number,Period,L.LoanTypeCode AS RefCode,L.LoanTypeName AS RefName,Debit,Credit,(Debit-Credit) AS Balance,IntDebit,IntCredit,(IntDebit-IntCredit) AS IntBalance,Reference_Name FROM (" + sqlComm2 + ") K LEFT JOIN Main.LoanTypes L ON LEFT(Reference_Code,1)= L.LoanSerialIdentifier  "+ (Utils.StringIsNullOrWhiteSpace(LnTypeCode)?"":" WHERE L.LoanTypeCode='"+Utils.ReplaceChars(LnTypeCode)+"'");
             }
             else
             {
@@ -203,7 +203,7 @@ namespace LantaBex.Common.Data
             {
                 sqlComm3 = sqlComm + " UNION ALL " + sqlComm2;
             }
-            sqlComm3 = "SELECT ActivityRef,TrxID,SKWDFMT,transaction_date_time,BalType,EntryTime,RptPeriodCode,StatPriority,StatRef,CAST(DATE_FORMAT(Document_Date,'%d/%m/%Y') AS CHAR) AS DocDate,CAST(DATE_FORMAT(Trans_Date,'%d/%m/%Y') AS CHAR) AS TransDate,CAST(Document_Date AS CHAR) AS Document_Date_InMySQL,Trans_Date,Document_Number,Period,RefCode,RefName,Debit,Credit,IntDebit,IntCredit,Reference_Name,(@bal:=IF(@statRef=StatRef,@bal,0) + Balance) AS RunBal,@statRef:=StatRef," +
+            sqlComm3 = "SELECT ActivityRef,TrxID,SKWDFMT,transaction_date_time,BalType,EntryTime,RptPeriodCode,StatPriority,StatRef,CAST(DATE_FORMAT(Document_Date,'%d/%m/%Y') AS CHAR) AS DocDate,CAST(DATE_FORMAT(Trans_Date,'%d/%m/%Y') AS CHAR) AS TransDate,CAST(Document_Date AS CHAR) AS Document_Date_InMySQL,Trans_Date,Document_Number,Period,RefCode,RefName,Debit,Credit,IntDebit,IntCredit,Reference_Name,(@bal:=IF(@statRef=StatRef,@bal,0) + Balance) AS RunBal," +
                 "(@intbal:=IF(@statRef=StatRef,@intbal,0) + IntBalance) AS IntRunBal,@statRef:=StatRef,Balance AS TransValue,IntBalance as IntTransValue FROM " +
                 " ( " + sqlComm3 + ") F CROSS JOIN (select @statRef := 'INIT_STATE_REF', @bal := 0,@intbal:=0) AS InitVars ORDER BY StatPriority ASC,RefCode ASC,Document_Date ASC,EntryTime ASC";
             List<BOSAStatementGen> gLnTypes2 = new List<BOSAStatementGen>();
