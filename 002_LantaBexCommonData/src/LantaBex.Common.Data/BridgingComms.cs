@@ -70,7 +70,7 @@ namespace LantaBex.Common.Data
         /// </summary>
         public int SaveAsEdit(DAL mDAL,string Ref)
         {
-            string sql = " UPDATE Main.BridgingComms SET";
+            string sql = " UPDATE Main.BridgingComms SET ";
             sql = sql + "LoanTypeCode='" + Utilities.Utils.ReplaceChars(this._LoanTypeCode) + "',";
             sql = sql + "SchemeCode='" + Utilities.Utils.ReplaceChars(this._SchemeCode) + "',";
             sql = sql + "Comms='" + Utilities.Utils.ReplaceChars(this._Comms.ToString()) + "',";
