@@ -118,6 +118,8 @@ namespace LantaBex.Common.Data
                 {
                     DestinationFound = true;
                     memRec = new SaccoMember().GetRecords(mDAL, memberLoanExists.MemberNumber).SingleOrDefault();
+                    this.LoanInService = memberLoanExists;
+                    this.DestinationMember = memRec;
                     return destination;
                 }
 
@@ -126,6 +128,12 @@ namespace LantaBex.Common.Data
                 {
                     DestinationFound = true;
                     memberAccount = new MemberAccount(this.saccoSettings).GetRecords(mDAL, accountShortCode.AccountNo, Utilities.Utils.MODULE_BOSA, true, "", "", true, "").SingleOrDefault();
+                    this.ShortCode = accountShortCode;
+                    this.FOSAAccount = memberAccount;
+                    if (memberAccount != null)
+                    {
+                        this.DestinationMember = new SaccoMember().GetMemberRecords(mDAL, "", memberAccount.EmployerCode, memberAccount.PayrollNo).SingleOrDefault();
+                    }
                     return destination;
                 }
                 //Check whether Destination is FOSA
