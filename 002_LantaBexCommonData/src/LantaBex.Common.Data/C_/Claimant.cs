@@ -88,6 +88,7 @@ namespace LantaBex.Common.Data
             query += "PhoneNo=" + (string.IsNullOrWhiteSpace(PhoneNo) ? "NULL," : "'" + Utils.ReplaceChars(PhoneNo) + "',");
             query += "RelationCode=" + (string.IsNullOrWhiteSpace(RelationCode) ? "NULL" : "'" + Utils.ReplaceChars(RelationCode) + "'");
             query += " WHERE MemberNo ='" + Utils.ReplaceChars(RefMemberNo) + "'";
+            query += " AND id" + (string.IsNullOrWhiteSpace(id) ? " IS NULL" : "='" + Utils.ReplaceChars(id) + "'");
             return mDAL.ExecuteQuery(query, procName, @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\Claimant.cs", 67);
         }
 
