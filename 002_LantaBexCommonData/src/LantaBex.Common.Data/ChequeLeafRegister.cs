@@ -44,7 +44,7 @@ namespace LantaBex.Common.Data
         {
             string sql = " UPDATE Main.ChequeLeafRegister SET ";
             sql = sql + "ChequeNumber=" + (string.IsNullOrWhiteSpace(this.ChequeNumber) ? "NULL" : "'" + Utilities.Utils.ReplaceChars(this.ChequeNumber) + "'");
-            sql = sql + " WHERE  ='" + Utilities.Utils.ReplaceChars(Ref) + "'";
+            sql = sql + " WHERE ChequeNumber='" + Utilities.Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(sql);
         }
         #endregion
