@@ -104,6 +104,10 @@ namespace LantaBex.Common.Data
                 {
                     stQueryString += " AND A.GroupCode='" + Utils.ReplaceChars(groupCode) + "'";
                 }
+                if (!String.IsNullOrWhiteSpace(manufacturerCode))
+                {
+                    stQueryString += " AND A.ManufacturerCode='" + Utils.ReplaceChars(manufacturerCode) + "'";
+                }
                 if (!String.IsNullOrWhiteSpace(LocationName))
                 {
                     stQueryString += " AND A.LocationName='" + Utils.ReplaceChars(LocationName) + "'";
@@ -150,6 +154,10 @@ namespace LantaBex.Common.Data
                 if (!String.IsNullOrWhiteSpace(groupCode))
                 {
                     stQueryString += " AND A.GroupCode LIKE '%" + Utils.ReplaceChars(groupCode) + "%'";
+                }
+                if (!String.IsNullOrWhiteSpace(manufacturerCode))
+                {
+                    stQueryString += " AND A.ManufacturerCode LIKE '%" + Utils.ReplaceChars(manufacturerCode) + "%'";
                 }
                 if (!String.IsNullOrWhiteSpace(LocationName))
                 {
@@ -318,7 +326,7 @@ namespace LantaBex.Common.Data
             stQueryString += "DateCreated=" + (String.IsNullOrWhiteSpace(DateCreated) ? "NULL," : "'" + Utils.ReplaceChars(DateCreated) + "',");
             stQueryString += "LastModifiedBy=" + (String.IsNullOrWhiteSpace(LastModifiedBy) ? "NULL," : "'" + Utils.ReplaceChars(LastModifiedBy) + "',");
             stQueryString += "HasTransacted=" + (String.IsNullOrWhiteSpace(HasTransacted) ? "NULL," : "'" + Utils.ReplaceChars(HasTransacted) + "',");
-            stQueryString += "LastModifiedDate=" + (String.IsNullOrWhiteSpace(LastModifiedDate) ? "NULL," : "'" + Utils.ReplaceChars(LastModifiedDate) + "'");
+            stQueryString += "LastModifiedDate=" + (String.IsNullOrWhiteSpace(LastModifiedDate) ? "NULL" : "'" + Utils.ReplaceChars(LastModifiedDate) + "'");
             stQueryString += " WHERE RefID ='" + Utils.ReplaceChars(EditRefID) + "'";
             return mDAL.ExecuteQuery(stQueryString);
         }
@@ -331,7 +339,7 @@ namespace LantaBex.Common.Data
             }
             else
             {
-                return mDAL.ExecuteQuery("DELETE FROM Main.CompanyAssets WHERE RefID='" + Utils.ReplaceChars(RefID) + "'");
+                return mDAL.ExecuteQuery("DELETE FROM Main.CompanyAssets WHERE RefID='" + Utils.ReplaceChars(asset.RefID) + "'");
             }
             
         }
