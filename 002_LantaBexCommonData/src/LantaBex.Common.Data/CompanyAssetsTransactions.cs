@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -82,8 +83,8 @@ namespace LantaBex.Common.Data
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',");
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(UserName) ? "NULL," : "'" + Utils.ReplaceChars(UserName) + "',");
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(PeriodCode) ? "NULL," : "'" + Utils.ReplaceChars(PeriodCode) + "',");
-            sqlCmd = sqlCmd + Debit.ToString() + ",";
-            sqlCmd = sqlCmd + Credit.ToString() + ",";
+            sqlCmd = sqlCmd + Debit.ToString(CultureInfo.InvariantCulture) + ",";
+            sqlCmd = sqlCmd + Credit.ToString(CultureInfo.InvariantCulture) + ",";
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(ReversalStatus) ? "NULL," : "'" + Utils.ReplaceChars(ReversalStatus) + "',");
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(Posted) ? "NULL," : "'" + Utils.ReplaceChars(Posted) + "',");
             sqlCmd = sqlCmd + (string.IsNullOrWhiteSpace(ContraDocNo) ? "NULL)" : "'" + Utils.ReplaceChars(ContraDocNo) + "')");
@@ -103,8 +104,8 @@ namespace LantaBex.Common.Data
             sqlCmd = sqlCmd + "Description=" + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',");
             sqlCmd = sqlCmd + "UserName=" + (string.IsNullOrWhiteSpace(UserName) ? "NULL," : "'" + Utils.ReplaceChars(UserName) + "',");
             sqlCmd = sqlCmd + "PeriodCode=" + (string.IsNullOrWhiteSpace(PeriodCode) ? "NULL," : "'" + Utils.ReplaceChars(PeriodCode) + "',");
-            sqlCmd = sqlCmd + "Debit=" + Debit.ToString() + ",";
-            sqlCmd = sqlCmd + "Credit=" + Credit.ToString() + ",";
+            sqlCmd = sqlCmd + "Debit=" + Debit.ToString(CultureInfo.InvariantCulture) + ",";
+            sqlCmd = sqlCmd + "Credit=" + Credit.ToString(CultureInfo.InvariantCulture) + ",";
             sqlCmd = sqlCmd + "ReversalStatus=" + (string.IsNullOrWhiteSpace(ReversalStatus) ? "NULL," : "'" + Utils.ReplaceChars(ReversalStatus) + "',");
             sqlCmd = sqlCmd + "Posted=" + (string.IsNullOrWhiteSpace(Posted) ? "NULL," : "'" + Utils.ReplaceChars(Posted) + "',");
             sqlCmd = sqlCmd + "ContraDocNo=" + (string.IsNullOrWhiteSpace(ContraDocNo) ? "NULL" : "'" + Utils.ReplaceChars(ContraDocNo) + "'");
