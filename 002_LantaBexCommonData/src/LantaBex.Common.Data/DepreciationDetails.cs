@@ -145,7 +145,7 @@ namespace LantaBex.Common.Data
                 Query = Query + "AssetAccount=" + (string.IsNullOrWhiteSpace(AssetAccount) ? "NULL," : "'" + Utils.ReplaceChars(AssetAccount) + "',");
                 Query = Query + "DebitAccount=" + (string.IsNullOrWhiteSpace(DebitAccount) ? "NULL," : "'" + Utils.ReplaceChars(DebitAccount) + "',");
                 Query = Query + "CreditAccount=" + (string.IsNullOrWhiteSpace(CreditAccount) ? "NULL" : "'" + Utils.ReplaceChars(CreditAccount) + "'");
-                Query = Query + " WHERE AssetCode ='" + Utils.ReplaceChars(RefID) + "'";
+                Query = Query + " WHERE RefID ='" + Utils.ReplaceChars(RefID) + "'";
                 return mDAL.ExecuteQuery(Query, "SaveAsEdit", @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\DepreciationDetails.cs", 138);           
         }
     }
