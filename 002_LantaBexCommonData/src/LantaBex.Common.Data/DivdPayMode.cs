@@ -87,7 +87,7 @@ namespace LantaBex.Common.Data
 
         public int SaveAsEdit(DAL mDAL, String DBName,String EmpCode,String PayNo,String Schemecode)
         {
-            String query = " UPDATE Main.DivdPayMode SET ";
+            String query = " UPDATE " + Utils.ReplaceChars(DBName) + ".DivdPayMode SET ";
 
             query = query + "EmployerCode=" + (string.IsNullOrWhiteSpace(EmployerCode) ? "NULL," : "'" + Utils.ReplaceChars(EmployerCode) + "',");
             query = query + "PayrollNo=" + (string.IsNullOrWhiteSpace(PayrollNo) ? "NULL," : "'" + Utils.ReplaceChars(PayrollNo) + "',");
