@@ -128,7 +128,7 @@ namespace LantaBex.Common.Data
             HQry += "Amount='" + Utils.ReplaceChars(Amount) + "',";
             HQry += "DocumentType='" + Utils.ReplaceChars(DocumentType) + "',";
             HQry += "DocumentNo='" + Utils.ReplaceChars(DocumentNo) + "',";
-            HQry += "DocumentDate='" + Utils.ReplaceChars(DocumentDate) + "',";
+            HQry += string.IsNullOrWhiteSpace(DocumentDate) ? "DocumentDate=NULL," : "DocumentDate='" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQL(DocumentDate)) + "',";
             HQry += "DrTransType='" + Utils.ReplaceChars(DrTransType) + "',";
             HQry += "CrTransType='" + Utils.ReplaceChars(CrTransType) + "',";
             HQry += "DrAccount='" + Utils.ReplaceChars(DrAccount) + "',";
@@ -147,9 +147,9 @@ namespace LantaBex.Common.Data
             HQry += "AppraisalUser='" + Utils.ReplaceChars(AppraisalUser) + "',";
             HQry += "ApprovalUser='" + Utils.ReplaceChars(ApprovalUser) + "',";
             HQry += "PostUser='" + Utils.ReplaceChars(PostUser) + "',";
-            HQry += "AppraisalDate='" + Utils.ReplaceChars(AppraisalDate) + "',";
-            HQry += "ApprovalDate='" + Utils.ReplaceChars(ApprovalDate) + "',";
-            HQry += "PostDate='" + Utils.ReplaceChars(PostDate) + "',";
+            HQry += string.IsNullOrWhiteSpace(AppraisalDate) ? "AppraisalDate=NULL," : "AppraisalDate='" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQL(AppraisalDate)) + "',";
+            HQry += string.IsNullOrWhiteSpace(ApprovalDate) ? "ApprovalDate=NULL," : "ApprovalDate='" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQL(ApprovalDate)) + "',";
+            HQry += string.IsNullOrWhiteSpace(PostDate) ? "PostDate=NULL," : "PostDate='" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQL(PostDate)) + "',";
             HQry += "Status='" + Utils.ReplaceChars(Status) + "',";
             HQry += "Posted='" + Utils.ReplaceChars(Posted) + "',";
             HQry += "ChequeNo='" + Utils.ReplaceChars(ChequeNo) + "',";
