@@ -233,7 +233,7 @@ namespace LantaBex.Common.Data
                 Qri = Qri + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
                 Qri = Qri + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
 
-                Qri = Qri + "'" + Utils.ReplaceChars(ConstantInt.ToString()) + "',";
+                Qri = Qri + "'" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "'" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";
                 Qri = Qri + "'" + Utils.ReplaceChars(InsuranceFactor.ToString()) + "',";
                 Qri = Qri + (string.IsNullOrWhiteSpace(RecFromSal) ? "NULL," : "'" + Utils.ReplaceChars(RecFromSal) + "',");
@@ -288,7 +288,7 @@ namespace LantaBex.Common.Data
                 Qri = Qri + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
                 Qri = Qri + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
 
-                Qri = Qri + "'" + Utils.ReplaceChars(ConstantInt.ToString()) + "',";
+                Qri = Qri + "'" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "'" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";
                 Qri = Qri + "'" + Utils.ReplaceChars(InsuranceFactor.ToString()) + "',";
                 Qri = Qri + (string.IsNullOrWhiteSpace(RecFromSal) ? "NULL," : "'" + Utils.ReplaceChars(RecFromSal) + "',");
@@ -334,7 +334,7 @@ namespace LantaBex.Common.Data
                 Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
                 Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
 
-                Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt.ToString()) + "',";
+                Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "ConstantAmt='" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";
                 Qri = Qri + "InsuranceFactor='" + Utils.ReplaceChars(InsuranceFactor.ToString()) + "',";
                 Qri = Qri + "RecFromSal=" + (string.IsNullOrWhiteSpace(RecFromSal) ? "NULL," : "'" + Utils.ReplaceChars(RecFromSal) + "',");
@@ -385,7 +385,7 @@ namespace LantaBex.Common.Data
                 Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
                 Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
 
-                Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt.ToString()) + "',";
+                Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "ConstantAmt='" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";
                 Qri = Qri + "InsuranceFactor='" + Utils.ReplaceChars(InsuranceFactor.ToString()) + "',";
                 Qri = Qri + "RecFromSal=" + (string.IsNullOrWhiteSpace(RecFromSal) ? "NULL," : "'" + Utils.ReplaceChars(RecFromSal) + "',");
