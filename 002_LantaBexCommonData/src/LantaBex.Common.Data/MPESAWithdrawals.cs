@@ -100,7 +100,7 @@ namespace LantaBex.Common.Data
         {
             string sqlStmt = " UPDATE Main.MPESAWithdrawals SET ";
             sqlStmt = sqlStmt + "TrxID='" +TrxID.ToString() + "',";
-            sqlStmt = sqlStmt + "DocDate=" + (string.IsNullOrWhiteSpace(DocDate) ? "NULL," : "'" + Utils.ReplaceChars(DocDate) + "',");
+            sqlStmt = sqlStmt + "DocDate=" + (string.IsNullOrWhiteSpace(DocDate) ? "NULL," : DocDate.Contains("/") ? "STR_TO_DATE('" + Utils.ReplaceChars(DocDate) + "','%d/%m/%Y')," : "'" + Utils.ReplaceChars(DocDate) + "',");
             sqlStmt = sqlStmt + "DocTime=" + (string.IsNullOrWhiteSpace(DocTime) ? "NULL," : "'" + Utils.ReplaceChars(DocTime) + "',");
             sqlStmt = sqlStmt + "Amount='" + Amount.ToString() + "',";
             sqlStmt = sqlStmt + "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',");
