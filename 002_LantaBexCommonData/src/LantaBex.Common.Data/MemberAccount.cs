@@ -119,7 +119,7 @@ namespace LantaBex.Common.Data
                 cmd +=
                     " LEFT JOIN Main.MembersAccountsRelationships R ON A.ClassCode=R.ClassCode AND A.AccountNo=R.AccountNo ";
                 cmd +=
-                    " LEFT JOIN (SELECT ClassCode,AccountNumber,SUM(Amount) AS Cheques FROM Main.OutStandingCheques G GROUP BY G.AccountNumber) CQ  ON A.ClassCode=CQ.ClassCode AND A.AccountNo=CQ.AccountNumber ";
+                    " LEFT JOIN (SELECT ClassCode,AccountNumber,SUM(Amount) AS Cheques FROM Main.OutStandingCheques G GROUP BY G.ClassCode,G.AccountNumber) CQ  ON A.ClassCode=CQ.ClassCode AND A.AccountNo=CQ.AccountNumber ";
                 cmd +=
                     " LEFT JOIN   " + saccoRootDB + ".chartAccounts CH ON B.sysCode = CH.SubOf ";
                 cmd +=
