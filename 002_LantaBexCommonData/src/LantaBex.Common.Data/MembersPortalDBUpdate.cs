@@ -477,7 +477,7 @@ namespace LantaBex.Common.Data
                     SQL = strSQL
                 });
 
-                strSQL = "ALTER TABLE  " + strDBName + ".CustomerCashTransfers ADD COLUMN TransDateTime DATETIME NOT NULL";
+                strSQL = "ALTER TABLE  " + strDBName + ".CustomerCashTransfers ADD COLUMN TransDateTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP";
 
                 lstDDLs.Add(new SQLDDL
                 {
