@@ -58,6 +58,8 @@ namespace LantaBex.Common.Data
             strQry += "WHERE Amount<>0 ";
             if (!Utils.StringIsNullOrWhiteSpace(docNo))
                 strQry += " AND A.Docno='" + Utils.ReplaceChars(docNo) + "'";
+            if (!Utils.StringIsNullOrWhiteSpace(refID))
+                strQry += " AND A.RefID='" + Utils.ReplaceChars(refID) + "'";
             if (!Utils.StringIsNullOrWhiteSpace(postedStatus))
                 strQry += " AND A.Status='" + Utils.ReplaceChars(postedStatus) + "'";
             if (!Utils.StringIsNullOrWhiteSpace(posted))
