@@ -754,6 +754,7 @@ namespace LantaBex.Common.Data
 			update_sql += "RegNo=" + (string.IsNullOrWhiteSpace(RegNo) ? "NULL," : "'" + Utils.ReplaceChars(RegNo) + "',");
 			update_sql += "VatNo=" + (string.IsNullOrWhiteSpace(VatNo) ? "NULL," : "'" + Utils.ReplaceChars(VatNo) + "',");
 			update_sql += "CompanyRegDate=" + (string.IsNullOrWhiteSpace(CompanyRegDate) ? "NULL," : "'" + Utils.ReplaceChars(CompanyRegDate) + "',");
+			update_sql += "CompanyName=" + (string.IsNullOrWhiteSpace(CompanyName) ? "NULL," : "'" + Utils.ReplaceChars(CompanyName) + "',");
 			update_sql += "CompanyType=" + (string.IsNullOrWhiteSpace(CompanyType) ? "'N/A'," : "'" + Utils.ReplaceChars(CompanyType) + "',");
 			update_sql += "BusinessDescription=" + (string.IsNullOrWhiteSpace(BusinessDescription) ? "NULL," : "'" + Utils.ReplaceChars(BusinessDescription) + "',");
 			update_sql += "TaxExempt=" + (TaxExempt ? "'Y'," : "'N',");
