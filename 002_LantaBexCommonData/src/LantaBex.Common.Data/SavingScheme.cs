@@ -40,10 +40,10 @@ namespace LantaBex.Common.Data
         public List<SavingScheme> GetRecords(string classCode, DAL mDAL, string schemeAcc)
         {
             List<SavingScheme> mData = new List<SavingScheme>();
-            string strqry = "SELECT B.UserCode AS SchemeAccount,A.SchemeCode,A.SchemeName,A.SchemeUsed,A.SchemeAcc ";
+            string strqry = "SELECT A.SchemeCode,B.UserCode AS SchemeAccount,A.SchemeName,A.SchemeUsed,A.SchemeAcc ";
             strqry += " FROM Main.SavingSchemes A LEFT JOIN Main.AccountsList B ON A.SchemeAcc=B.sysCode WHERE SchemeCode IS NOT NULL AND B.UserCode='" + Utils.ReplaceChars(schemeAcc) + "' AND B.ClassCode='" + Utils.ReplaceChars(classCode) + "' ";
             string strSchemeCode = mDAL.GetTableCellValue(strqry);
-            if(Utils.StringIsNullOrWhiteSpace(strSchemeCode))
+            if(!Utils.StringIsNullOrWhiteSpace(strSchemeCode))
             {
                 mData = GetRecords(mDAL, strSchemeCode);
             }
