@@ -138,7 +138,7 @@ namespace LantaBex.Common.Data
 			strSql += string.IsNullOrWhiteSpace(CrAccNo) ? "NULL," : "'" + Utils.ReplaceChars(CrAccNo) + "',";
 			strSql += string.IsNullOrWhiteSpace(DrSupplierCode) ? "NULL," : "'" + Utils.ReplaceChars(DrSupplierCode) + "',";
 			strSql += string.IsNullOrWhiteSpace(CrSupplierCode) ? "NULL," : "'" + Utils.ReplaceChars(CrSupplierCode) + "',";
-			strSql += string.IsNullOrWhiteSpace(Amount.ToString()) ? "0," : "'" + Utils.ReplaceChars(Amount.ToString()) + "',";
+			strSql += string.IsNullOrWhiteSpace(Amount.ToString()) ? "0," : "'" + Utils.ReplaceChars(Amount.ToString(System.Globalization.CultureInfo.InvariantCulture)) + "',";
 			strSql += string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',";
 			strSql += string.IsNullOrWhiteSpace(DrInvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(DrInvoiceNo) + "',";
 			strSql += string.IsNullOrWhiteSpace(CrInvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(CrInvoiceNo) + "',";
