@@ -66,7 +66,7 @@ namespace LantaBex.Common.Data
         public int SaveAsEdit(DAL mDAL, string itemSysCode, string taxCode)
         {
             string _mysqlQuery = " UPDATE Main.ShopInventoryTax SET ";
-            _mysqlQuery += "RefID=" + (string.IsNullOrWhiteSpace(RefID) ? "NULL," : "'" + Utils.ReplaceChars(RefID) + "',");
+            _mysqlQuery += "RefID=" + (string.IsNullOrWhiteSpace(RefID) ? "RefID," : "'" + Utils.ReplaceChars(RefID) + "',");
             _mysqlQuery += "ItemSysCode=" + (string.IsNullOrWhiteSpace(ItemSysCode) ? "NULL," : "'" + Utils.ReplaceChars(ItemSysCode) + "',");
             _mysqlQuery += "TaxCode=" + (string.IsNullOrWhiteSpace(TaxCode) ? "NULL" : "'" + Utils.ReplaceChars(TaxCode) + "'");
             _mysqlQuery += " WHERE ItemSysCode ='" + Utils.ReplaceChars(itemSysCode) + "' AND TaxCode ='" + Utils.ReplaceChars(taxCode) + "'";
