@@ -111,8 +111,8 @@ namespace LantaBex.Common.Data
 			strSQL = strSQL + (String.IsNullOrWhiteSpace(RefUser) ? "NULL," : "'" + Utils.ReplaceChars(RefUser) + "',");
 			strSQL = strSQL + (String.IsNullOrWhiteSpace(InvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(InvoiceNo) + "',");
 			strSQL = strSQL + (String.IsNullOrWhiteSpace(ReceiptNo) ? "NULL," : "'" + Utils.ReplaceChars(ReceiptNo) + "',");
-			strSQL = strSQL + "'" + Debit.ToString() + "',";
-			strSQL = strSQL + "'" + Credit.ToString() + "')";
+			strSQL = strSQL + "'" + Debit.ToString(System.Globalization.CultureInfo.InvariantCulture) + "',";
+			strSQL = strSQL + "'" + Credit.ToString(System.Globalization.CultureInfo.InvariantCulture) + "')";
 			
 			return mDAL.ExecuteQuery(strSQL);
 		}
