@@ -86,7 +86,7 @@ namespace LantaBex.Common.Data
                     mObj.ModuleName = Convert.ToString(mRow["ModuleName"] == DBNull.Value ? "" : mRow["ModuleName"]);
                     mObj.AccountCode = Convert.ToString(mRow["AccountCode"] == DBNull.Value ? "" : mRow["AccountCode"]);
                     mObj.ShortageAccount = Convert.ToString(mRow["ShortageAccount"] == DBNull.Value ? "" : mRow["ShortageAccount"]);
-                    mObj.SurplusAccount = Convert.ToString(mRow["SurplusAccount"] == DBNull.Value ? "0" : mRow["SurplusAccount"]);
+                    mObj.SurplusAccount = Convert.ToString(mRow["SurplusAccount"] == DBNull.Value ? "" : mRow["SurplusAccount"]);
                     mObj.ReplenishingLevel = Convert.ToDecimal(mRow["ReplenishingLevel"] == DBNull.Value ? "0" : mRow["ReplenishingLevel"]);
                     mObj.MaxAmtPayable = Convert.ToDecimal(mRow["MaxAmtPayable"] == DBNull.Value ? "0" : mRow["MaxAmtPayable"]);
                     mObj.MaxFloat = Convert.ToDecimal(mRow["MaxFloat"] == DBNull.Value ? "0" : mRow["MaxFloat"]);
