@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -92,15 +93,15 @@ namespace LantaBex.Common.Data
             sqlStmt += string.IsNullOrWhiteSpace(TransTime) ? "NULL," : "'" + Utils.ReplaceChars(TransTime) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(DebitAccount) ? "NULL," : "'" + Utils.ReplaceChars(DebitAccount) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(CreditAccount) ? "NULL," : "'" + Utils.ReplaceChars(CreditAccount) + "',";
-            sqlStmt += "'" + this.Amount.ToString() + "',";
+            sqlStmt += "'" + this.Amount.ToString(CultureInfo.InvariantCulture) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(DocNo) ? "NULL," : "'" + Utils.ReplaceChars(DocNo) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(ID_Number) ? "''," : "'" + Utils.ReplaceChars(ID_Number) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(ModuleName) ? "NULL," : "'" + Utils.ReplaceChars(ModuleName) + "',";
-            sqlStmt += "'" + this.DebitAmount.ToString() + "',";
-            sqlStmt += "'" + this.CreditAmount.ToString() + "',";
+            sqlStmt += "'" + this.DebitAmount.ToString(CultureInfo.InvariantCulture) + "',";
+            sqlStmt += "'" + this.CreditAmount.ToString(CultureInfo.InvariantCulture) + "',";
 
-            sqlStmt += "'" + this.OldBal.ToString() + "',";
-            sqlStmt += "'" + this.NewBal.ToString() + "',";
+            sqlStmt += "'" + this.OldBal.ToString(CultureInfo.InvariantCulture) + "',";
+            sqlStmt += "'" + this.NewBal.ToString(CultureInfo.InvariantCulture) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(ATPno) ? "''," : "'" + Utils.ReplaceChars(ATPno) + "',";
             sqlStmt += string.IsNullOrWhiteSpace(Narration) ? "'')" : "'" + Utils.ReplaceChars(Narration) + "')";
             #endregion
