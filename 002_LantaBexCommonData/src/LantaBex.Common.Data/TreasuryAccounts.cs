@@ -91,8 +91,8 @@ namespace LantaBex.Common.Data
 
             query += string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',";
             query += string.IsNullOrWhiteSpace(TreasuryAcc) ? "NULL," : "'" + Utils.ReplaceChars(TreasuryAcc) + "',";
-            query += MaxCashHolding.ToString() + ",";
-            query += ReplenishLevel.ToString() + ",";
+            query += MaxCashHolding.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+            query += ReplenishLevel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             query += string.IsNullOrWhiteSpace(Location) ? "NULL," : "'" + Utils.ReplaceChars(Location) + "',";
             query += string.IsNullOrWhiteSpace(BranchCode) ? "NULL)" : "'" + Utils.ReplaceChars(BranchCode) + "')";
            
@@ -113,8 +113,8 @@ namespace LantaBex.Common.Data
 
             query += "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',");
             query += "TreasuryAcc=" + (string.IsNullOrWhiteSpace(TreasuryAcc) ? "NULL," : "'" + Utils.ReplaceChars(TreasuryAcc) + "',");
-            query += "MaxCashHolding=" + MaxCashHolding.ToString() + ",";
-            query += "ReplenishLevel=" + ReplenishLevel.ToString() + ",";
+            query += "MaxCashHolding=" + MaxCashHolding.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+            query += "ReplenishLevel=" + ReplenishLevel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             query += "Location=" + (string.IsNullOrWhiteSpace(Location) ? "NULL," : "'" + Utils.ReplaceChars(Location) + "',");
             query += "BranchCode=" + (string.IsNullOrWhiteSpace(BranchCode) ? "NULL" : "'" + Utils.ReplaceChars(BranchCode) + "'");
             query += " WHERE TreasuryAcc ='" + Utils.ReplaceChars(treasuryAcc) + "' AND ClassCode='" + Utils.ReplaceChars(classCode) + "'";
