@@ -74,7 +74,7 @@ namespace LantaBex.Common.Data
             Query += "RateType=" + (string.IsNullOrWhiteSpace(RateType) ? "NULL," : "'" + Utils.ReplaceChars(RateType) + "',");
             Query += "Charge_Amount=" + (string.IsNullOrWhiteSpace(Charge_Amount) ? "NULL," : "'" + Utils.ReplaceChars(Charge_Amount) + "',");
             Query += "TypeOfAccountCode=" + (string.IsNullOrWhiteSpace(TypeOfAccountCode) ? "NULL" : "'" + Utils.ReplaceChars(TypeOfAccountCode) + "'");
-            Query += " WHERE  ='" + Utils.ReplaceChars(Ref) + "'";
+            Query += " WHERE ChargeCode='" + Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(Query);
         }
     }
