@@ -89,7 +89,8 @@ namespace LantaBex.Common.Data
         public int SaveAsNew(DAL mDAL)
         {
             string sQry = "INSERT INTO mbanking.MBankingCharges" +
-                          "(TransactionType,TransactionName,Narration,Commission,VendorCommission,IntrOnly,MBankingCommType,MNOCharge,MNOChargeType,MinPerSession,MaxPerSession,MaxPerDay,IsActive)" +
+                          "(TransactionType,TransactionName,Narration,Commission,VendorCommission,IntrOnly,MBankingCommType,MNOCharge,MNOChargeType,MinPerSession,MaxPerSession,MaxPerDay,IsActive" +
+                          (Utils.bolIsSaccoPrinonor == true ? ",SecondPartyCommission,MNOChargeRecoverFrom,CustomNarration" : "") + ")" +
                           "VALUES(";
             sQry += string.IsNullOrWhiteSpace(TransactionType.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(TransactionType) + "',";
             sQry += string.IsNullOrWhiteSpace(TransactionName) ? "NULL," : "'" + Utils.ReplaceChars(TransactionName) + "',";
@@ -103,7 +104,14 @@ namespace LantaBex.Common.Data
             sQry += string.IsNullOrWhiteSpace(MinPerSession.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(MinPerSession) + "',";
             sQry += string.IsNullOrWhiteSpace(MaxPerSession.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(MaxPerSession) + "',";
             sQry += string.IsNullOrWhiteSpace(MaxPerDay.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(MaxPerDay) + "',";
-            sQry += string.IsNullOrWhiteSpace(IsActive) ? "NULL)" : "'" + Utils.ReplaceChars(IsActive) + "')";
+            sQry += string.IsNullOrWhiteSpace(IsActive) ? "NULL" : "'" + Utils.ReplaceChars(IsActive) + "'";
+            if (Utils.bolIsSaccoPrinonor == true)
+            {
+                sQry += string.IsNullOrWhiteSpace(SecondPartyCommission.ToString()) ? ",NULL" : ",'" + Utils.ReplaceChars(SecondPartyCommission) + "'";
+                sQry += string.IsNullOrWhiteSpace(MNOChargeRecoverFrom) ? ",NULL" : ",'" + Utils.ReplaceChars(MNOChargeRecoverFrom) + "'";
+                sQry += string.IsNullOrWhiteSpace(CustomNarration) ? ",NULL" : ",'" + Utils.ReplaceChars(CustomNarration) + "'";
+            }
+            sQry += ")";
 
             return mDAL.ExecuteQuery(sQry);
         }
@@ -124,6 +132,12 @@ namespace LantaBex.Common.Data
             sQry += "MaxPerSession=" + (string.IsNullOrWhiteSpace(MaxPerSession.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(MaxPerSession) + "',");
             sQry += "MaxPerDay=" + (string.IsNullOrWhiteSpace(MaxPerDay.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(MaxPerDay) + "',");
             sQry += "IsActive=" + (string.IsNullOrWhiteSpace(IsActive) ? "NULL" : "'" + Utils.ReplaceChars(IsActive) + "'");
+            if (Utils.bolIsSaccoPrinonor == true)
+            {
+                sQry += ",SecondPartyCommission=" + (string.IsNullOrWhiteSpace(SecondPartyCommission.ToString()) ? "NULL" : "'" + Utils.ReplaceChars(SecondPartyCommission) + "'");
+                sQry += ",MNOChargeRecoverFrom=" + (string.IsNullOrWhiteSpace(MNOChargeRecoverFrom) ? "NULL" : "'" + Utils.ReplaceChars(MNOChargeRecoverFrom) + "'");
+                sQry += ",CustomNarration=" + (string.IsNullOrWhiteSpace(CustomNarration) ? "NULL" : "'" + Utils.ReplaceChars(CustomNarration) + "'");
+            }
             sQry = sQry + " WHERE TransactionType ='" + Utils.ReplaceChars(RefTransactionType) + "'";
 
             return mDAL.ExecuteQuery(sQry);
