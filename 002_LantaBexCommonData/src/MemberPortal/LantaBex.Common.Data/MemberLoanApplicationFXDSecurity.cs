@@ -82,7 +82,7 @@ namespace LantaBex.Common.Data
             sqlCommand += "Balance=" + (string.IsNullOrWhiteSpace(this.Balance.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(this.Balance) + "',");
             sqlCommand += "AmountToUse=" + (string.IsNullOrWhiteSpace(this.AmountToUse.ToString()) ? "NULL" : "'" + Utils.ReplaceChars(this.AmountToUse) + "'");
            
-            sqlCommand += " WHERE  LoanRefNo=XX AND='" + Utils.ReplaceChars(Ref) + "'";
+            sqlCommand += " WHERE  LoanRefNo='" + Utils.ReplaceChars(Ref) + "'";
 
             return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
