@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using LantaBex.Common.Utilities;
 using System.Data;
+using System.Globalization;
 
 namespace LantaBex.Common.Data
 {
@@ -129,8 +130,8 @@ namespace LantaBex.Common.Data
             mSQL += string.IsNullOrWhiteSpace(ForeignDocDate) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocDate) + "',";
             mSQL += string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Document_Date) + "',";
             mSQL += string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Cheque_date) + "',";
-            mSQL += "'" + Debit.ToString() + "',";
-            mSQL += "'" + Credit.ToString() + "',";
+            mSQL += "'" + Debit.ToString(CultureInfo.InvariantCulture) + "',";
+            mSQL += "'" + Credit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',";
             mSQL += string.IsNullOrWhiteSpace(ForeignAcc) ? "NULL," : "'" + Utils.ReplaceChars(ForeignAcc) + "',";
             mSQL += string.IsNullOrWhiteSpace(BranchCD) ? "NULL," : "'" + Utils.ReplaceChars(BranchCD) + "',";
@@ -168,8 +169,8 @@ namespace LantaBex.Common.Data
             mSQL += "ForeignDocDate=" + (string.IsNullOrWhiteSpace(ForeignDocDate) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocDate) + "',");
             mSQL += "Document_Date=" + (string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Document_Date) + "',");
             mSQL += "Cheque_date=" + (string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Cheque_date) + "',");
-            mSQL += "Debit='" + Debit.ToString() + "',";
-            mSQL += "Credit='" + Credit.ToString() + "',";
+            mSQL += "Debit='" + Debit.ToString(CultureInfo.InvariantCulture) + "',";
+            mSQL += "Credit='" + Credit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += "Description=" + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',");
             mSQL += "ForeignAcc=" + (string.IsNullOrWhiteSpace(ForeignAcc) ? "NULL," : "'" + Utils.ReplaceChars(ForeignAcc) + "',");
             mSQL += "BranchCD=" + (string.IsNullOrWhiteSpace(BranchCD) ? "NULL," : "'" + Utils.ReplaceChars(BranchCD) + "',");
