@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using LantaBex.Common.Utilities;
 using System.Data;
+using System.Globalization;
 
 namespace LantaBex.Common.Data
 {
@@ -64,6 +65,10 @@ namespace LantaBex.Common.Data
 			{
 				mstrCmd +=" AND A.SupplierCode IS NOT NULL ";
 			}
+			if(!Utils.StringIsNullOrWhiteSpace(BalanceCriteria))
+			{
+				mstrCmd +=" AND A.Balance " + BalanceCriteria + " ";
+			}
 			using (DataTable vDataTable = mDAL.GetRecordsAsDataTable(mstrCmd, "GetRecords", "ShopInvoices.cs", 47))
             {
                 List<ShopInvoices> recordsList = new List<ShopInvoices>();
@@ -116,13 +121,13 @@ namespace LantaBex.Common.Data
 			mstrCmd += string.IsNullOrWhiteSpace(ReferenceNo) ? "NULL,"  : "'" + Utils.ReplaceChars(ReferenceNo) + "',";
 			mstrCmd += string.IsNullOrWhiteSpace(SysTransNo) ? "NULL,"  : "'" + Utils.ReplaceChars(SysTransNo) + "',";
 			mstrCmd += string.IsNullOrWhiteSpace(Description) ? "NULL,"  : "'" + Utils.ReplaceChars(Description) + "',";
-			mstrCmd += Amount.ToString()+",";
-			mstrCmd += Balance.ToString()+",";
+			mstrCmd += Amount.ToString(CultureInfo.InvariantCulture)+",";
+			mstrCmd += Balance.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd += string.IsNullOrWhiteSpace(TransDBName) ? "NULL,"  : "'" + Utils.ReplaceChars(TransDBName) + "',";
 			mstrCmd += string.IsNullOrWhiteSpace(TransPeriodCode) ? "NULL,"  : "'" + Utils.ReplaceChars(TransPeriodCode) + "',";
-			mstrCmd += LastPaidAmount.ToString()+",";
+			mstrCmd += LastPaidAmount.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd += string.IsNullOrWhiteSpace(LastPaidDate) ? "NULL,"  : "'" + Utils.ReplaceChars(LastPaidDate) + "',";
-			mstrCmd += RepaymentAmount.ToString()+",";
+			mstrCmd += RepaymentAmount.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd += string.IsNullOrWhiteSpace(PaymentTerms) ? "NULL)"  : "'" + Utils.ReplaceChars(PaymentTerms) + "')";
 			
 			return mDAL.ExecuteQuery(mstrCmd, "SaveAsNew", "ShopInvoices.cs", 106);
@@ -143,13 +148,13 @@ namespace LantaBex.Common.Data
 			mstrCmd +="ReferenceNo="+(string.IsNullOrWhiteSpace(ReferenceNo) ? "NULL,"  : "'" + Utils.ReplaceChars(ReferenceNo) + "',");
 			mstrCmd +="SysTransNo="+(string.IsNullOrWhiteSpace(SysTransNo) ? "NULL,"  : "'" + Utils.ReplaceChars(SysTransNo) + "',");
 			mstrCmd +="Description="+(string.IsNullOrWhiteSpace(Description) ? "NULL,"  : "'" + Utils.ReplaceChars(Description) + "',");
-			mstrCmd +="Amount="+Amount.ToString()+",";
-			mstrCmd +="Balance="+Balance.ToString()+",";
+			mstrCmd +="Amount="+Amount.ToString(CultureInfo.InvariantCulture)+",";
+			mstrCmd +="Balance="+Balance.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd +="TransDBName="+(string.IsNullOrWhiteSpace(TransDBName) ? "NULL,"  : "'" + Utils.ReplaceChars(TransDBName) + "',");
 			mstrCmd +="TransPeriodCode="+(string.IsNullOrWhiteSpace(TransPeriodCode) ? "NULL,"  : "'" + Utils.ReplaceChars(TransPeriodCode) + "',");
-			mstrCmd +="LastPaidAmount="+LastPaidAmount.ToString()+",";
+			mstrCmd +="LastPaidAmount="+LastPaidAmount.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd +="LastPaidDate="+(string.IsNullOrWhiteSpace(LastPaidDate) ? "NULL,"  : "'" + Utils.ReplaceChars(LastPaidDate) + "',");
-			mstrCmd +="RepaymentAmount="+RepaymentAmount.ToString()+",";
+			mstrCmd +="RepaymentAmount="+RepaymentAmount.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd +="PaymentTerms="+(string.IsNullOrWhiteSpace(PaymentTerms) ? "NULL"  : "'" + Utils.ReplaceChars(PaymentTerms) + "'");
 			mstrCmd +=" WHERE RefID ='" + Utils.ReplaceChars(RefRefID) + "'";	
 			
