@@ -58,6 +58,7 @@ namespace LantaBex.Common.Data
 		{
 			string mstrCmd = " UPDATE Main.ShopParams SET ";
 			mstrCmd +="ParamName="+(string.IsNullOrWhiteSpace(ParamName) ? "NULL," : "'" + Utils.ReplaceChars(ParamName) + "',");
+			mstrCmd +="ParamValue="+(string.IsNullOrWhiteSpace(ParamValue) ? "NULL," : "'" + Utils.ReplaceChars(ParamValue) + "',");
 			mstrCmd +="ClassCode="+(string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',");
 			mstrCmd +="AccountNo="+(string.IsNullOrWhiteSpace(AccountNo) ? "NULL"  : "'" + Utils.ReplaceChars(AccountNo) + "'");
 			mstrCmd +=" WHERE ParamName ='" + Utils.ReplaceChars(RefParamName) + "'";	
