@@ -217,7 +217,7 @@ namespace LantaBex.Common.Reports
             section.Totals[5] = items.Count > 0 ? items.Last().RunBal : 0M;
 
             var parameters = new List<string> {
-                "Account No: " + account.UserCode, "Account Name: " + account.AccountName, "Financial Year: " + DBName,
+                "Account No: " + account?.UserCode, "Account Name: " + account?.AccountName, "Financial Year: " + DBName,
                 "Periods: " + PeriodManager.GetMonthNameFromID(mDAL, startPeriod, DBName) + " to " + PeriodManager.GetMonthNameFromID(mDAL, endPeriod, DBName),
                 "Printed By: " + user };
             return WriteReport("BankStatement", "Account Statement", parameters, new List<ReportSection> { section }, asExcel);
