@@ -18,8 +18,8 @@ namespace LantaBex.WEB.Controllers
 
         public async Task<Product> GetProductAsync(string id)
         {
-            // Get The Dynamic URL Of The Incoming Request
-            string host = HttpContext.Current.Request.Url.Host;
+            // Use This Server's Own Machine Name As The Host
+            string host = Environment.MachineName;
             var result = await httpClient.GetStringAsync(string.Format("http://{0}:8080/api/...", host));
             return new Product { Name = result };
         }
