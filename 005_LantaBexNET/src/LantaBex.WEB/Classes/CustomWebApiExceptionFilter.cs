@@ -22,6 +22,10 @@ namespace LantaBex.WEB
             {
                 t = HttpStatusCode.BadRequest;
             }
+            else
+            {
+                exceptionMessage = "An internal error occurred.";
+            }
             throw new HttpResponseException(
             new HttpResponseMessage()
             {
