@@ -164,7 +164,7 @@ namespace LantaBex.WEB
                             urlz = urlz + "/";
                         }
 
-                        urlz = "/" + MembersPhotoDirName + "/" + PhotoType;
+                        urlz = urlz + MembersPhotoDirName + "/" + PhotoType;
                         return urlz;
                     }
                     return "";
