@@ -76,11 +76,16 @@ namespace LantaBex.Setup
         }
 
         /// <summary>
-        /// Runs the statements of a SQL file, its {YEAR} and {YEARDB} filled in with this year's.
+        /// Runs the statements of a SQL file, its {YEAR} and {YEARDB} filled in with a recorded financial year's (this year's if recorded).
         /// </summary>
         public static void RunSql(DAL dal, string sqlFile)
         {
-            string sql = File.ReadAllText(sqlFile).Replace("{YEARDB}", YearDB).Replace("{YEAR}", DateTime.Now.Year.ToString());
+            FinancialYear year = null;
+            foreach (FinancialYear y in new FinancialYear().GetFinancialYears(dal, "BOSA"))
+            {
+                if (year == null || y.DBName == YearDB) year = y;
+            }
+            string sql = File.ReadAllText(sqlFile).Replace("{YEARDB}", year.DBName).Replace("{YEAR}", year.YearExtension);
             foreach (string statement in Regex.Replace(sql, "^--.*$", "", RegexOptions.Multiline).Split(';'))
             {
                 if (statement.Trim().Length > 0) dal.ExecuteQuery(statement);
