@@ -1660,86 +1660,86 @@ namespace LantaBex.Common.Data
                 for (MonthID = 1; MonthID < 13; MonthID++)
                 {
                     SQLStr = "DROP TABLE IF EXISTS BOSA000001.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000002.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000003.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000004.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000005.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000006.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000007.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000008.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000009.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000010.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                     SQLStr = "DROP TABLE IF EXISTS BOSA000011.DepreciationDetails" + ((MonthID >= 10) ? MonthID.ToString() : ("0" + MonthID.ToString()));
-                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                    tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
                 }
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000001.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000002.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000003.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000004.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000005.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000006.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000007.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000008.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000009.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000010.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS BOSA000011.CompanyAssetsTransactions";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS Main.CompanyAssetsBranchAccountsMapping";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS AssetsDocuments.Documents";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS Main.CompanyAssets";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS Main.CompanyAssetsGroupsBranchAccountsMapping";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
 
                 SQLStr = "DROP TABLE IF EXISTS Main.AssetGroups";
-                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr.ToString() });
+                tmpItems.Add(new SQLDDL { Description = "Creating System Tables", SQL = SQLStr });
                 tmpItems.Add(new SQLDDL { Description = "Creating Assets tables", SQL = AssetGroupsSQL });
                 }
                 #endregion

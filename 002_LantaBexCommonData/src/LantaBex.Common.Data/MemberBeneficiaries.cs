@@ -64,7 +64,7 @@ namespace LantaBex.Common.Data
             sqlCommand += string.IsNullOrWhiteSpace(this.Contacts) ? "NULL)" : "'" + Utils.ReplaceChars(this.Contacts) + "')";
 
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
         public int SaveAsEdit(DAL mDAL, string RefBeneficiaryID)
@@ -81,7 +81,7 @@ namespace LantaBex.Common.Data
            
             sqlCommand += " WHERE BeneficiaryID ='" + Utils.ReplaceChars(RefBeneficiaryID) + "'";
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
 

@@ -95,7 +95,7 @@ namespace LantaBex.Common.Data
             sqlCommand += string.IsNullOrWhiteSpace(this.FileUserNotes) ? "NULL," : "'" + Utils.ReplaceChars(this.FileUserNotes) + "',";
             sqlCommand += string.IsNullOrWhiteSpace(this.UploadDateTime) ? "NULL)" : "'" + Utils.ReplaceChars(this.UploadDateTime) + "')";
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
         public int SaveAsEdit(DAL mDAL, string DBName, string RefRefID)
@@ -120,7 +120,7 @@ namespace LantaBex.Common.Data
            
             sqlCommand += " WHERE RefID ='" + Utils.ReplaceChars(RefRefID) + "'";
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
 

@@ -67,7 +67,7 @@ namespace LantaBex.Common.Data
             sqlCommand += string.IsNullOrWhiteSpace(this.Balance.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(this.Balance) + "',";
             sqlCommand += string.IsNullOrWhiteSpace(this.AmountToUse.ToString()) ? "NULL)" : "'" + Utils.ReplaceChars(this.AmountToUse) + "')";
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
         public int SaveAsEdit(DAL mDAL, string Ref)
@@ -84,7 +84,7 @@ namespace LantaBex.Common.Data
            
             sqlCommand += " WHERE  LoanRefNo='" + Utils.ReplaceChars(Ref) + "'";
 
-            return (int)mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
+            return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsEdit), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
 
