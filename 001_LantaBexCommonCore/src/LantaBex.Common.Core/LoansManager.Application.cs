@@ -58,12 +58,12 @@ namespace LantaBex.Common.Core
                 throw new LantaBexException("Invalid Loanee Member Number");
             }
 
-            if (Loanee.BOSAStatusCode == "005")
+            if (Loanee.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
             {
                 throw new LantaBexException("Loanee Status is 'WITHDRAWN'");
             }
 
-            if (Loanee.BOSAStatusCode == "006")
+            if (Loanee.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
             {
                 throw new LantaBexException("Loanee Status is 'DECEASED'");
             }
@@ -416,12 +416,12 @@ namespace LantaBex.Common.Core
                     throw new LantaBexException("Cannot guarantee own loan");
                 }
 
-                if (objGuarantorMember.BOSAStatusCode == "005")
+                if (objGuarantorMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
                 {
                     throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'WITHDRAWN'");
                 }
 
-                if (objGuarantorMember.BOSAStatusCode == "006")
+                if (objGuarantorMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
                 {
                     throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'DECEASED'");
                 }
@@ -456,12 +456,12 @@ namespace LantaBex.Common.Core
                     throw new LantaBexException("Cannot witness own loan");
                 }
 
-                if (objWitnessMember.BOSAStatusCode == "005")
+                if (objWitnessMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
                 {
                     throw new LantaBexException("Witness Member No " + objWitnessMember.MemberNo + " Status is 'WITHDRAWN'");
                 }
 
-                if (objWitnessMember.BOSAStatusCode == "006")
+                if (objWitnessMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
                 {
                     throw new LantaBexException("Witness Member No " + objWitnessMember.MemberNo + " Status is 'DECEASED'");
                 }
@@ -517,12 +517,12 @@ namespace LantaBex.Common.Core
                         throw new LantaBexException("Cannot guarantee own loan");
                     }
 
-                    if (objMember.BOSAStatusCode == "005")
+                    if (objMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
                     {
                         throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'WITHDRAWN'");
                     }
 
-                    if (objMember.BOSAStatusCode == "006")
+                    if (objMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
                     {
                         throw new LantaBexException("Guarantor Member No " + Guarantor.GuarantorMemberNumber + " Status is 'DECEASED'");
                     }
@@ -604,12 +604,12 @@ namespace LantaBex.Common.Core
                         throw new LantaBexException("Cannot witness own loan");
                     }
 
-                    if (objMember.BOSAStatusCode == "005")
+                    if (objMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
                     {
                         throw new LantaBexException("Witness Member No " + objMember.MemberNo + " Status is 'WITHDRAWN'");
                     }
 
-                    if (objMember.BOSAStatusCode == "006")
+                    if (objMember.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
                     {
                         throw new LantaBexException("Witness Member No " + objMember.MemberNo + " Status is 'DECEASED'");
                     }

@@ -110,12 +110,12 @@ namespace LantaBex.Common.Core
                 throw new LantaBexException("Invalid Witness Record");
             }
 
-            if (witness.BOSAStatusCode == "005")
+            if (witness.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
             {
                 throw new LantaBexException("Witness Status is 'WITHDRAWN'");
             }
 
-            if (witness.BOSAStatusCode == "006")
+            if (witness.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
             {
                 throw new LantaBexException("Witness Status is 'DECEASED'");
             }

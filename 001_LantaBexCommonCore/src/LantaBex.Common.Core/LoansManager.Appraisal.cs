@@ -21,11 +21,11 @@ namespace LantaBex.Common.Core
                 {
                     throw new LantaBexException("Invalid Loanee Member Number");
                 }
-                if (Loanee.BOSAStatusCode == "005")
+                if (Loanee.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_WITHDRAWN)
                 {
                     throw new LantaBexException("Loanee Status is 'WITHDRAWN'");
                 }
-                if (Loanee.BOSAStatusCode == "006")
+                if (Loanee.BOSAStatusCode == MemberBOSAStatus.MEMBER_STATUS_DECEASED)
                 {
                     throw new LantaBexException("Loanee Status is 'DECEASED'");
                 }
