@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -122,23 +121,15 @@ namespace LantaBex.Common.Data
             CommandText += "MemEffect=" + ((string.IsNullOrWhiteSpace(MemEffect)) ? "NULL," : "'" + Utils.ReplaceChars(MemEffect) + "',");
             CommandText += "RptCode=" + ((string.IsNullOrWhiteSpace(RptCode)) ? "NULL," : "'" + Utils.ReplaceChars(RptCode) + "',");
             CommandText += "Clerk=" + ((string.IsNullOrWhiteSpace(Clerk)) ? "NULL," : "'" + Utils.ReplaceChars(Clerk) + "',");
-            CommandText += "CreationDate=" + ((string.IsNullOrWhiteSpace(CreationDate)) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(CreationDate)) + "',");
+            CommandText += "CreationDate=" + ((string.IsNullOrWhiteSpace(CreationDate)) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(CreationDate)) + "',");
             CommandText += "CreationHour=" + ((string.IsNullOrWhiteSpace(CreationHour)) ? "NULL," : "'" + Utils.ReplaceChars(CreationHour) + "',");
-            CommandText += "LastTrxDate=" + ((string.IsNullOrWhiteSpace(LastTrxDate)) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(LastTrxDate)) + "',");
+            CommandText += "LastTrxDate=" + ((string.IsNullOrWhiteSpace(LastTrxDate)) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(LastTrxDate)) + "',");
             CommandText += "LastTrxTime=" + ((string.IsNullOrWhiteSpace(LastTrxTime)) ? "NULL," : "'" + Utils.ReplaceChars(LastTrxTime) + "',");
             CommandText += "ActivityName=" + ((string.IsNullOrWhiteSpace(ActivityName)) ? "NULL" : "'" + Utils.ReplaceChars(ActivityName) + "'");
 
             CommandText += " WHERE sysCode ='" + Utils.ReplaceChars(AccSysCode) + "'";
 
             return mDAL.ExecuteQuery(CommandText, nameof(SaveAsEdit), @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\AccountsList.cs", 124);
-        }
-
-        private static string ToDbDate(string value)
-        {
-            DateTime parsed;
-            return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed)
-                ? parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                : value;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -32,14 +31,6 @@ namespace LantaBex.Common.Data
 
 
                 }
-
-                 private static string ToDbDate(string value)
-                 {
-                           DateTime d;
-                           if (DateTime.TryParseExact(value.Trim(), "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                                     return d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-                           return value;
-                 }
 
                  public List<Beneficiaries> GetRecords(DAL mDAL, String memberNo)
                  {
@@ -90,9 +81,9 @@ namespace LantaBex.Common.Data
 					                     sSQL += string.IsNullOrWhiteSpace(theNames) ? "NULL," : "'" + Utils.ReplaceChars(theNames) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(IDNumber) ? "NULL," : "'" + Utils.ReplaceChars(IDNumber) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(RelationCode) ? "NULL," : "'" + Utils.ReplaceChars(RelationCode) + "',";
-					                     sSQL += string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DOB)) + "',";
+					                     sSQL += string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DOB)) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(Sex) ? "NULL," : "'" + Utils.ReplaceChars(Sex) + "',";
-					                     sSQL += string.IsNullOrWhiteSpace(DateRegistered) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateRegistered)) + "',";
+					                     sSQL += string.IsNullOrWhiteSpace(DateRegistered) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateRegistered)) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(Email) ? "NULL," : "'" + Utils.ReplaceChars(Email) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(PhoneNo) ? "NULL," : "'" + Utils.ReplaceChars(PhoneNo) + "',";
 					                     sSQL += string.IsNullOrWhiteSpace(ClaimantName) ? "NULL," : "'" + Utils.ReplaceChars(ClaimantName) + "',";
@@ -112,9 +103,9 @@ namespace LantaBex.Common.Data
 					                    sSQL = sSQL + "theNames="+(string.IsNullOrWhiteSpace(theNames) ? "NULL," : "'" + Utils.ReplaceChars(theNames) + "',");
 					                    sSQL = sSQL + "IDNumber="+(string.IsNullOrWhiteSpace(IDNumber) ? "NULL," : "'" + Utils.ReplaceChars(IDNumber) + "',");
 					                    sSQL = sSQL + "RelationCode="+(string.IsNullOrWhiteSpace(RelationCode) ? "NULL," : "'" + Utils.ReplaceChars(RelationCode) + "',");
-					                    sSQL = sSQL + "DOB="+(string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DOB)) + "',");
+					                    sSQL = sSQL + "DOB="+(string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DOB)) + "',");
 					                    sSQL = sSQL + "Sex="+(string.IsNullOrWhiteSpace(Sex) ? "NULL," : "'" + Utils.ReplaceChars(Sex) + "',");
-					                    sSQL = sSQL + "DateRegistered="+(string.IsNullOrWhiteSpace(DateRegistered) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateRegistered)) + "',");
+					                    sSQL = sSQL + "DateRegistered="+(string.IsNullOrWhiteSpace(DateRegistered) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateRegistered)) + "',");
 					                    sSQL = sSQL + "Email="+(string.IsNullOrWhiteSpace(Email) ? "NULL," : "'" + Utils.ReplaceChars(Email) + "',");
 					                    sSQL = sSQL + "PhoneNo="+(string.IsNullOrWhiteSpace(PhoneNo) ? "NULL," : "'" + Utils.ReplaceChars(PhoneNo) + "',");
 					                    sSQL = sSQL + "ClaimantName="+(string.IsNullOrWhiteSpace(ClaimantName) ? "NULL," : "'" + Utils.ReplaceChars(ClaimantName) + "',");

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -40,15 +39,6 @@ namespace LantaBex.Common.Data
         public String DesignationCode { get; set; }
         public String IsSignatory { get; set; }
         public String DOB { get; set; }
-
-        //Converts day/month/year text to the database date format; other text is returned as is
-        private static string ToDbDate(string value)
-        {
-            DateTime parsed;
-            if (DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
-                return parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return value;
-        }
 
         //Get Table Records as  CompanyMembers objects. 
         public List<CompanyMembers> GetRecords(DAL mDAL, String employerCode, String payrollNo)
@@ -124,7 +114,7 @@ namespace LantaBex.Common.Data
             query += "IDNumber=" + (String.IsNullOrWhiteSpace(IDNumber) ? "NULL," : "'" + IDNumber.ReplaceChars() + "',");
             query += "DesignationCode=" + (String.IsNullOrWhiteSpace(DesignationCode) ? "NULL," : "'" + DesignationCode.ReplaceChars() + "',");
             query += "IsSignatory=" + (String.IsNullOrWhiteSpace(IsSignatory) ? "NULL," : "'" + IsSignatory.ReplaceChars() + "',");
-            query += "DOB=" + (String.IsNullOrWhiteSpace(DOB) ? "NULL" : "'" + ToDbDate(DOB).ReplaceChars() + "'");
+            query += "DOB=" + (String.IsNullOrWhiteSpace(DOB) ? "NULL" : "'" + Utils.ConvertUserDateToMySQLIfUserDate(DOB).ReplaceChars() + "'");
             query += " WHERE EmployerCode ='" + employerCode.ReplaceChars() + "' AND PayrollNo='" + payrollNo.ReplaceChars()+"'"  ;
 
             return mDAL.ExecuteQuery(query);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 namespace LantaBex.Common.Data
 {
@@ -196,9 +195,9 @@ namespace LantaBex.Common.Data
             qry += "BankAccountNumber=" + (string.IsNullOrWhiteSpace(this.BankAccountNumber) ? "NULL," : "'" + Utils.ReplaceChars(this.BankAccountNumber) + "',");
             qry += "Surname=" + (string.IsNullOrWhiteSpace(this.Surname) ? "NULL," : "'" + Utils.ReplaceChars(this.Surname) + "',");
             qry += "OtherNames=" + (string.IsNullOrWhiteSpace(this.OtherNames) ? "NULL," : "'" + Utils.ReplaceChars(this.OtherNames) + "',");
-            qry += "EmploymentDate=" + (string.IsNullOrWhiteSpace(this.EmploymentDate) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(this.EmploymentDate)) + "',");
+            qry += "EmploymentDate=" + (string.IsNullOrWhiteSpace(this.EmploymentDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(this.EmploymentDate)) + "',");
             qry += "RetirementAge=" + (string.IsNullOrWhiteSpace(this.RetirementAge) ? "NULL," : "'" + Utils.ReplaceChars(this.RetirementAge) + "',");
-            qry += "DOB=" + (string.IsNullOrWhiteSpace(this.DOB) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(this.DOB)) + "',");
+            qry += "DOB=" + (string.IsNullOrWhiteSpace(this.DOB) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(this.DOB)) + "',");
             qry += "Address=" + (string.IsNullOrWhiteSpace(this.Address) ? "NULL," : "'" + Utils.ReplaceChars(this.Address) + "',");
             qry += "Sex=" + (string.IsNullOrWhiteSpace(this.Sex) ? "NULL," : "'" + Utils.ReplaceChars(this.Sex) + "',");
             qry += "NSSF_No=" + (string.IsNullOrWhiteSpace(this.NSSF_No) ? "NULL," : "'" + Utils.ReplaceChars(this.NSSF_No) + "',");
@@ -238,21 +237,11 @@ namespace LantaBex.Common.Data
             qry += "StaffType=" + (string.IsNullOrWhiteSpace(this.StaffType) ? "NULL," : "'" + Utils.ReplaceChars(this.StaffType) + "',");
             qry += "IsContract=" + (this.IsContract ? "'Y'," : "'N',");
             qry += "ContractDuration=" + (string.IsNullOrWhiteSpace(this.ContractDuration) ? "NULL," : "'" + Utils.ReplaceChars(this.ContractDuration) + "',");
-            qry += "ContractStartDate=" + (string.IsNullOrWhiteSpace(this.ContractStartDate) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(this.ContractStartDate)) + "',");
-            qry += "ContractEndDate=" + (string.IsNullOrWhiteSpace(this.ContractEndDate) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(this.ContractEndDate)) + "',");
+            qry += "ContractStartDate=" + (string.IsNullOrWhiteSpace(this.ContractStartDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(this.ContractStartDate)) + "',");
+            qry += "ContractEndDate=" + (string.IsNullOrWhiteSpace(this.ContractEndDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(this.ContractEndDate)) + "',");
             qry += "ContractExpired=" + (string.IsNullOrWhiteSpace(this.ContractExpired) ? "NULL" : "'" + Utils.ReplaceChars(this.ContractExpired) + "'");
             qry += " WHERE PayrollNo ='" + Utils.ReplaceChars(RefPayrollNo) + "'";
             return mDAL.ExecuteQuery(qry);
-        }
-
-        private static string ToDbDate(string value)
-        {
-            DateTime mDate;
-            if (DateTime.TryParseExact(value.Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out mDate))
-            {
-                return mDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            }
-            return value;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -19,12 +18,6 @@ namespace LantaBex.Common.Data
         public string CommitteeUserFullNames { get; private set; }
 
         public LoanCommitteeApproval() { }
-
-        private static string ToDbDate(string value)
-        {
-            DateTime d;
-            return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : value;
-        }
 
         public List<LoanCommitteeApproval> GetRecords(DAL mDAL, string DBName, string loanSerialNumber, string commiteeUserID = null)
         {
@@ -86,7 +79,7 @@ namespace LantaBex.Common.Data
 
             SQL += "LoanSerialNumber=" + (string.IsNullOrWhiteSpace(LoanSerialNumber) ? "NULL," : "'" + Utilities.Utils.ReplaceChars(LoanSerialNumber) + "',");
             SQL += "CommitteeResponse=" + (string.IsNullOrWhiteSpace(CommitteeResponse) ? "NULL," : "'" + Utilities.Utils.ReplaceChars(CommitteeResponse) + "',");
-            SQL += "CommitteeResponseDate=" + (string.IsNullOrWhiteSpace(CommitteeResponseDate) ? "NULL," : "'" + Utilities.Utils.ReplaceChars(ToDbDate(CommitteeResponseDate)) + "',");
+            SQL += "CommitteeResponseDate=" + (string.IsNullOrWhiteSpace(CommitteeResponseDate) ? "NULL," : "'" + Utilities.Utils.ReplaceChars(Utilities.Utils.ConvertUserDateToMySQLIfUserDate(CommitteeResponseDate)) + "',");
             SQL += "CommitteeComments=" + (string.IsNullOrWhiteSpace(CommitteeComments) ? "NULL," : "'" + Utilities.Utils.ReplaceChars(CommitteeComments) + "',");
             SQL += "CommitteeUserID=" + (string.IsNullOrWhiteSpace(CommitteeUserID) ? "NULL" : "'" + Utilities.Utils.ReplaceChars(CommitteeUserID) + "'");
 

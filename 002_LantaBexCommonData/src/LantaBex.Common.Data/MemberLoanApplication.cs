@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -171,20 +170,20 @@ namespace LantaBex.Common.Data
       qryStr += "MobileNo=" + (string.IsNullOrWhiteSpace(MobileNo) ? "NULL," : "'" + Utils.ReplaceChars(MobileNo) + "',");
       qryStr += "LoanTypeCode=" + (string.IsNullOrWhiteSpace(LoanTypeCode) ? "NULL," : "'" + Utils.ReplaceChars(LoanTypeCode) + "',");
       qryStr += "MemberNo=" + (string.IsNullOrWhiteSpace(MemberNo) ? "NULL," : "'" + Utils.ReplaceChars(MemberNo) + "',");
-      qryStr += "LoanDate=" + (string.IsNullOrWhiteSpace(LoanDate) ? "CURRENT_DATE()," : "'" + Utils.ReplaceChars(ToDbDate(LoanDate)) + "',");
+      qryStr += "LoanDate=" + (string.IsNullOrWhiteSpace(LoanDate) ? "CURRENT_DATE()," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(LoanDate)) + "',");
       qryStr += "RequestedAmount='" + Utils.ReplaceChars(RequestedAmount.ToString()) + "',";
       qryStr += "RepaymentPeriod='" + Utils.ReplaceChars(RepaymentPeriod.ToString()) + "',";
       qryStr += "RepaymentAmount='" + Utils.ReplaceChars(RepaymentAmount.ToString()) + "',";
       qryStr += "ProcessStatus=" + (string.IsNullOrWhiteSpace(ProcessStatus) ? "NULL," : "'" + Utils.ReplaceChars(ProcessStatus) + "',");
       qryStr += "ProcessedBy=" + (string.IsNullOrWhiteSpace(ProcessedBy) ? "NULL," : "'" + Utils.ReplaceChars(ProcessedBy) + "',");
-      qryStr += "ProcessedDate=" + (string.IsNullOrWhiteSpace(ProcessedDate) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(ProcessedDate)) + "',");
+      qryStr += "ProcessedDate=" + (string.IsNullOrWhiteSpace(ProcessedDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(ProcessedDate)) + "',");
       qryStr += "RejectionReason=" + (string.IsNullOrWhiteSpace(RejectionReason) ? "NULL," : "'" + Utils.ReplaceChars(RejectionReason) + "',");
       qryStr += "LoanPurpose=" + (string.IsNullOrWhiteSpace(LoanPurpose) ? "NULL," : "'" + Utils.ReplaceChars(LoanPurpose) + "',");
       qryStr += "Instructions=" + (string.IsNullOrWhiteSpace(Instructions) ? "NULL," : "'" + Utils.ReplaceChars(Instructions) + "',");
       qryStr += "LoanFormNo=" + (string.IsNullOrWhiteSpace(LoanFormNo) ? "NULL," : "'" + Utils.ReplaceChars(LoanFormNo) + "',");
 
       qryStr += "ManagerApprovalStatus=" + (string.IsNullOrWhiteSpace(ManagerApprovalStatus) ? "NULL," : "'" + Utils.ReplaceChars(ManagerApprovalStatus) + "',");
-      qryStr += "ManagerApprovalDate=" + (string.IsNullOrWhiteSpace(ManagerApprovalDate) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(ManagerApprovalDate)) + "',");
+      qryStr += "ManagerApprovalDate=" + (string.IsNullOrWhiteSpace(ManagerApprovalDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(ManagerApprovalDate)) + "',");
       qryStr += "ManagerComments=" + (string.IsNullOrWhiteSpace(ManagerComments) ? "NULL," : "'" + Utils.ReplaceChars(ManagerComments) + "',");
       qryStr += "NorminatedExternalUserID=" + (string.IsNullOrWhiteSpace(NorminatedExternalUserID) ? "NULL," : "'" + Utils.ReplaceChars(NorminatedExternalUserID) + "',");
       qryStr += "ExternalUserID=" + (string.IsNullOrWhiteSpace(ExternalUserID) ? "NULL," : "'" + Utils.ReplaceChars(ExternalUserID) + "',");
@@ -192,12 +191,6 @@ namespace LantaBex.Common.Data
       qryStr += "ManagerMemberNo=" + (string.IsNullOrWhiteSpace(ManagerMemberNo) ? "NULL" : "'" + Utils.ReplaceChars(ManagerMemberNo) + "'");
       qryStr += " WHERE LoanRefNo ='" + Utils.ReplaceChars(loanRefNo) + "'";
       return mDAL.ExecuteQuery(qryStr, "SaveAsEdit");
-    }
-
-    private static string ToDbDate(string value)
-    {
-      DateTime parsed;
-      return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed) ? parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : value;
     }
 
   }

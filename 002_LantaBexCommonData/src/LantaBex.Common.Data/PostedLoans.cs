@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 
 using System.ComponentModel.DataAnnotations;
 
@@ -24,14 +23,6 @@ namespace LantaBex.Common.Data
 
         public PostedLoans()
         {
-        }
-
-        private static string ToDbDate(string value)
-        {
-            DateTime parsed;
-            if (DateTime.TryParseExact(value.Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
-                return parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return value;
         }
 
         public List<PostedLoans> GetRecords(DAL mDAL, string DBName, string loanSerialNumber)
@@ -71,7 +62,7 @@ namespace LantaBex.Common.Data
             #region string SQLString;
             string SQLString = "INSERT INTO " + DBName + ".PostedLoans(LoanSerialNumber,DateOfPosting,PostingPeriod,PostedAmount,InstallmentAmount,RepaymentPeriod,StartPeriod,StartMonthName,StartYear,ChequeNo,ChequeDate)VALUES(";
             SQLString += (string.IsNullOrWhiteSpace(LoanSerialNumber) ? "NULL," : "'" + Utils.ReplaceChars(LoanSerialNumber) + "',");
-            SQLString += (string.IsNullOrWhiteSpace(DateOfPosting) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateOfPosting)) + "',");
+            SQLString += (string.IsNullOrWhiteSpace(DateOfPosting) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateOfPosting)) + "',");
             SQLString += (string.IsNullOrWhiteSpace(PostingPeriod) ? "NULL," : "'" + Utils.ReplaceChars(PostingPeriod) + "',");
             SQLString += "'" + Utils.ReplaceChars(PostedAmount.ToString()) + "',";
             SQLString += "'" + Utils.ReplaceChars(InstallmentAmount.ToString()) + "',";
@@ -80,7 +71,7 @@ namespace LantaBex.Common.Data
             SQLString += (string.IsNullOrWhiteSpace(StartMonthName) ? "NULL," : "'" + Utils.ReplaceChars(StartMonthName) + "',");
             SQLString += "'" + Utils.ReplaceChars(StartYear.ToString()) + "',";
             SQLString += (string.IsNullOrWhiteSpace(ChequeNo) ? "NULL," : "'" + Utils.ReplaceChars(ChequeNo) + "',");
-            SQLString += (string.IsNullOrWhiteSpace(ChequeDate) ? "NULL)" : "'" + Utils.ReplaceChars(ToDbDate(ChequeDate)) + "')");
+            SQLString += (string.IsNullOrWhiteSpace(ChequeDate) ? "NULL)" : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(ChequeDate)) + "')");
             #endregion
             return mDAL.ExecuteQuery(SQLString, "SaveAsNew");
         }
@@ -90,7 +81,7 @@ namespace LantaBex.Common.Data
             #region string SQLString;
             string SQLString = " UPDATE " + DBName + ".PostedLoans SET ";
             SQLString += "LoanSerialNumber=" + (string.IsNullOrWhiteSpace(LoanSerialNumber) ? "NULL," : "'" + Utils.ReplaceChars(LoanSerialNumber) + "',");
-            SQLString += "DateOfPosting=" + (string.IsNullOrWhiteSpace(DateOfPosting) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateOfPosting)) + "',");
+            SQLString += "DateOfPosting=" + (string.IsNullOrWhiteSpace(DateOfPosting) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateOfPosting)) + "',");
             SQLString += "PostingPeriod=" + (string.IsNullOrWhiteSpace(PostingPeriod) ? "NULL," : "'" + Utils.ReplaceChars(PostingPeriod) + "',");
             SQLString += "PostedAmount='" + Utils.ReplaceChars(PostedAmount.ToString()) + "',";
             SQLString += "InstallmentAmount='" + Utils.ReplaceChars(InstallmentAmount.ToString()) + "',"; 
@@ -99,7 +90,7 @@ namespace LantaBex.Common.Data
             SQLString += "StartMonthName=" + (string.IsNullOrWhiteSpace(StartMonthName) ? "NULL," : "'" + Utils.ReplaceChars(StartMonthName) + "',");
             SQLString += "StartYear='" + Utils.ReplaceChars(StartYear.ToString()) + "',";
             SQLString += "ChequeNo=" + (string.IsNullOrWhiteSpace(ChequeNo) ? "NULL," : "'" + Utils.ReplaceChars(ChequeNo) + "',");
-            SQLString += "ChequeDate=" + (string.IsNullOrWhiteSpace(ChequeDate) ? "NULL" : "'" + Utils.ReplaceChars(ToDbDate(ChequeDate)) + "'");
+            SQLString += "ChequeDate=" + (string.IsNullOrWhiteSpace(ChequeDate) ? "NULL" : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(ChequeDate)) + "'");
 
             SQLString += " WHERE LoanSerialNumber ='" + Utils.ReplaceChars(loanSerialNumber) + "'";
             #endregion

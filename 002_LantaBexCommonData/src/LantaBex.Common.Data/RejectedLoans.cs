@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using LantaBex.Common.Utilities;
 
 namespace LantaBex.Common.Data
@@ -15,14 +14,6 @@ namespace LantaBex.Common.Data
 
         public RejectedLoans()
         {
-        }
-
-        private static string ToDbDate(string value)
-        {
-            DateTime d;
-            if (DateTime.TryParseExact(value.Trim(), "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                return d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return value;
         }
 
         public List<RejectedLoans> GetRecords(DAL mDAL, string DBName, string lnSerialNumber)
@@ -58,7 +49,7 @@ namespace LantaBex.Common.Data
             string SQLString = "INSERT INTO " + Utils.ReplaceChars(DBName) + ".RejectedLoans(LoanSerialNumber,DateOfRejection,RejectionPeriod,ReasonStatement)VALUES(";
 
             SQLString += (string.IsNullOrWhiteSpace(LoanSerialNumber) ? "NULL," : "'" + Utils.ReplaceChars(LoanSerialNumber) + "',");
-            SQLString += (string.IsNullOrWhiteSpace(DateOfRejection) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateOfRejection)) + "',");
+            SQLString += (string.IsNullOrWhiteSpace(DateOfRejection) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateOfRejection)) + "',");
             SQLString += (string.IsNullOrWhiteSpace(RejectionPeriod) ? "NULL," : "'" + Utils.ReplaceChars(RejectionPeriod) + "',");
             SQLString += (string.IsNullOrWhiteSpace(ReasonStatement) ? "NULL)" : "'" + Utils.ReplaceChars(ReasonStatement) + "')");
 
@@ -70,7 +61,7 @@ namespace LantaBex.Common.Data
         {
             string SQLString = " UPDATE " + Utils.ReplaceChars(DBName) + ".RejectedLoans SET ";
             SQLString += "LoanSerialNumber=" + (string.IsNullOrWhiteSpace(LoanSerialNumber) ? "NULL," : "'" + Utils.ReplaceChars(LoanSerialNumber) + "',");
-            SQLString += "DateOfRejection=" + (string.IsNullOrWhiteSpace(DateOfRejection) ? "NULL," : "'" + Utils.ReplaceChars(ToDbDate(DateOfRejection)) + "',");
+            SQLString += "DateOfRejection=" + (string.IsNullOrWhiteSpace(DateOfRejection) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DateOfRejection)) + "',");
             SQLString += "RejectionPeriod=" + (string.IsNullOrWhiteSpace(RejectionPeriod) ? "NULL," : "'" + Utils.ReplaceChars(RejectionPeriod) + "',");
             SQLString += "ReasonStatement=" + (string.IsNullOrWhiteSpace(ReasonStatement) ? "NULL" : "'" + Utils.ReplaceChars(ReasonStatement) + "'");
 

@@ -250,6 +250,14 @@ namespace LantaBex.Common.Utilities
             return TryParseUserDate(userDate, userDateFormat, out DateTime date) ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : MySQLDefaultDate;
         }
 
+        /// <summary>
+        /// Converts a date in the user's format (dd/MM/yyyy) to yyyy-MM-dd; other text, such as a date already in yyyy-MM-dd, is returned as it is.
+        /// </summary>
+        public static string ConvertUserDateToMySQLIfUserDate(string date)
+        {
+            return TryParseUserDate(date, DEFAULT_USER_DATE_FORMAT, out DateTime parsed) ? parsed.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : date;
+        }
+
         public static string ConvertUserDateToCustomFormat(string userDate, string userDateFormat, string customFormat)
         {
             return ParseUserDate(userDate, userDateFormat).ToString(customFormat, CultureInfo.InvariantCulture);
