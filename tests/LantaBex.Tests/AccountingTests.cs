@@ -33,6 +33,7 @@ namespace LantaBex.Tests
             if (!chartMade && !Ledger(dal).AccountExists("110-00000", "BOSA", false))
             {
                 Accounting ledger = Ledger(dal);
+                dal.ExecuteQuery("INSERT IGNORE INTO Main.ReportHeaders(RptGroupCode,RptTitleCode,RptTitleName) VALUES('001','OPEX','Operating Expenses')");
                 dal.BeginTrans();
                 ledger.SetUpModuleMainAccounts("BOSA", "100-00000", "ASSETS", "200-00000", "LIABILITIES", "300-00000", "INCOME", "400-00000", "EXPENSES");
                 dal.CommitTrans();
@@ -42,7 +43,7 @@ namespace LantaBex.Tests
                 ledger.CreateAccount("BOSA", "110-00000", "110-00002", "bank account", "", "YES", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "200-00000", "210-00001", "member deposits", "", "YES", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "300-00000", "310-00001", "fees income", "", "YES", "YES", "", "tester");
-                ledger.CreateAccount("BOSA", "400-00000", "410-00001", "office expenses", "", "YES", "YES", "", "tester");
+                ledger.CreateAccount("BOSA", "400-00000", "410-00001", "office expenses", "OPEX", "YES", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "400-00000", "410-00002", "stationery", "", "YES", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "200-00000", "220-00000", "savings accounts", "", "NO", "YES", "", "tester");
                 ledger.CreateAccount("BOSA", "220-00000", "220-00001", "ann mutua savings", "", "YES", "YES", "", "tester");
@@ -100,6 +101,8 @@ namespace LantaBex.Tests
                 Assert.True(ledger.AccountExists("110-00001", "BOSA"));
                 Assert.False(ledger.AccountExists("110-00009", "BOSA"));
                 Assert.Equal("Cash At Hand", ledger.GetAccountName("110-00001", "BOSA"));
+                Account expenses = new Account().GetAccount(dal, "410-00001", "BOSA");
+                Assert.Equal(("OPEX", ""), (expenses.RptCode, expenses.AccountShortCode));
                 string cashSysCode = ledger.GetAccountSysCode("110-00001", "BOSA");
                 Assert.Equal(ledger.GetAccountSysCode("110-00000", "BOSA", false) + "-1", cashSysCode);
                 Assert.StartsWith(AccountTypeSysID.ACCOUNT_TYPE_ASSETS_SYSID + "-", cashSysCode);
@@ -280,6 +283,8 @@ namespace LantaBex.Tests
                 {
                     // the digits from the 5th to the 9th are the running number under the header: 220-00001 and 220-00002 are taken
                     Assert.Equal("220-00003", ledger.GenerateNewAccountNo(savings, "BOSA"));
+                    // the digit positions are the savings module's; another class has none to number by
+                    Assert.Equal("Parameters to generate account numbers not set", Assert.Throws<LantaBexException>(() => ledger.GenerateNewAccountNo(savings, "FOSA")).Message);
                 }
                 finally
                 {

@@ -231,6 +231,10 @@ namespace LantaBex.Tests
 
                 Assert.Contains(loans.GetManagerLoanRequests(YearDB, simon, "Pending"), a => a.LoanRefNo == no);
                 Assert.Contains(loans.GetExternalUserLoanRequests(YearDB, hr, null, null), a => a.LoanRefNo == no);
+                // only the external user the member named may answer for the manager
+                Assert.Equal("Invalid External User Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Rejected", null, new ExternalUser { UserID = "HR02" }, "")).Message);
+                // a guarantor who has not answered yet has no response time; the loan's own amount stands beside the guarantor's
+                Assert.All(new MemberLoanApplicationGuarantor().GetRecords(dal, YearDB, no), g => Assert.Equal((50000m, 30000m, ""), (g.LoanRequestedAmount, g.RequestedAmount, g.ResponseTimeStamp)));
                 Assert.Equal("Invalid Manager Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Accepted", Member(dal, "M712"), null, "")).Message);
                 loans.ProcessManagerApprovalResponse(YearDB, no, "Accepted", simon, null, "within budget");
                 Assert.Equal("Invalid Loan Status", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Rejected", simon, null, "")).Message);
@@ -255,6 +259,10 @@ namespace LantaBex.Tests
                     Assert.Equal("Appraised", new MemberLoanApplication().GetRecords(dal, YearDB, no).Single().ProcessStatus);
                     Assert.Equal(60000m, new CommittedMembersShares().GetRecords(dal, serial, null).Sum(c => c.AmountCommitted));
 
+                    // a refused approval keeps the record of an earlier rejection
+                    new RejectedLoans { LoanSerialNumber = serial, DateOfRejection = dal.GetServerDateTime().DateInMySQLFormat, ReasonStatement = "short of guarantors" }.SaveAsNew(dal, YearDB);
+                    Assert.Equal("Invalid Approved Amount", Assert.Throws<LantaBexException>(() => loans.ApproveLoan(serial, "M714", YearDB, 0, 10, "approver", "")).Message);
+                    Assert.Single(new RejectedLoans().GetRecords(dal, YearDB, serial));
                     Func<Action, string> refused = approve => { dal.BeginTrans(); try { return Assert.Throws<LantaBexException>(approve).Message; } finally { dal.RollBackTrans(); } };
                     Assert.Equal("HR Approval is required before loan can be approved", refused(() => loans.ApproveLoan(serial, "M714", YearDB, 50000, 10, "approver", "")));
                     Assert.Equal(50000m, loans.HRApproveAbility(serial, "M714", YearDB, 6000, 10, null, "HR01", "Approved", "can pay"));
@@ -265,6 +273,7 @@ namespace LantaBex.Tests
                     dal.BeginTrans();
                     Assert.True(loans.ApproveLoan(serial, "M714", YearDB, 50000, 10, "approver", ""));
                     dal.CommitTrans();
+                    Assert.Empty(new RejectedLoans().GetRecords(dal, YearDB, serial));
                     LoanDetails approved = loans.GetLoanDetails(YearDB, serial);
                     Assert.Equal(("Approved", 50000m, 10), (approved.mLoanAppraisals.LoanStatus, Convert.ToDecimal(approved.mApprovedLoans.ApprovedAmount), approved.mApprovedLoans.RepaymentPeriod));
                     Assert.True(loans.ApproveLoanDisbursment(YearDB, serial, hr, "Approved", "disburse"));
@@ -379,6 +388,11 @@ namespace LantaBex.Tests
                 loans.AutoRecoverLoansNonAmortized();
                 Assert.Equal(account - 560, ledger.GetAccountBalance("240-00015"));
                 Assert.Contains(System.IO.Directory.GetFiles(dal.DBErrorLogFile, "*.log"), log => System.IO.File.ReadAllText(log).Contains("AUTO REC LOAN ERROR FOR Ensure Charge Interest is Called First"));
+
+                // the loan read back (its dates as dd/MM/yyyy) and saved keeps its dates
+                string dates = "SELECT CONCAT_WS(' ',StartDate,IssueDate) FROM Main.LoansInService WHERE LoanSerialNumber='E0002'", before = dal.GetTableCellValue(dates);
+                new LoansInService().GetRecords(dal, "E0002").Single().SaveAsEdit(dal, "E0002");
+                Assert.Equal(before, dal.GetTableCellValue(dates));
             }
         }
 

@@ -56,6 +56,11 @@ namespace LantaBex.Tests
                     AccMembersList = new List<LinkAccountMembers> { new LinkAccountMembers { EmployerCode = "E7", PayrollNo = payrollNo } } }, "clerk", "001"));
                 dal.CommitTrans();
                 Assert.Equal(savings, new SaccoMember().GetRecords(dal, "E7", payrollNo).Single().SalaryAccount);
+                // an edit that would change the account's type is refused and leaves the member's default account alone
+                dal.ExecuteQuery("INSERT IGNORE INTO Main.TypesOfMemberAccounts(AccType,AccountCode,ClassCode) VALUES('Savings Accounts','220-00000','BOSA')");
+                Assert.Equal("Cannot Change Account Type", Assert.Throws<LantaBexException>(() => accounts.CreateMemberAccount(new CustomerAccountMgrInputs { AccountTypeCode = "220-00000", EditAccountNo = savings, NewAccountNo = savings,
+                    AccountName = "esther wambui savings", BranchCode = "001", TransferAmount = "NO", AccMembersList = new List<LinkAccountMembers> { new LinkAccountMembers { EmployerCode = "E7", PayrollNo = payrollNo } } }, "clerk", "001")).Message);
+                Assert.Equal(savings, new SaccoMember().GetRecords(dal, "E7", payrollNo).Single().SalaryAccount);
                 Assert.Equal(Utils.MemberAccountStatus_Suspended, new MemberAccount(GlobalVariables.saccoSetting).GetRecords(dal, savings).Single().Status);
 
                 Assert.Equal("You cannot activate an account that you created", Assert.Throws<LantaBexException>(() => accounts.ChangeCustomerAccountStatus(savings, Utils.MemberAccountStatus_Active, "", "clerk")).Message);

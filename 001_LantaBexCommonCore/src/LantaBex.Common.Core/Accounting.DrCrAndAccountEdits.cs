@@ -363,6 +363,8 @@ namespace LantaBex.Common.Core
                         throw new LantaBexException("Parameters to generate account numbers not set");
                 }
             }
+            else
+                throw new LantaBexException("Parameters to generate account numbers not set");
 
             int counter = 0;
             string sql="SELECT MAX(CAST(MID(UserCode," + UserCodeFirstDigitEndsAt + "," + (UserCodeSecondDigitStartsAt - UserCodeFirstDigitEndsAt) + ") AS UNSIGNED)) AS LastNo FROM Main.AccountsList WHERE sysCode LIKE '" + HeaderAccount.AccountSysCode + "-%'";

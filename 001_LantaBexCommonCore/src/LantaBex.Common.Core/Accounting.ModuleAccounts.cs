@@ -298,14 +298,14 @@ namespace LantaBex.Common.Core
             strSQLTmp1 += "'" + Utils.ReplaceChars(NewAccountName) + "',";
             strSQLTmp1 += "'" + Utils.ReplaceChars(NewAccountCode) + "',";
 
-            strSQLTmp1 += string.IsNullOrWhiteSpace(RptCode) ? "''," : "'" + Utils.ReplaceChars(RptCode) + "',";
+            strSQLTmp1 += "'',";
 
             strSQLTmp1 += "'" + Utils.ReplaceChars(ClassCode) + "',";
             strSQLTmp1 += "'NO',";
             strSQLTmp1 += "'" + Utils.ReplaceChars(IsActive) + "',";
             strSQLTmp1 += "'" + Utils.ReplaceChars(IsTransacting) + "',";
             strSQLTmp1 += "'" + Utils.ReplaceChars(MemEffect) + "',";
-            strSQLTmp1 += "NULL,";
+            strSQLTmp1 += string.IsNullOrWhiteSpace(RptCode) ? "NULL," : "'" + Utils.ReplaceChars(RptCode) + "',";
             strSQLTmp1 += "'" + Utils.ReplaceChars(AuditName) + "',";
             strSQLTmp1 += "CURRENT_DATE()" + ",";
             strSQLTmp1 += "CURRENT_TIME()" + ",";

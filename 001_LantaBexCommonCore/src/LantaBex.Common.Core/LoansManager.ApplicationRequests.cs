@@ -327,6 +327,11 @@ namespace LantaBex.Common.Core
                 throw new LantaBexException("Invalid Loan Status");
             }
 
+            if (!isSaccoManager && !Utils.EqualsIgnoreCase(applicationInDB.NorminatedExternalUserID, externalUser.UserID))
+            {
+                throw new LantaBexException("Invalid External User Details");
+            }
+
             if (Utils.EqualsIgnoreCase(ManagerResponse, "Accepted") || Utils.EqualsIgnoreCase(ManagerResponse, "Rejected"))
             {
 

@@ -147,10 +147,6 @@ namespace LantaBex.Common.Core
                 }
             }
 
-            //IF LOAN WAS EARLIER REJECTED BUT NOW APPROVED THEN DELETE FROM rejected AND deferred
-            mDAL.ExecuteQuery("DELETE FROM " + DBName + ".RejectedLoans WHERE LoanSerialNumber='" + Utils.ReplaceChars(LoanSerialNumber) + "'");
-            mDAL.ExecuteQuery("DELETE FROM " + DBName + ".DeferredLoans WHERE LoanSerialNumber='" + Utils.ReplaceChars(LoanSerialNumber) + "'");
-
             decimal UserApprovedAmt = UserApprovedAmount;
             if (UserApprovedAmt <= 0) throw new LantaBexException("Invalid Approved Amount");
 
@@ -189,6 +185,10 @@ namespace LantaBex.Common.Core
                 foreach (AppraisalGuarantors Guar in pLoanDetails.mAppraisalGuarantors) pTotalGuaranteed += Guar.SharesToCommit;
                 if (pTotalGuaranteed < UserApprovedAmt) throw new LantaBexException("Insufficient Guarantors. Total Guaranteed = " + pTotalGuaranteed);
             }
+
+            //IF LOAN WAS EARLIER REJECTED BUT NOW APPROVED THEN DELETE FROM rejected AND deferred
+            mDAL.ExecuteQuery("DELETE FROM " + DBName + ".RejectedLoans WHERE LoanSerialNumber='" + Utils.ReplaceChars(LoanSerialNumber) + "'");
+            mDAL.ExecuteQuery("DELETE FROM " + DBName + ".DeferredLoans WHERE LoanSerialNumber='" + Utils.ReplaceChars(LoanSerialNumber) + "'");
 
             xDate pStartDate = new xDate();
             pStartDate = ProcessLoanStartDate(pLoanType.LoanTypeCode);

@@ -335,9 +335,6 @@ namespace LantaBex.Common.Core
             if (!Utils.StringIsNullOrWhiteSpace(accDetails.EditAccountNo))
             {
                 //check if its an edit
-                // remove existing A/C on members, to pre-empht error defaultMemberAccount-->MembersMasterFile.EmployerCode,MembersMasterFile.PayrollNo is not found in the refe
-                this._mDAL.ExecuteQuery("UPDATE Main.MembersMasterFile SET SalaryAccount=NULL WHERE SalaryAccount='" + Utils.ReplaceChars(accDetails.EditAccountNo) + "'", System.Reflection.MethodBase.GetCurrentMethod().Name);
-
                 mcAcc = mcAcc.GetRecords(this._mDAL, accDetails.EditAccountNo).SingleOrDefault();
                 //check if AccoundNo(edit account No) is valid
                 if (mcAcc == null)
@@ -346,6 +343,9 @@ namespace LantaBex.Common.Core
                 //account type is not changeable
                 if (!Utils.EqualsIgnoreCase(mcAcc.TypeOfAccountCode, accDetails.AccountTypeCode))
                     throw new LantaBexException("Cannot Change Account Type");
+
+                // remove existing A/C on members, to pre-empht error defaultMemberAccount-->MembersMasterFile.EmployerCode,MembersMasterFile.PayrollNo is not found in the refe
+                this._mDAL.ExecuteQuery("UPDATE Main.MembersMasterFile SET SalaryAccount=NULL WHERE SalaryAccount='" + Utils.ReplaceChars(accDetails.EditAccountNo) + "'", System.Reflection.MethodBase.GetCurrentMethod().Name);
 
                 //edit chartOf accounts
                 var oldAccount = new AccountsList().GetRecords(this._mDAL, null, this._saccoSettings.ClassCode, accDetails.EditAccountNo).SingleOrDefault();

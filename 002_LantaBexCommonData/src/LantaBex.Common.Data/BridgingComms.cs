@@ -76,7 +76,7 @@ namespace LantaBex.Common.Data
             sql = sql + "Comms='" + Utilities.Utils.ReplaceChars(this._Comms.ToString()) + "',";
             sql = sql + "CommsAcc='" + Utilities.Utils.ReplaceChars(this._CommsAcc) + "',";
             sql = sql + "ClassCode='" + Utilities.Utils.ReplaceChars(this._ClassCode) + "'";
-            sql = sql + "WHERE  ='" + Utilities.Utils.ReplaceChars(Ref) + "'";
+            sql = sql + " WHERE LoanTypeCode='" + Utilities.Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(sql);
         }
         /// <summary>

@@ -124,7 +124,7 @@ namespace LantaBex.Common.Data
             Sql += "MyID=" + (string.IsNullOrWhiteSpace(MyID) ? "NULL," : "'" + Utils.ReplaceChars(MyID) + "',");
             Sql += "Payee=" + (string.IsNullOrWhiteSpace(Payee) ? "NULL," : "'" + Utils.ReplaceChars(Payee) + "',");
             Sql += "BranchCode=" + (string.IsNullOrWhiteSpace(BranchCode) ? "NULL" : "'" + Utils.ReplaceChars(BranchCode) + "'");
-            Sql += " WHERE  ='" + Utils.ReplaceChars(Ref) + "'";
+            Sql += " WHERE MyID='" + Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(Sql, "SaveAsEdit");
         }
     }

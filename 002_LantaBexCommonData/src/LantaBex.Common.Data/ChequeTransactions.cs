@@ -99,7 +99,7 @@ namespace LantaBex.Common.Data {
             SqlScript += "Status=" + (string.IsNullOrWhiteSpace(Status) ? "NULL," : "'" + Utils.ReplaceChars(Status) + "',");
             SqlScript += "ClearSysCode=" + (string.IsNullOrWhiteSpace(ClearSysCode) ? "NULL," : "'" + Utils.ReplaceChars(ClearSysCode) + "',");
             SqlScript += "ReValueReason=" + (string.IsNullOrWhiteSpace(ReValueReason) ? "NULL" : "'" + Utils.ReplaceChars(ReValueReason) + "'");
-            SqlScript += " WHERE  ='" + Utils.ReplaceChars(Ref) + "'";
+            SqlScript += " WHERE TransactionNum='" + Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(SqlScript);
         }
     }

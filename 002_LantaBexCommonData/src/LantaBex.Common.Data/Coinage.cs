@@ -96,11 +96,11 @@ namespace LantaBex.Common.Data
             SQLString = SQLString + "'" + Utils.ReplaceChars(BadCoinage.ToString()) + "')";
             return mDAL.ExecuteQuery(SQLString);
         }
-        public int SaveAsEdit(DAL mDAL, string tellerName, string coinDateInMySQL, string docNo)
+        public int SaveAsEdit(DAL mDAL, string DBName, string tellerName, string coinDateInMySQL, string docNo)
         {
-            string SQLString = " UPDATE Main.Coinage SET ";
+            string SQLString = " UPDATE " + DBName + ".Coinage SET ";
             SQLString = SQLString + "TransDescription=" + (string.IsNullOrWhiteSpace(TransDescription) ? "NULL," : "'" + Utils.ReplaceChars(TransDescription) + "',");
-            SQLString = SQLString + "CoinDate=" + (string.IsNullOrWhiteSpace(CoinDate) ? "NULL," : "'" + Utils.ReplaceChars(CoinDate) + "',");
+            SQLString = SQLString + "CoinDate=" + (string.IsNullOrWhiteSpace(CoinDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(CoinDate)) + "',");
             SQLString = SQLString + "TellerName=" + (string.IsNullOrWhiteSpace(TellerName) ? "NULL," : "'" + Utils.ReplaceChars(TellerName) + "',");
             SQLString = SQLString + "DocNo=" + (string.IsNullOrWhiteSpace(DocNo) ? "NULL," : "'" + Utils.ReplaceChars(DocNo) + "',");
             SQLString = SQLString + "Denomination='" + Utils.ReplaceChars(Denomination.ToString()) + "',";

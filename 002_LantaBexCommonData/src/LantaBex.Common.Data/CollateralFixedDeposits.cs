@@ -84,7 +84,7 @@ namespace LantaBex.Common.Data
             query += "LoanStartDate=" + (string.IsNullOrWhiteSpace(LoanStartDate) ? "NULL," : "'" + Utils.ReplaceChars(LoanStartDate) + "',");
             query += "AmountFixed=" + (string.IsNullOrWhiteSpace(AmountFixed) ? "NULL," : "'" + Utils.ReplaceChars(AmountFixed) + "',");
             query += "LoanAmt=" + (string.IsNullOrWhiteSpace(LoanAmt) ? "NULL" : "'" + Utils.ReplaceChars(LoanAmt) + "'");
-            query += " WHERE  ='" + Utils.ReplaceChars(Ref) + "'";
+            query += " WHERE LoanSerialNumber='" + Utils.ReplaceChars(Ref) + "'";
             return mDAL.ExecuteQuery(query, procName, @"D:\ELROVO\_LantaBex.NET\LantaBex.Common.Data\CollateralFixedDeposits.cs", 67);
         }
 

@@ -195,7 +195,7 @@ namespace LantaBex.Common.Data
         /// <returns>List<ExternalEntities></returns>
         public List<ExternalEntities> GetRecords(DAL mDAL, string code)
         {
-            String mSQL = @"SELECT CONCAT(D.Surname,'',D.OtherNames) AS MemberNames,B.AccountName,D.EmployerCode,D.PayrollNo,
+            String mSQL = @"SELECT CONCAT(D.Surname,'',D.OtherNames) AS MemberNames,B.AccountName,D.EmployerCode,D.PayrollNo,D.PhoneNo AS MemberPhoneNo,
  A.id,A.Code,A.Name,A.EntityType,A.EntitySubType,A.Identifier,A.Contact,A.Address,A.PhysicalAddress,A.Town,A.AccountSysCode,A.PhoneNo,A.PhoneNo2,A.EmailAddress,A.IsActive,CAST(A.Created AS CHAR) AS Created,A.CreatedBy,CAST(A.LastUpdated AS CHAR) AS LastUpdated,A.LastUpdatedBy,B.UserCode AS AccountNo  
 FROM MBanking.ExternalEntities A 
 LEFT JOIN Main.AccountsList B ON A.AccountSysCode=B.SysCode 
@@ -220,7 +220,7 @@ WHERE A.Code IS NOT NULL AND B.SysCode IS NOT NULL AND D.PayrollNo IS NOT NULL "
                         Convert.ToString(dr["AccountNo"] == DBNull.Value ? "" : dr["AccountNo"]);
 
                     record.MemberPhoneNo =
-                        Convert.ToString(dr["PhoneNo"] == DBNull.Value ? "" : dr["PhoneNo"]);
+                        Convert.ToString(dr["MemberPhoneNo"] == DBNull.Value ? "" : dr["MemberPhoneNo"]);
 
                     record.EmployerCode =
                         Convert.ToString(dr["EmployerCode"] == DBNull.Value ? "" : dr["EmployerCode"]);

@@ -326,9 +326,9 @@ namespace LantaBex.Common.Data
         /// <param name="mDAL">An initialized  oject</param>
         /// <param name="RefID">A value for RefID to  use</param>
         /// <returns>Integer</returns>
-        public int SaveAsEdit(DAL mDAL, String RefID)
+        public int SaveAsEdit(DAL mDAL, string DBName, String RefID)
         {
-            String mSQL = " UPDATE Main.HRMSIntegrationData SET ";//Start of update statement
+            String mSQL = " UPDATE " + DBName + ".HRMSIntegrationData SET ";//Start of update statement
             mSQL = mSQL + "RefID=" + (string.IsNullOrWhiteSpace(this.RefID) ? "NULL," : "'" + this.RefID.ReplaceChars() + "',");
             mSQL = mSQL + "DataSource=" + (string.IsNullOrWhiteSpace(DataSource) ? "NULL," : "'" + DataSource.ReplaceChars() + "',");
             mSQL = mSQL + "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + ClassCode.ReplaceChars() + "',");

@@ -331,8 +331,8 @@ namespace LantaBex.Common.Data
                 Qri = Qri + "BankRate='" + Utils.ReplaceChars(BankRate.ToString()) + "',";
                 Qri = Qri + "LnIntrust=" + (string.IsNullOrWhiteSpace(LnIntrust) ? "NULL," : "'" + Utils.ReplaceChars(LnIntrust) + "',");
 
-                Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
-                Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
+                Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(StartDate)) + "',");
+                Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(IssueDate)) + "',");
 
                 Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "ConstantAmt='" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";
@@ -344,7 +344,7 @@ namespace LantaBex.Common.Data
                 Qri = Qri + "RecAuto=" + (string.IsNullOrWhiteSpace(RecAuto) ? "NULL," : "'" + Utils.ReplaceChars(RecAuto) + "',");
                 Qri = Qri + "LnRecheduled=" + (string.IsNullOrWhiteSpace(LnRecheduled) ? "NULL," : "'" + Utils.ReplaceChars(LnRecheduled) + "',");
 
-                Qri = Qri + "LastAutoRecoveryDate=" + (string.IsNullOrWhiteSpace(LastAutoRecoveryDate) ? "NULL," : "'" + Utils.ReplaceChars(LastAutoRecoveryDate) + "',");
+                Qri = Qri + "LastAutoRecoveryDate=" + (string.IsNullOrWhiteSpace(LastAutoRecoveryDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(LastAutoRecoveryDate)) + "',");
                 Qri = Qri + "AutoRecoveryIntervalDays='" + Utils.ReplaceChars(AutoRecoveryIntervalDays.ToString()) + "',";
 
                 Qri = Qri + "InterestBalance='" + Utils.ReplaceChars(InterestBalance.ToString()) + "',";
@@ -382,8 +382,8 @@ namespace LantaBex.Common.Data
                 Qri = Qri + "BankRate='" + Utils.ReplaceChars(BankRate.ToString()) + "',";
                 Qri = Qri + "LnIntrust=" + (string.IsNullOrWhiteSpace(LnIntrust) ? "NULL," : "'" + Utils.ReplaceChars(LnIntrust) + "',");
 
-                Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate) + "',");
-                Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(IssueDate) + "',");
+                Qri = Qri + "StartDate=" + (string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(StartDate)) + "',");
+                Qri = Qri + "IssueDate=" + (string.IsNullOrWhiteSpace(IssueDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(IssueDate)) + "',");
 
                 Qri = Qri + "ConstantInt='" + Utils.ReplaceChars(ConstantInt ?? "N") + "',";
                 Qri = Qri + "ConstantAmt='" + Utils.ReplaceChars(ConstantAmt.ToString()) + "',";

@@ -42,7 +42,7 @@ namespace LantaBex.Common.Data
         #region "GetRecords"
         public List<MemberLoanApplicationGuarantor> GetRecords(DAL mDAL,string DBName,string loanRefNo,string guarantorMemberNo = null,string guarantorResponse = null,string loaneeMemberNo = null,string loanProcessStatus="")
         {
-            String sqlSelect = "SELECT CAST(RequestTimeStamp AS CHAR) AS RequestTimeStamp,CAST(ResponseTimeStamp AS CHAR) AS ResponseTimeStamp,E.LoanTypeName,E.LoanSerialIdentifier,CONCAT(D.Surname,' ',D.OtherNames) AS LoaneeFullNames,D.EmployerCode AS LoaneeEmployerCode,D.PayrollNo AS LoaneePayrollNo,D.PhoneNo AS LoaneePhoneNo,C.ProcessStatus,C.LoanTypeCode,A.RequestedAmount,C.MemberNo AS LoaneeMemberNo,CAST(DATE_FORMAT(C.LoanDate,'%d/%m/%Y') AS CHAR) AS LoanDate,B.EmployerCode AS GuarantorEmployerCode,B.PayrollNo AS GuarantorPayrollNo,CONCAT(B.Surname,' ',B.OtherNames) AS GuarantorName,A.LoanRefNo,A.GuarantorMemberNo,A.RequestedAmount,A.GuarantorResponse,A.AcceptedAmount,CAST(DATE_FORMAT(A.ResponseDate,'%d/%m/%Y') AS CHAR) AS ResponseDate,A.GuarantorNotes FROM " + DBName + ".MemberLoanApplicationGuarantor A LEFT JOIN Main.MembersMasterFile B ON A.GuarantorMemberNo=B.MemberNo LEFT JOIN " + DBName + ".MemberLoanApplication C ON A.LoanRefNo=C.LoanRefNo LEFT JOIN Main.MembersMasterFile D ON C.MemberNo=D.MemberNo LEFT JOIN Main.LoanTypes E ON C.LoanTypeCode=E.LoanTypeCode WHERE A.LoanRefNo IS NOT NULL ";
+            String sqlSelect = "SELECT CAST(RequestTimeStamp AS CHAR) AS RequestTimeStamp,CAST(ResponseTimeStamp AS CHAR) AS ResponseTimeStamp,E.LoanTypeName,E.LoanSerialIdentifier,CONCAT(D.Surname,' ',D.OtherNames) AS LoaneeFullNames,D.EmployerCode AS LoaneeEmployerCode,D.PayrollNo AS LoaneePayrollNo,D.PhoneNo AS LoaneePhoneNo,C.ProcessStatus,C.LoanTypeCode,C.RequestedAmount AS LoanRequestedAmount,C.MemberNo AS LoaneeMemberNo,CAST(DATE_FORMAT(C.LoanDate,'%d/%m/%Y') AS CHAR) AS LoanDate,B.EmployerCode AS GuarantorEmployerCode,B.PayrollNo AS GuarantorPayrollNo,CONCAT(B.Surname,' ',B.OtherNames) AS GuarantorName,A.LoanRefNo,A.GuarantorMemberNo,A.RequestedAmount,A.GuarantorResponse,A.AcceptedAmount,CAST(DATE_FORMAT(A.ResponseDate,'%d/%m/%Y') AS CHAR) AS ResponseDate,A.GuarantorNotes FROM " + DBName + ".MemberLoanApplicationGuarantor A LEFT JOIN Main.MembersMasterFile B ON A.GuarantorMemberNo=B.MemberNo LEFT JOIN " + DBName + ".MemberLoanApplication C ON A.LoanRefNo=C.LoanRefNo LEFT JOIN Main.MembersMasterFile D ON C.MemberNo=D.MemberNo LEFT JOIN Main.LoanTypes E ON C.LoanTypeCode=E.LoanTypeCode WHERE A.LoanRefNo IS NOT NULL ";
 
             if(!Utils.StringIsNullOrWhiteSpace(loanRefNo))
             {
@@ -96,9 +96,9 @@ namespace LantaBex.Common.Data
                     mData.LoaneePhoneNo = Convert.ToString(row["LoaneePhoneNo"] == DBNull.Value ? "" : row["LoaneePhoneNo"]);
                     mData.LoanProcessStatus = Convert.ToString(row["ProcessStatus"] == DBNull.Value ? "" : row["ProcessStatus"]);
                     mData.LoanApplicationDate = Convert.ToString(row["LoanDate"] == DBNull.Value ? "" : row["LoanDate"]);
-                    mData.LoanRequestedAmount = Convert.ToDecimal(row["RequestedAmount"] == DBNull.Value ? "0" : row["RequestedAmount"]);
+                    mData.LoanRequestedAmount = Convert.ToDecimal(row["LoanRequestedAmount"] == DBNull.Value ? "0" : row["LoanRequestedAmount"]);
                     mData.RequestTimeStamp = Convert.ToString(row["RequestTimeStamp"] == DBNull.Value ? "" : row["RequestTimeStamp"]);
-                    mData.ResponseTimeStamp = Convert.ToString(row["ResponseTimeStamp"] == DBNull.Value ? "0" : row["ResponseTimeStamp"]);
+                    mData.ResponseTimeStamp = Convert.ToString(row["ResponseTimeStamp"] == DBNull.Value ? "" : row["ResponseTimeStamp"]);
                     mList.Add(mData);
                 }
 

@@ -50,7 +50,7 @@ namespace LantaBex.Common.Data
             SQL = SQL + "PayrollNo=" + (string.IsNullOrWhiteSpace(PayrollNo) ? "NULL," : "'" + Utils.ReplaceChars(PayrollNo) + "',");
             SQL = SQL + "ServiceName=" + (string.IsNullOrWhiteSpace(ServiceName) ? "NULL," : "'" + Utils.ReplaceChars(ServiceName) + "',");
             SQL = SQL + "MemberNo=" + (string.IsNullOrWhiteSpace(MemberNo) ? "NULL" : "'" + Utils.ReplaceChars(MemberNo) + "'");
-            SQL = SQL + " WHERE ServiceName ='" + Utils.ReplaceChars(RefServiceName)  + "'";
+            SQL = SQL + " WHERE ServiceName ='" + Utils.ReplaceChars(RefServiceName)  + "' AND EmployerCode='" + Utils.ReplaceChars(EmployerCode) + "' AND PayrollNo='" + Utils.ReplaceChars(PayrollNo) + "'";
             return mDAL.ExecuteQuery(SQL);
         }
         

@@ -717,18 +717,18 @@ namespace LantaBex.Common.Data
 			update_sql += "CellPhone=" + (string.IsNullOrWhiteSpace(CellPhone) ? "NULL," : "'" + Utils.ReplaceChars(CellPhone) + "',");
 			update_sql += "Fax=" + (string.IsNullOrWhiteSpace(Fax) ? "NULL," : "'" + Utils.ReplaceChars(Fax) + "',");
 			update_sql += "EMailAddress=" + (string.IsNullOrWhiteSpace(EMailAddress) ? "NULL," : "'" + Utils.ReplaceChars(EMailAddress) + "',");
-			update_sql += "DOB=" + (string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(DOB) + "',");
-			update_sql += "JoinDate=" + (string.IsNullOrWhiteSpace(JoinDate) ? "NULL," : "'" + Utils.ReplaceChars(JoinDate) + "',");
-			update_sql += "EmployDate=" + (string.IsNullOrWhiteSpace(EmployDate) ? "NULL," : "'" + Utils.ReplaceChars(EmployDate) + "',");
+			update_sql += "DOB=" + (string.IsNullOrWhiteSpace(DOB) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DOB)) + "',");
+			update_sql += "JoinDate=" + (string.IsNullOrWhiteSpace(JoinDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(JoinDate)) + "',");
+			update_sql += "EmployDate=" + (string.IsNullOrWhiteSpace(EmployDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(EmployDate)) + "',");
 			update_sql += "RetirementAge=" + (string.IsNullOrWhiteSpace(RetirementAge.ToString()) ? "NULL," : "'" + Utils.ReplaceChars(RetirementAge) + "',");
 			update_sql += "WorkStationCode=" + (string.IsNullOrWhiteSpace(WorkStationCode) ? "NULL," : "'" + Utils.ReplaceChars(WorkStationCode) + "',");
 
 			update_sql += "BOSAStatusCode=" + (string.IsNullOrWhiteSpace(BOSAStatusCode) ? "NULL," : "'" + Utils.ReplaceChars(BOSAStatusCode) + "',");
-			update_sql += "BOSAStatusDate=" + (string.IsNullOrWhiteSpace(BOSAStatusDate) ? "NULL," : "'" + Utils.ReplaceChars(BOSAStatusDate) + "',");
+			update_sql += "BOSAStatusDate=" + (string.IsNullOrWhiteSpace(BOSAStatusDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(BOSAStatusDate)) + "',");
 			update_sql += "BOSAStatusLogUser=" + (string.IsNullOrWhiteSpace(BOSAStatusLogUser) ? "NULL," : "'" + Utils.ReplaceChars(BOSAStatusLogUser) + "',");
 			update_sql += "BOSAStatusComment=" + (string.IsNullOrWhiteSpace(BOSAStatusComment) ? "NULL," : "'" + Utils.ReplaceChars(BOSAStatusComment) + "',");
 			update_sql += "FOSAStatusCode=" + (string.IsNullOrWhiteSpace(FOSAStatusCode) ? "NULL," : "'" + Utils.ReplaceChars(FOSAStatusCode) + "',");
-			update_sql += "FOSAStatusDate=" + (string.IsNullOrWhiteSpace(FOSAStatusDate) ? "NULL," : "'" + Utils.ReplaceChars(FOSAStatusDate) + "',");
+			update_sql += "FOSAStatusDate=" + (string.IsNullOrWhiteSpace(FOSAStatusDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(FOSAStatusDate)) + "',");
 			update_sql += "FOSAStatusLogUser=" + (string.IsNullOrWhiteSpace(FOSAStatusLogUser) ? "NULL," : "'" + Utils.ReplaceChars(FOSAStatusLogUser) + "',");
 			update_sql += "FOSAStatusComment=" + (string.IsNullOrWhiteSpace(FOSAStatusComment) ? "NULL," : "'" + Utils.ReplaceChars(FOSAStatusComment) + "',");
 			update_sql += "DesignationCode=" + (string.IsNullOrWhiteSpace(DesignationCode) ? "NULL," : "'" + Utils.ReplaceChars(DesignationCode) + "',");
@@ -753,14 +753,14 @@ namespace LantaBex.Common.Data
 			update_sql += "PinNo=" + (string.IsNullOrWhiteSpace(PinNo) ? "NULL," : "'" + Utils.ReplaceChars(PinNo) + "',");
 			update_sql += "RegNo=" + (string.IsNullOrWhiteSpace(RegNo) ? "NULL," : "'" + Utils.ReplaceChars(RegNo) + "',");
 			update_sql += "VatNo=" + (string.IsNullOrWhiteSpace(VatNo) ? "NULL," : "'" + Utils.ReplaceChars(VatNo) + "',");
-			update_sql += "CompanyRegDate=" + (string.IsNullOrWhiteSpace(CompanyRegDate) ? "NULL," : "'" + Utils.ReplaceChars(CompanyRegDate) + "',");
+			update_sql += "CompanyRegDate=" + (string.IsNullOrWhiteSpace(CompanyRegDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(CompanyRegDate)) + "',");
 			update_sql += "CompanyName=" + (string.IsNullOrWhiteSpace(CompanyName) ? "NULL," : "'" + Utils.ReplaceChars(CompanyName) + "',");
 			update_sql += "CompanyType=" + (string.IsNullOrWhiteSpace(CompanyType) ? "'N/A'," : "'" + Utils.ReplaceChars(CompanyType) + "',");
 			update_sql += "BusinessDescription=" + (string.IsNullOrWhiteSpace(BusinessDescription) ? "NULL," : "'" + Utils.ReplaceChars(BusinessDescription) + "',");
 			update_sql += "TaxExempt=" + (TaxExempt ? "'Y'," : "'N',");
-			update_sql += "TaxExemptStartDate=" + (string.IsNullOrWhiteSpace(TaxExemptStartDate) ? "NULL," : "'" + Utils.ReplaceChars(TaxExemptStartDate) + "',");
+			update_sql += "TaxExemptStartDate=" + (string.IsNullOrWhiteSpace(TaxExemptStartDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(TaxExemptStartDate)) + "',");
 			update_sql += "TaxExemptMonths='" + Utils.ReplaceChars(TaxExemptMonths.ToString()) + "',";
-			update_sql += "TaxExemptEndDate=" + (string.IsNullOrWhiteSpace(TaxExemptEndDate) ? "NULL," : "'" + Utils.ReplaceChars(TaxExemptEndDate) + "',");
+			update_sql += "TaxExemptEndDate=" + (string.IsNullOrWhiteSpace(TaxExemptEndDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(TaxExemptEndDate)) + "',");
 			update_sql += "TaxExemptCertNo=" + (string.IsNullOrWhiteSpace(TaxExemptCertNo) ? "NULL," : "'" + Utils.ReplaceChars(TaxExemptCertNo) + "',");
 			update_sql += "TaxExemptReason=" + (string.IsNullOrWhiteSpace(TaxExemptReason) ? "NULL" : "'" + Utils.ReplaceChars(TaxExemptReason) + "'");
 

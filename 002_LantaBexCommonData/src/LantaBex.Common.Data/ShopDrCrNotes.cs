@@ -161,9 +161,9 @@ namespace LantaBex.Common.Data
 			strSql += "DocType=" + (string.IsNullOrWhiteSpace(DocType) ? "NULL," : "'" + Utils.ReplaceChars(DocType) + "',");
 			strSql += "SysTransNo=" + (string.IsNullOrWhiteSpace(SysTransNo) ? "NULL," : "'" + Utils.ReplaceChars(SysTransNo) + "',");
 			strSql += "ClassCode=" + (string.IsNullOrWhiteSpace(ClassCode) ? "NULL," : "'" + Utils.ReplaceChars(ClassCode) + "',");
-			strSql += "TransDate=" + (string.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(TransDate) + "',");
+			strSql += "TransDate=" + (string.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(TransDate)) + "',");
 			strSql += "TransTime=" + (string.IsNullOrWhiteSpace(TransTime) ? "NULL," : "'" + Utils.ReplaceChars(TransTime) + "',");
-			strSql += "DocDate=" + (string.IsNullOrWhiteSpace(DocDate) ? "NULL," : "'" + Utils.ReplaceChars(DocDate) + "',");
+			strSql += "DocDate=" + (string.IsNullOrWhiteSpace(DocDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(DocDate)) + "',");
 			strSql += "DrCustomerCode=" + (string.IsNullOrWhiteSpace(DrCustomerCode) ? "NULL," : "'" + Utils.ReplaceChars(DrCustomerCode) + "',");
 			strSql += "CrCustomerCode=" + (string.IsNullOrWhiteSpace(CrCustomerCode) ? "NULL," : "'" + Utils.ReplaceChars(CrCustomerCode) + "',");
 			strSql += "DrAccNo=" + (string.IsNullOrWhiteSpace(DrAccNo) ? "NULL," : "'" + Utils.ReplaceChars(DrAccNo) + "',");
@@ -175,14 +175,14 @@ namespace LantaBex.Common.Data
 			strSql += "DrInvoiceNo=" + (string.IsNullOrWhiteSpace(DrInvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(DrInvoiceNo) + "',");
 			strSql += "CrInvoiceNo=" + (string.IsNullOrWhiteSpace(CrInvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(CrInvoiceNo) + "',");
 			strSql += "CaptureUser=" + (string.IsNullOrWhiteSpace(CaptureUser) ? "NULL," : "'" + Utils.ReplaceChars(CaptureUser) + "',");
-			strSql += "CaptureDate=" + (string.IsNullOrWhiteSpace(CaptureDate) ? "NULL," : "'" + Utils.ReplaceChars(CaptureDate) + "',");
+			strSql += "CaptureDate=" + (string.IsNullOrWhiteSpace(CaptureDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(CaptureDate)) + "',");
 			strSql += "PeriodCode=" + (string.IsNullOrWhiteSpace(PeriodCode) ? "NULL," : "'" + Utils.ReplaceChars(PeriodCode) + "',");
 			strSql += "Status=" + (string.IsNullOrWhiteSpace(Status) ? "NULL," : "'" + Utils.ReplaceChars(Status) + "',");
 			strSql += "RejectReason=" + (string.IsNullOrWhiteSpace(RejectReason) ? "NULL," : "'" + Utils.ReplaceChars(RejectReason) + "',");
 			strSql += "RejectUser=" + (string.IsNullOrWhiteSpace(RejectUser) ? "NULL," : "'" + Utils.ReplaceChars(RejectUser) + "',");
-			strSql += "RejectDate=" + (string.IsNullOrWhiteSpace(RejectDate) ? "NULL," : "'" + Utils.ReplaceChars(RejectDate) + "',");
+			strSql += "RejectDate=" + (string.IsNullOrWhiteSpace(RejectDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(RejectDate)) + "',");
 			strSql += "PostUser=" + (string.IsNullOrWhiteSpace(PostUser) ? "NULL," : "'" + Utils.ReplaceChars(PostUser) + "',");
-			strSql += "PostDate=" + (string.IsNullOrWhiteSpace(PostDate) ? "NULL" : "'" + Utils.ReplaceChars(PostDate) + "'");
+			strSql += "PostDate=" + (string.IsNullOrWhiteSpace(PostDate) ? "NULL" : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(PostDate)) + "'");
             strSql += " WHERE RefID ='" + Utils.ReplaceChars(RefRefID) + "'";
 			return mDAL.ExecuteQuery(strSql, nameof(SaveAsEdit), "D:\\XTREMES\\_LantaBex.NET\\LantaBex.Common.Data\\ShopDrCrNotes.cs", 154);
         }

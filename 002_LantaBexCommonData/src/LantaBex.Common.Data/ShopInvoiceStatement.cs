@@ -116,16 +116,16 @@ namespace LantaBex.Common.Data
 			
 			return mDAL.ExecuteQuery(strSQL);
 		}
-		public int SaveAsEdit(DAL mDAL, string RefRefID)
+		public int SaveAsEdit(DAL mDAL, string DBName, string RefRefID)
 		{
-			String strSQL = " UPDATE Main.ShopInvoiceStatement SET ";
+			String strSQL = " UPDATE " + DBName + ".ShopInvoiceStatement SET ";
 			strSQL = strSQL + "RefID=" + (String.IsNullOrWhiteSpace(RefID) ? "NULL," : "'" + Utils.ReplaceChars(RefID) + "',");
 			strSQL = strSQL + "ActivityRef=" + (String.IsNullOrWhiteSpace(ActivityRef) ? "NULL," : "'" + Utils.ReplaceChars(ActivityRef) + "',");
 			strSQL = strSQL + "TransactionType=" + (String.IsNullOrWhiteSpace(TransactionType) ? "NULL," : "'" + Utils.ReplaceChars(TransactionType) + "',");
 			strSQL = strSQL + "PeriodCode=" + (String.IsNullOrWhiteSpace(PeriodCode) ? "NULL," : "'" + Utils.ReplaceChars(PeriodCode) + "',");
 			strSQL = strSQL + "SysTransNo=" + (String.IsNullOrWhiteSpace(SysTransNo) ? "NULL," : "'" + Utils.ReplaceChars(SysTransNo) + "',");
-			strSQL = strSQL + "PostDate=" + (String.IsNullOrWhiteSpace(PostDate) ? "NULL," : "'" + Utils.ReplaceChars(PostDate) + "',");
-			strSQL = strSQL + "TransDate=" + (String.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(TransDate) + "',");
+			strSQL = strSQL + "PostDate=" + (String.IsNullOrWhiteSpace(PostDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(PostDate)) + "',");
+			strSQL = strSQL + "TransDate=" + (String.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(TransDate)) + "',");
 			strSQL = strSQL + "TransTime=" + (String.IsNullOrWhiteSpace(TransTime) ? "NULL," : "'" + Utils.ReplaceChars(TransTime) + "',");
 			strSQL = strSQL + "RecAuditDate=" + (String.IsNullOrWhiteSpace(RecAuditDate) ? "NULL," : "'" + Utils.ReplaceChars(RecAuditDate) + "',");
 			strSQL = strSQL + "DocNo=" + (String.IsNullOrWhiteSpace(DocNo) ? "NULL," : "'" + Utils.ReplaceChars(DocNo) + "',");

@@ -140,9 +140,9 @@ namespace LantaBex.Common.Data
 			mstrCmd +="CustomerCode="+(string.IsNullOrWhiteSpace(CustomerCode) ?"NULL," : "'" + Utils.ReplaceChars(CustomerCode) + "',");
 			mstrCmd +="BranchCode="+(string.IsNullOrWhiteSpace(BranchCode) ? "NULL," : "'"  + Utils.ReplaceChars(BranchCode) + "',");
 			mstrCmd +="RefDate="+(string.IsNullOrWhiteSpace(RefDate) ? "NULL," : "'" + Utils.ReplaceChars(RefDate)+ "',");
-			mstrCmd +="TransDate="+(string.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(TransDate)+ "',");
-			mstrCmd +="PostDate="+(string.IsNullOrWhiteSpace(PostDate) ? "NULL," : "'" + Utils.ReplaceChars(PostDate)+ "',");
-			mstrCmd +="StartDate="+(string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(StartDate)+ "',");
+			mstrCmd +="TransDate="+(string.IsNullOrWhiteSpace(TransDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(TransDate))+ "',");
+			mstrCmd +="PostDate="+(string.IsNullOrWhiteSpace(PostDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(PostDate))+ "',");
+			mstrCmd +="StartDate="+(string.IsNullOrWhiteSpace(StartDate) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(StartDate))+ "',");
 			mstrCmd +="InvoiceNo="+(string.IsNullOrWhiteSpace(InvoiceNo) ? "NULL," : "'" + Utils.ReplaceChars(InvoiceNo)+ "',");
 			mstrCmd +="DocNo="+(string.IsNullOrWhiteSpace(DocNo) ? "NULL,"  : "'" + Utils.ReplaceChars(DocNo) + "',");
 			mstrCmd +="ReferenceNo="+(string.IsNullOrWhiteSpace(ReferenceNo) ? "NULL,"  : "'" + Utils.ReplaceChars(ReferenceNo) + "',");
@@ -153,7 +153,7 @@ namespace LantaBex.Common.Data
 			mstrCmd +="TransDBName="+(string.IsNullOrWhiteSpace(TransDBName) ? "NULL,"  : "'" + Utils.ReplaceChars(TransDBName) + "',");
 			mstrCmd +="TransPeriodCode="+(string.IsNullOrWhiteSpace(TransPeriodCode) ? "NULL,"  : "'" + Utils.ReplaceChars(TransPeriodCode) + "',");
 			mstrCmd +="LastPaidAmount="+LastPaidAmount.ToString(CultureInfo.InvariantCulture)+",";
-			mstrCmd +="LastPaidDate="+(string.IsNullOrWhiteSpace(LastPaidDate) ? "NULL,"  : "'" + Utils.ReplaceChars(LastPaidDate) + "',");
+			mstrCmd +="LastPaidDate="+(string.IsNullOrWhiteSpace(LastPaidDate) ? "NULL,"  : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(LastPaidDate)) + "',");
 			mstrCmd +="RepaymentAmount="+RepaymentAmount.ToString(CultureInfo.InvariantCulture)+",";
 			mstrCmd +="PaymentTerms="+(string.IsNullOrWhiteSpace(PaymentTerms) ? "NULL"  : "'" + Utils.ReplaceChars(PaymentTerms) + "'");
 			mstrCmd +=" WHERE RefID ='" + Utils.ReplaceChars(RefRefID) + "'";	

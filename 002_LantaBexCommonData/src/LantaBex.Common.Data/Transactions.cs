@@ -128,8 +128,8 @@ namespace LantaBex.Common.Data
             mSQL += string.IsNullOrWhiteSpace(Document_Ref_no) ? "NULL," : "'" + Utils.ReplaceChars(Document_Ref_no) + "',";
             mSQL += string.IsNullOrWhiteSpace(ForeignDocNo) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocNo) + "',";
             mSQL += string.IsNullOrWhiteSpace(ForeignDocDate) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocDate) + "',";
-            mSQL += string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Document_Date) + "',";
-            mSQL += string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Cheque_date) + "',";
+            mSQL += string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Document_Date)) + "',";
+            mSQL += string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Cheque_date)) + "',";
             mSQL += "'" + Debit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += "'" + Credit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',";
@@ -138,7 +138,7 @@ namespace LantaBex.Common.Data
             mSQL += string.IsNullOrWhiteSpace(Posted) ? "NULL," : "'" + Utils.ReplaceChars(Posted) + "',";
             mSQL += string.IsNullOrWhiteSpace(CLERK) ? "NULL," : "'" + Utils.ReplaceChars(CLERK) + "',";
             mSQL += string.IsNullOrWhiteSpace(Authoriser) ? "NULL," : "'" + Utils.ReplaceChars(Authoriser) + "',";
-            mSQL += string.IsNullOrWhiteSpace(Day) ? "NULL," : "'" + Utils.ReplaceChars(Day) + "',";
+            mSQL += string.IsNullOrWhiteSpace(Day) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Day)) + "',";
             mSQL += string.IsNullOrWhiteSpace(currTIME) ? "NULL," : "'" + Utils.ReplaceChars(currTIME) + "',";
             mSQL += string.IsNullOrWhiteSpace(Recon) ? "NULL," : "'" + Utils.ReplaceChars(Recon) + "',";
             mSQL += string.IsNullOrWhiteSpace(TransType) ? "NULL," : "'" + Utils.ReplaceChars(TransType) + "',";
@@ -167,8 +167,8 @@ namespace LantaBex.Common.Data
             mSQL += "Document_Ref_no=" + (string.IsNullOrWhiteSpace(Document_Ref_no) ? "NULL," : "'" + Utils.ReplaceChars(Document_Ref_no) + "',");
             mSQL += "ForeignDocNo=" + (string.IsNullOrWhiteSpace(ForeignDocNo) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocNo) + "',");
             mSQL += "ForeignDocDate=" + (string.IsNullOrWhiteSpace(ForeignDocDate) ? "NULL," : "'" + Utils.ReplaceChars(ForeignDocDate) + "',");
-            mSQL += "Document_Date=" + (string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Document_Date) + "',");
-            mSQL += "Cheque_date=" + (string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Cheque_date) + "',");
+            mSQL += "Document_Date=" + (string.IsNullOrWhiteSpace(Document_Date) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Document_Date)) + "',");
+            mSQL += "Cheque_date=" + (string.IsNullOrWhiteSpace(Cheque_date) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Cheque_date)) + "',");
             mSQL += "Debit='" + Debit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += "Credit='" + Credit.ToString(CultureInfo.InvariantCulture) + "',";
             mSQL += "Description=" + (string.IsNullOrWhiteSpace(Description) ? "NULL," : "'" + Utils.ReplaceChars(Description) + "',");
@@ -177,7 +177,7 @@ namespace LantaBex.Common.Data
             mSQL += "Posted=" + (string.IsNullOrWhiteSpace(Posted) ? "NULL," : "'" + Utils.ReplaceChars(Posted) + "',");
             mSQL += "CLERK=" + (string.IsNullOrWhiteSpace(CLERK) ? "NULL," : "'" + Utils.ReplaceChars(CLERK) + "',");
             mSQL += "Authoriser=" + (string.IsNullOrWhiteSpace(Authoriser) ? "NULL," : "'" + Utils.ReplaceChars(Authoriser) + "',");
-            mSQL += "Day=" + (string.IsNullOrWhiteSpace(Day) ? "NULL," : "'" + Utils.ReplaceChars(Day) + "',");
+            mSQL += "Day=" + (string.IsNullOrWhiteSpace(Day) ? "NULL," : "'" + Utils.ReplaceChars(Utils.ConvertUserDateToMySQLIfUserDate(Day)) + "',");
             mSQL += "currTIME=" + (string.IsNullOrWhiteSpace(currTIME) ? "NULL," : "'" + Utils.ReplaceChars(currTIME) + "',");
             mSQL += "Recon=" + (string.IsNullOrWhiteSpace(Recon) ? "NULL," : "'" + Utils.ReplaceChars(Recon) + "',");
             mSQL += "TransType=" + (string.IsNullOrWhiteSpace(TransType) ? "NULL," : "'" + Utils.ReplaceChars(TransType) + "',");
