@@ -232,7 +232,8 @@ namespace LantaBex.Tests
                 Assert.Contains(loans.GetManagerLoanRequests(YearDB, simon, "Pending"), a => a.LoanRefNo == no);
                 Assert.Contains(loans.GetExternalUserLoanRequests(YearDB, hr, null, null), a => a.LoanRefNo == no);
                 // only the external user the member named may answer for the manager
-                Assert.Equal("Invalid External User Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Rejected", null, new ExternalUser { UserID = "HR02" }, "")).Message);
+                dal.ExecuteQuery("INSERT IGNORE INTO Main.ExternalUsers(UserID,FullNames,BranchCode,UserType) VALUES('HR02','Hassan Omar','001','HR')");
+                Assert.Equal("Invalid External User Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Rejected", null, new ExternalUser().GetRecords(dal, "HR02").Single(), "")).Message);
                 // a guarantor who has not answered yet has no response time; the loan's own amount stands beside the guarantor's
                 Assert.All(new MemberLoanApplicationGuarantor().GetRecords(dal, YearDB, no), g => Assert.Equal((50000m, 30000m, ""), (g.LoanRequestedAmount, g.RequestedAmount, g.ResponseTimeStamp)));
                 Assert.Equal("Invalid Manager Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Accepted", Member(dal, "M712"), null, "")).Message);
