@@ -211,7 +211,11 @@ namespace LantaBex.Tests
                 Assert.Equal((2, 250m, 250m), Posted(dal, doc));
                 Assert.Equal(expenses + 250, ledger.GetAccountBalance("410-00001"));
                 Assert.Equal(cash - 250, ledger.GetAccountBalance("110-00001"));
-                Assert.Equal("Y", ledger.GetGeneralTransactionsDetails(YearDB, Period, "PAYMENT", doc).Single().Posted);
+                GeneralTransactions payment = ledger.GetGeneralTransactionsDetails(YearDB, Period, "PAYMENT", doc).Single();
+                Assert.Equal("Y", payment.Posted);
+                // saved back as it was read, its dates as dd/MM/yyyy, the entry keeps its entry date
+                payment.SaveAsEdit(dal, YearDB, payment.RefID);
+                Assert.Equal(payment.DateIn, ledger.GetGeneralTransactionsDetails(YearDB, Period, "PAYMENT", doc).Single().DateIn);
             }
         }
 

@@ -231,6 +231,7 @@ namespace LantaBex.Tests
 
                 Assert.Contains(loans.GetManagerLoanRequests(YearDB, simon, "Pending"), a => a.LoanRefNo == no);
                 Assert.Contains(loans.GetExternalUserLoanRequests(YearDB, hr, null, null), a => a.LoanRefNo == no);
+                Assert.DoesNotContain(loans.GetExternalUserLoanRequests(YearDB, hr, "Submitted", null), a => a.LoanRefNo == no);
                 // only the external user the member named may answer for the manager
                 dal.ExecuteQuery("INSERT IGNORE INTO Main.ExternalUsers(UserID,FullNames,BranchCode,UserType) VALUES('HR02','Hassan Omar','001','HR')");
                 Assert.Equal("Invalid External User Details", Assert.Throws<LantaBexException>(() => loans.ProcessManagerApprovalResponse(YearDB, no, "Rejected", null, new ExternalUser().GetRecords(dal, "HR02").Single(), "")).Message);
@@ -279,6 +280,13 @@ namespace LantaBex.Tests
                     Assert.Equal(("Approved", 50000m, 10), (approved.mLoanAppraisals.LoanStatus, Convert.ToDecimal(approved.mApprovedLoans.ApprovedAmount), approved.mApprovedLoans.RepaymentPeriod));
                     Assert.True(loans.ApproveLoanDisbursment(YearDB, serial, hr, "Approved", "disburse"));
                     Assert.Equal("Approved", loans.GetLoanDetails(YearDB, serial).mLoanCommitteeApproval.Single().CommitteeResponse);
+
+                    // the application's fixed deposit security is edited where it lives, in the year's database
+                    new MemberLoanApplicationFXDSecurity { LoanRefNo = no, FXDType = "F", FXDAccountNo = "240-00012", ClassCode = "BOSA", AmountToUse = 1000 }.SaveAsNew(dal, YearDB);
+                    MemberLoanApplicationFXDSecurity security = new MemberLoanApplicationFXDSecurity().GetRecords(dal, YearDB, no).Single();
+                    security.AmountToUse = 1500;
+                    Assert.Equal(1, security.SaveAsEdit(dal, YearDB, no));
+                    Assert.Equal(1500m, new MemberLoanApplicationFXDSecurity().GetRecords(dal, YearDB, no).Single().AmountToUse);
                 }
                 finally
                 {

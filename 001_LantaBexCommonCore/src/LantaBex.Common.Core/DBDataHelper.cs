@@ -1682,7 +1682,7 @@ namespace LantaBex.Common.Core
             strSQL += "P2.GaltaroSysCode,P3.AccountName,P3.UserCode,NULL,'N',P1.NHIFAmount AS TransAmount,CONCAT(IFNULL(P5.OtherNames, ''), ' ', IFNULL(P5.Surname, '')) As StaffName ";
             strSQL += "FROM Pay" + ReplaceChars(YearNo) + ".ProcessedNHIF" + ReplaceChars(MonthID) + " AS P1 ";
             strSQL += "LEFT JOIN Payroll.Employees AS P5 ON P1.PayrollNo = P5.PayrollNo ";
-            strSQL += "LEFT JOIN Payroll.GaltaroComplDedInterface AS P2 ON 'NSSF' = P2.DeductionCode ";
+            strSQL += "LEFT JOIN Payroll.GaltaroComplDedInterface AS P2 ON 'NHIF' = P2.DeductionCode ";
             strSQL += "LEFT JOIN Main.AccountsList AS P3 ON P2.GaltaroSysCode = P3.sysCode ";
             strSQL += "WHERE P2.DeductionCode IS NOT NULL AND P5.PayrollNo IS NOT NULL;";
             using (DataTable rst = mDAL.GetRecordsAsDataTable(strSQL))

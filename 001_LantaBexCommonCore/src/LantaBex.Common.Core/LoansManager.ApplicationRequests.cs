@@ -405,7 +405,7 @@ namespace LantaBex.Common.Core
             }
 
 
-            return new MemberLoanApplication().GetRecords(mDAL, DBName, null, null, externalUser.UserID).Where(c => c.ProcessStatus != "UserCancelled").ToList();
+            return new MemberLoanApplication().GetRecords(mDAL, DBName, null, null, externalUser.UserID, LoanApplicationStatus).Where(c => c.ProcessStatus != "UserCancelled").ToList();
 
         
         }

@@ -70,9 +70,9 @@ namespace LantaBex.Common.Data
             return mDAL.ExecuteQuery(sqlCommand, nameof(SaveAsNew), Utils.GetSourcePath(),Utils.GetLineNumber());
         }
 
-        public int SaveAsEdit(DAL mDAL, string Ref)
+        public int SaveAsEdit(DAL mDAL, string DBName, string Ref)
         {
-            string sqlCommand = " UPDATE Main.MemberLoanApplicationFXDSecurity SET ";
+            string sqlCommand = " UPDATE " + DBName + ".MemberLoanApplicationFXDSecurity SET ";
             
             sqlCommand += "LoanRefNo=" + (string.IsNullOrWhiteSpace(this.LoanRefNo) ? "NULL," : "'" + Utils.ReplaceChars(this.LoanRefNo) + "',");
             sqlCommand += "FXDType=" + (string.IsNullOrWhiteSpace(this.FXDType) ? "NULL," : "'" + Utils.ReplaceChars(this.FXDType) + "',");

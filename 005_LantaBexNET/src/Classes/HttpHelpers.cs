@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -14,9 +15,9 @@ namespace LantaBex.WEB
     public static class HttpHelpers
     {
         /// <summary>
-        /// The users signed in to this site, by the session id their LoginDetails carry; signing out takes them out.
+        /// The users signed in to this site, by the session id their LoginDetails carry; signing out takes them out. Concurrent, as every request thread reads it and sign-ins and sign-outs change it.
         /// </summary>
-        public static Dictionary<string, LoginDetails> HttpLoggedInUsers { get; } = new Dictionary<string, LoginDetails>();
+        public static IDictionary<string, LoginDetails> HttpLoggedInUsers { get; } = new ConcurrentDictionary<string, LoginDetails>();
 
         /// <summary>
         /// Sets the forms authentication cookie of userName, its ticket carrying userData as JSON (the LoginDetails

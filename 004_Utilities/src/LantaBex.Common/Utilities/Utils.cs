@@ -14,8 +14,9 @@ namespace LantaBex.Common.Utilities
     {
         public static readonly string MODULE_BOSA = "BOSA";
 
-        public static readonly byte[] DB_PASS_ENCRYPT_KEY = Encoding.ASCII.GetBytes("LantaBexDBPassEncryptKey2019SACC");
-        public static readonly byte[] DB_PASS_ENCRYPT_VECTOR = Encoding.ASCII.GetBytes("LantaBexDBVector");
+        //DBConfig.json's ServerPassword is encrypted with these; a deployment sets its own in LANTABEX_DB_PASS_KEY (32 characters) and LANTABEX_DB_PASS_VECTOR (16)
+        public static readonly byte[] DB_PASS_ENCRYPT_KEY = Encoding.ASCII.GetBytes(Environment.GetEnvironmentVariable("LANTABEX_DB_PASS_KEY") ?? "LantaBexDBPassEncryptKey2019SACC");
+        public static readonly byte[] DB_PASS_ENCRYPT_VECTOR = Encoding.ASCII.GetBytes(Environment.GetEnvironmentVariable("LANTABEX_DB_PASS_VECTOR") ?? "LantaBexDBVector");
 
         public static readonly string
           ACC_TYPE_SAVINGS_ACCOUNTS = "Savings Accounts",

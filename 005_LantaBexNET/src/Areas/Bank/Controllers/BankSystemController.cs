@@ -107,7 +107,7 @@ namespace LantaBex.WEB.Areas.Bank.Controllers
                 return;
             }
 
-            System.Collections.Generic.Dictionary<string, LoginDetails> dictLoggedInUsers = HttpHelpers.HttpLoggedInUsers;
+            System.Collections.Generic.IDictionary<string, LoginDetails> dictLoggedInUsers = HttpHelpers.HttpLoggedInUsers;
             LoginDetails OnlineUser = null;
             dictLoggedInUsers.TryGetValue(loginDetails.SessionID, out OnlineUser);
 
@@ -186,7 +186,7 @@ namespace LantaBex.WEB.Areas.Bank.Controllers
                 this.CurrUser = loginDetails.UserName;
                 this.ClassCode = loginDetails.ModuleName;
 
-                System.Collections.Generic.Dictionary<string, LoginDetails> dictLoggedInUsers = HttpHelpers.HttpLoggedInUsers;
+                System.Collections.Generic.IDictionary<string, LoginDetails> dictLoggedInUsers = HttpHelpers.HttpLoggedInUsers;
                 LoginDetails OnlineUser = null;
                 dictLoggedInUsers.TryGetValue(loginDetails.SessionID, out OnlineUser);
                 if (OnlineUser == null)

@@ -137,7 +137,7 @@ namespace LantaBex.WEB.Areas.Members.Controllers
                 return;
             }
 
-            Dictionary<string, LoginDetails> allLogins = HttpHelpers.HttpLoggedInUsers;
+            IDictionary<string, LoginDetails> allLogins = HttpHelpers.HttpLoggedInUsers;
             LoginDetails containsLoginDetails;
 
             allLogins.TryGetValue(loginDetails.SessionID, out containsLoginDetails);
@@ -243,7 +243,7 @@ namespace LantaBex.WEB.Areas.Members.Controllers
                     throw new LantaBexException("Invalid login EmpCode/PayrollNo");
                 }
 
-                Dictionary<string, LoginDetails> allLogins = HttpHelpers.HttpLoggedInUsers;
+                IDictionary<string, LoginDetails> allLogins = HttpHelpers.HttpLoggedInUsers;
                 LoginDetails containsLoginDetails;
 
                 allLogins.TryGetValue(currentHttpContext.SessionID, out containsLoginDetails);

@@ -64,7 +64,7 @@ namespace LantaBex.WEB.Areas.Payroll.Controllers
                 return;
             }
             //Check If session Id is alive
-            Dictionary<string, LoginDetails> httpContext = HttpHelpers.HttpLoggedInUsers;
+            IDictionary<string, LoginDetails> httpContext = HttpHelpers.HttpLoggedInUsers;
             LoginDetails jsonObject = null;
             httpContext.TryGetValue(loginDetails.SessionID, out jsonObject);
             if (jsonObject == null)
@@ -131,7 +131,7 @@ namespace LantaBex.WEB.Areas.Payroll.Controllers
                 }
                 CurrUser = loginDetails.UserName;
                 ClassCode = loginDetails.ModuleName;
-                Dictionary<string, LoginDetails> dbContext = HttpHelpers.HttpLoggedInUsers;
+                IDictionary<string, LoginDetails> dbContext = HttpHelpers.HttpLoggedInUsers;
                 //Check In the Http Context
                 LoginDetails jsonObject = null;
                 dbContext.TryGetValue(loginDetails.SessionID, out jsonObject);
